@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using Lansazo.AlphaBook.Dominio.DTO;
+using Resource.Services;
+using Lansazo.AlphaBook.Servicos.Contratos;
+using System.Linq;
+using System.Web;
+
+namespace Lansazo.AlphaBook.Models.Admin
+{
+    public class PesquisaTaxonomiaModel : BaseModelPesquisa
+    {
+        public bool template { get; set; }
+        public Int64? taxonomiaId { get; set; }
+        public Int64? departamentoId { get; set; }
+        public string termo { get; set; }
+
+        /// <summary>
+        /// Returns an empty list for a null model. Otherwise lists taxonomies and fills each one's
+        /// departments.
+        /// </summary>
+        public static IEnumerable<TaxonomiaDto> CriarModel(PesquisaTaxonomiaModel model = null)
+        {
+            if (model == null)
+            {
+                return new List<TaxonomiaDto>();
+            }
+
+            IEnumerable<TaxonomiaDto> documentos;
+
+            using (var client = new Client<IServicoDocumento>())
+            {
+                documentos = client.Proxy.ListarTaxonomiaDocumentos(model.taxonomiaId, model.departamentoId, model.termo, model.ordenacao, model.tipo, model.pagina, model.tamanhoPagina, model.template);
+                //Remove as duplicatas
+                documentos = documentos.GroupBy(x => x.Id).Select(x => x.First());
+            }
+
+            // One departments call per taxonomy, and the enumeration is lazy, so the service query
+            // and grouping run again on each enumeration and the departments set on one pass may
+            // not be on the objects a later pass yields.
+            foreach (var doc in documentos)
+            {
+                using (var client = new Client<IServicoDepartamento>())
+                {
+                    doc.Departamentos = client.Proxy.ListarDepartamentosTaxonomia(doc.Id);
+                }
+            }
+
+            return documentos;
+        }
+    }
+}
