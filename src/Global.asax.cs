@@ -4,8 +4,6 @@ using System.Web.Optimization;
 using System.Web.Routing;
 using Lansazo.AlphaBook.Controllers;
 using Lansazo.AlphaBook.Util;
-using Lansazo.AlphaBook.ViewModels;
-using Lansazo.AlphaBook.Helper;
 using System;
 using Resource.Core;
 

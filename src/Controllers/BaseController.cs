@@ -58,7 +58,7 @@ namespace Lansazo.AlphaBook.Controllers
             Sessao.Usuario.Cargo = acesso.Usuario.Cargo.Id;
             Sessao.Usuario.NomeDepartamento = acesso.Usuario.Departamento.Nome;
             //Dominio retorna no formato "DOMINIO\ID". Pegando aqui apenas a parte do dominio.
-            Sessao.Usuario.Dominio = filterContext.RequestContext.HttpContext.Request.LogonUserIdentity.Name.Split('\\')[0];
+            Sessao.Usuario.Dominio = usuario.Split('\\')[0];
             base.OnAuthorization(filterContext);
         }
     }  

@@ -14,7 +14,7 @@ namespace Lansazo.AlphaBook.Controllers
             if (string.IsNullOrWhiteSpace(resource))
                 return null;
 
-            string tipo = string.Format("{0}.{1}, {0}", "Lansazo.AlphaBook.Dominio.Mensagens", resource);
+            string tipo = string.Format("{0}.Mensagens.{1}, {0}", "Lansazo.AlphaBook.Dominio", resource);
 
             var t = Type.GetType(tipo, false, false);
 

@@ -1,0 +1,14 @@
+namespace Lansazo.AlphaBook.Dominio.Mensagens
+{
+    /// <summary>
+    /// Mensagens comuns; MensagensController publica suas propriedades em /Mensagens/Comum.js.
+    /// </summary>
+    public static class Comum
+    {
+        public static string ErroInesperadoContateAdministrador { get { return "Ocorreu um erro inesperado. Contate o administrador do sistema."; } }
+        public static string DeveSerPreenchido { get { return "O campo {0} deve ser preenchido."; } }
+        public static string DeveSerPreenchida { get { return "A {0} deve ser preenchida."; } }
+        public static string DeveSerSelecionado { get { return "O campo {0} deve ser selecionado."; } }
+        public static string ExcluidoComSucesso { get { return "Excluído com sucesso."; } }
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="Lansazo.AlphaBook.MvcApplication" Language="C#" %>

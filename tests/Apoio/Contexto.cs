@@ -1,0 +1,153 @@
+using System.Collections.Specialized;
+using System.IO;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Xunit;
+
+// Os testes dividem o banco de testes e a configuração: rodam um de cada vez.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Lansazo.AlphaBook.Tests.Apoio
+{
+    /// <summary>
+    /// Junta um controller a uma requisição como o MVC faz: contexto, rotas do site e o filtro de acesso.
+    /// </summary>
+    public static class Contexto
+    {
+        public static readonly RouteCollection Rotas;
+
+        /// <summary>
+        /// Lê a string de conexão (a dos testes e a dos serviços) antes de tocar o runtime do
+        /// ASP.NET: depois disso, fora do site, o Mono às vezes deixa de achar a configuração.
+        /// </summary>
+        static Contexto()
+        {
+            ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["AlphaBook"].ConnectionString;
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Servicos.ServicoBase).TypeHandle);
+            Rotas = CriarRotas();
+        }
+
+        public static readonly string ConnectionString;
+
+        /// <summary>
+        /// O login que a requisição carrega (DOMINIO\login), o do usuário do seed. Fora do site, o
+        /// WebConfigurationManager do Mono nem sempre acha o UserTest da configuração.
+        /// </summary>
+        public const string Usuario = "LANSAZO\\admin.alphabook";
+
+        private static RouteCollection CriarRotas()
+        {
+            var rotas = new RouteCollection();
+            MvcApplication.RegisterRoutes(rotas);
+            return rotas;
+        }
+
+        public static T Preparar<T>(T controller, string metodo = "GET", NameValueCollection formulario = null) where T : Controller
+        {
+            var http = new HttpFalso(metodo, formulario ?? new NameValueCollection());
+            http.Request.ServerVariables["LOGON_USER"] = Usuario;
+            var rota = new RouteData();
+            rota.Values["controller"] = typeof(T).Name.Replace("Controller", "");
+            var requisicao = new RequestContext(http, rota);
+            controller.ControllerContext = new ControllerContext(requisicao, controller);
+            controller.Url = new UrlHelper(requisicao, Rotas);
+            return controller;
+        }
+
+        /// <summary>
+        /// Roda a verificação de acesso de BaseController antes da ação, como o MVC roda.
+        /// </summary>
+        public static T Autorizar<T>(T controller, string acao) where T : Controller
+        {
+            var descritor = new ReflectedControllerDescriptor(typeof(T)).FindAction(controller.ControllerContext, acao);
+            ((IAuthorizationFilter)controller).OnAuthorization(new AuthorizationContext(controller.ControllerContext, descritor));
+            return controller;
+        }
+
+        /// <summary>
+        /// Executa SQL no banco de testes (a string de conexão da configuração dos testes).
+        /// </summary>
+        public static void Sql(string comando)
+        {
+            using (var banco = new Npgsql.NpgsqlConnection(ConnectionString))
+            {
+                banco.Open();
+                using (var sql = new Npgsql.NpgsqlCommand(comando, banco))
+                    sql.ExecuteNonQuery();
+            }
+        }
+
+        public static T Criar<T>(string acao, string metodo = "GET", NameValueCollection formulario = null) where T : Controller, new()
+        {
+            return Autorizar(Preparar(new T(), metodo, formulario), acao);
+        }
+    }
+
+    /// <summary>
+    /// Base das classes de teste: prepara o Contexto antes do primeiro teste.
+    /// </summary>
+    public abstract class Teste
+    {
+        protected Teste()
+        {
+            Assert.NotNull(Contexto.ConnectionString);
+        }
+    }
+
+    public class HttpFalso : HttpContextBase
+    {
+        private readonly RequisicaoFalsa _requisicao;
+        private readonly RespostaFalsa _resposta = new RespostaFalsa();
+        private readonly System.Collections.Hashtable _itens = new System.Collections.Hashtable();
+
+        public HttpFalso(string metodo, NameValueCollection formulario)
+        {
+            _requisicao = new RequisicaoFalsa(metodo, formulario);
+        }
+
+        public override HttpRequestBase Request { get { return _requisicao; } }
+        public override HttpResponseBase Response { get { return _resposta; } }
+        public override System.Collections.IDictionary Items { get { return _itens; } }
+        public override HttpSessionStateBase Session { get { return null; } }
+        public override object GetService(System.Type serviceType) { return null; }
+    }
+
+    public class RequisicaoFalsa : HttpRequestBase
+    {
+        private readonly string _metodo;
+        private readonly NameValueCollection _formulario;
+
+        public RequisicaoFalsa(string metodo, NameValueCollection formulario)
+        {
+            _metodo = metodo;
+            _formulario = formulario;
+        }
+
+        private readonly NameValueCollection _variaveis = new NameValueCollection();
+
+        public override string this[string key] { get { return _formulario[key] ?? _variaveis[key]; } }
+        public override string HttpMethod { get { return _metodo; } }
+        public override NameValueCollection Form { get { return _formulario; } }
+        public override NameValueCollection QueryString { get { return new NameValueCollection(); } }
+        public override NameValueCollection Headers { get { return new NameValueCollection(); } }
+        public override NameValueCollection ServerVariables { get { return _variaveis; } }
+        public override HttpCookieCollection Cookies { get { return new HttpCookieCollection(); } }
+        public override HttpFileCollectionBase Files { get { return null; } }
+        public override string ApplicationPath { get { return "/"; } }
+        public override string AppRelativeCurrentExecutionFilePath { get { return "~/"; } }
+        public override string PathInfo { get { return ""; } }
+        public override System.Uri Url { get { return new System.Uri("http://127.0.0.1/"); } }
+    }
+
+    public class RespostaFalsa : HttpResponseBase
+    {
+        private readonly StringWriter _saida = new StringWriter();
+
+        public override int StatusCode { get; set; }
+        public override string ContentType { get; set; }
+        public override TextWriter Output { get { return _saida; } }
+        public override string ApplyAppPathModifier(string virtualPath) { return virtualPath; }
+        public override void Write(string s) { _saida.Write(s); }
+    }
+}
