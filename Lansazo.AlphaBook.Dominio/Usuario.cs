@@ -8,7 +8,14 @@ namespace Lansazo.AlphaBook.Dominio
         public string Sobrenome { get; set; }
         public string Email { get; set; }
         public bool Administrador { get; set; }
+        public bool Inativo { get; set; }
+        public System.DateTime? DataInativacao { get; set; }
         public Cargo Cargo { get; set; }
         public Departamento Departamento { get; set; }
+        public long? DepartamentoAnteriorId { get; set; }
+        public Usuario Coordenador { get; set; }
+        public int IdUsuarioCoordenadorAnterior { get; set; }
+        public string Dominio { get; set; }
+        public string Funcao { get; set; }
     }
 }

@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 
 namespace Lansazo.AlphaBook.Servicos.Contratos
@@ -12,5 +14,17 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
         [OperationContract]
         bool UsuarioPossuiPermissao(int usuarioId, Secao secao, Funcionalidade funcionalidade, Acao acao, long? idProjeto = null, int? idCompromisso = null,
                                     long? idProtocolo = null, long? idPost = null, long? idContato = null, long? idArquivo = null);
+
+        [OperationContract]
+        IEnumerable<UsuarioDto> ListarUsuarios(long? usuarioId, long? departamentoId, long? cargoId, bool? ativo, string termo, int? ordenacao, int? tipo, int pagina, int tamanhoPagina);
+
+        [OperationContract]
+        IEnumerable<UsuarioDto> ListarUsuariosFilhos(int usuarioId, long departamentoId);
+
+        [OperationContract]
+        IEnumerable<UsuarioDto> ListarSuperiores(long departamentoId, int cargoId);
+
+        [OperationContract]
+        void SalvarUsuario(Usuario usuario);
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
+using Dapper;
 using Npgsql;
 using Resource.Services.FaultContracts;
 
@@ -14,6 +15,8 @@ namespace Lansazo.AlphaBook.Servicos
     public abstract class ServicoBase : IDisposable
     {
         public const string NomeConexao = "AlphaBook";
+
+        public const int TamanhoPaginaPadrao = 10;
 
         private static readonly string StringConexao = ConfigurationManager.ConnectionStrings[NomeConexao].ConnectionString;
 
@@ -31,6 +34,29 @@ namespace Lansazo.AlphaBook.Servicos
 
                 return _conexao;
             }
+        }
+
+        /// <summary>
+        /// Cláusula de paginação (página a partir de 1; sem tamanho, TamanhoPaginaPadrao), com os
+        /// valores como parâmetros.
+        /// </summary>
+        protected static string Paginar(DynamicParameters parametros, int pagina, int? tamanhoPagina)
+        {
+            var tamanho = tamanhoPagina.GetValueOrDefault() > 0 ? tamanhoPagina.Value : TamanhoPaginaPadrao;
+            parametros.Add("limite", tamanho);
+            parametros.Add("deslocamento", Math.Max(pagina - 1, 0) * tamanho);
+            return " limit @limite offset @deslocamento";
+        }
+
+        /// <summary>
+        /// Cláusula de ordenação: ordenacao escolhe a coluna (índice em colunas; fora delas, a
+        /// primeira) e tipo 1 inverte a ordem.
+        /// </summary>
+        protected static string Ordenar(int? ordenacao, int? tipo, params string[] colunas)
+        {
+            var indice = ordenacao.GetValueOrDefault();
+            var coluna = indice >= 0 && indice < colunas.Length ? colunas[indice] : colunas[0];
+            return string.Format(" order by {0} {1}", coluna, tipo == 1 ? "desc" : "asc");
         }
 
         /// <summary>

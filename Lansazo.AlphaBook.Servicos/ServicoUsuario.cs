@@ -43,8 +43,36 @@ namespace Lansazo.AlphaBook.Servicos
             return new AcessoSistema { PossuiAcesso = usuario != null, Usuario = usuario };
         }
     
+        /// <summary>
+        /// O usuário tem a permissão quando o perfil dele (departamento e indicador de
+        /// administrador) tem a ação na funcionalidade da seção (tabela autorizacao).
+        /// </summary>
         public bool UsuarioPossuiPermissao(int usuarioId, Secao secao, Funcionalidade funcionalidade, Acao acao, long? idProjeto = null, int? idCompromisso = null,
                                            long? idProtocolo = null, long? idPost = null, long? idContato = null, long? idArquivo = null)
+        {
+            return Conexao.ExecuteScalar<bool>(
+                @"select exists (select 1 from usuario u
+                                   join autorizacao a on a.departamento_id = u.departamento_id and a.administrador = u.administrador
+                                  where u.id = @usuarioId and not u.inativo and a.secao = @secao and a.funcionalidade = @funcionalidade and a.acao = @acao)",
+                new { usuarioId, secao = (int)secao, funcionalidade = (int)funcionalidade, acao = (int)acao });
+        }
+    
+        public IEnumerable<UsuarioDto> ListarUsuarios(long? usuarioId, long? departamentoId, long? cargoId, bool? ativo, string termo, int? ordenacao, int? tipo, int pagina, int tamanhoPagina)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public IEnumerable<UsuarioDto> ListarUsuariosFilhos(int usuarioId, long departamentoId)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public IEnumerable<UsuarioDto> ListarSuperiores(long departamentoId, int cargoId)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public void SalvarUsuario(Usuario usuario)
         {
             throw new System.NotImplementedException();
         }

@@ -26,7 +26,7 @@ psql_admin() { como_postgres "psql -h 127.0.0.1 -p 5432 -U postgres -v ON_ERROR_
 criar_banco() {
     local banco="$1"
     psql_admin "-d postgres -c \"do \\\$\\\$ begin if not exists (select from pg_roles where rolname = 'alphabook') then create role alphabook login password 'alphabook'; end if; end \\\$\\\$;\""
-    if [ "$2" = "recriar" ]; then psql_admin "-d postgres -c 'drop database if exists $banco'"; fi
+    if [ "$2" = "recriar" ]; then psql_admin "-d postgres -c 'drop database if exists $banco with (force)'"; fi
     if [ -z "$(psql_admin "-d postgres -tAc \"select 1 from pg_database where datname = '$banco'\"")" ]; then
         psql_admin "-d postgres -c 'create database $banco owner alphabook'"
         for f in "$SQL"/*.sql; do

@@ -5,7 +5,6 @@ using System.Web.Routing;
 using Lansazo.AlphaBook.Controllers;
 using Lansazo.AlphaBook.Util;
 using System;
-using Resource.Core;
 
 namespace Lansazo.AlphaBook
 {

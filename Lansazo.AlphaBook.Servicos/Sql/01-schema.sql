@@ -22,3 +22,14 @@ create table usuario (
     cargo_id int not null references cargo(id),
     departamento_id bigint not null references departamento(id)
 );
+
+-- Perfil de acesso: departamento + indicador de administrador. Cada linha é uma permissão
+-- (os códigos das enumerações Secao, Funcionalidade e Acao).
+create table autorizacao (
+    departamento_id bigint not null references departamento(id),
+    administrador boolean not null,
+    secao int not null,
+    funcionalidade int not null,
+    acao int not null,
+    primary key (departamento_id, administrador, secao, funcionalidade, acao)
+);

@@ -475,7 +475,7 @@ namespace Lansazo.AlphaBook.Controllers
             if (id !=null)
                 model = new ClassificacaoModel().CriarModelEdicao(id, taxonomiaId: null, nome: null);
             else
-                model = new ClassificacaoModel().CriarModelEdicao(id: null, taxonomiaId: taxonomiaId, nome: nome);
+                model = new ClassificacaoModel().CriarModelEdicao(Id: null, taxonomiaId: taxonomiaId, nome: nome);
 
             return View("Documentos/EditarClassificacoes", model);
         }

@@ -1,6 +1,5 @@
 using System.DirectoryServices.AccountManagement;
 using System.Web;
-using Lansazo.AlphaBook.ViewModels;
 using Lansazo.AlphaBook.Dominio.DTO;
 
 namespace Lansazo.AlphaBook.Util

@@ -1,5 +1,6 @@
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -56,13 +57,28 @@ namespace Lansazo.AlphaBook.Tests.Apoio
         }
 
         /// <summary>
-        /// Roda a verificação de acesso de BaseController antes da ação, como o MVC roda.
+        /// Roda os filtros de autorização da ação como o MVC roda: primeiro o próprio controller
+        /// (BaseController.OnAuthorization), depois os atributos do controller e da ação.
         /// </summary>
         public static T Autorizar<T>(T controller, string acao) where T : Controller
         {
             var descritor = new ReflectedControllerDescriptor(typeof(T)).FindAction(controller.ControllerContext, acao);
-            ((IAuthorizationFilter)controller).OnAuthorization(new AuthorizationContext(controller.ControllerContext, descritor));
+            var contexto = new AuthorizationContext(controller.ControllerContext, descritor);
+
+            foreach (var filtro in FilterProviders.Providers.GetFilters(controller.ControllerContext, descritor)
+                                                            .OrderBy(f => f.Order).Select(f => f.Instance).OfType<IAuthorizationFilter>())
+                filtro.OnAuthorization(contexto);
+
             return controller;
+        }
+
+        /// <summary>
+        /// Lê uma propriedade do objeto anônimo de um JsonResult.
+        /// </summary>
+        public static object Valor(ActionResult resultado, string propriedade)
+        {
+            var dados = ((JsonResult)resultado).Data;
+            return dados.GetType().GetProperty(propriedade).GetValue(dados, null);
         }
 
         /// <summary>

@@ -4,9 +4,7 @@ using Resource.Services;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using System.Linq;
 using System.Web;
-using Resource.Core;
 using Lansazo.AlphaBook.Dominio;
-using Resource.Web;
 
 namespace Lansazo.AlphaBook.Models.Admin
 {

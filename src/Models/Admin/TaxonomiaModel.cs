@@ -5,7 +5,6 @@ using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using Resource.Services;
-using Resource.Core;
 
 namespace Lansazo.AlphaBook.Models.Admin
 {

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Lansazo.AlphaBook.Dominio;
-using Resource.Web.MVC;
 using Resource.Services;
-using Lansazo.AlphaBook.Models.Shared;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Models.Admin.CategoriaContato

@@ -3,9 +3,7 @@ using System.Linq;
 using Lansazo.AlphaBook.Dominio.Localizacao;
 using Lansazo.AlphaBook.Infra.Excel;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Resource.Web.MVC;
 using Resource.Services;
-using Lansazo.AlphaBook.Models.Shared;
 using System.Web.Mvc;
 using System.ComponentModel.DataAnnotations;
 

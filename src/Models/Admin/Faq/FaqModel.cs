@@ -1,10 +1,8 @@
 using System;
 using System.Web;
 using Lansazo.AlphaBook.Dominio;
-using Resource.Web.MVC;
 using Resource.Services;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Lansazo.AlphaBook.Models.Shared;
 using Lansazo.AlphaBook.Dominio.DTO;
 
 namespace Lansazo.AlphaBook.Models.Admin.Faq

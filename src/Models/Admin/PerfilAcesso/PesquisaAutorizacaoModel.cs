@@ -1,7 +1,6 @@
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO.Admin.PerfilAcesso;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Resource.Core;
 using Resource.Services;
 using System.Collections.Generic;
 using System.Web;

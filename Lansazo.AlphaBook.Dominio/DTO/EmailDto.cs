@@ -1,0 +1,15 @@
+namespace Lansazo.AlphaBook.Dominio.DTO
+{
+    public class EmailDto
+    {
+        public long Id { get; set; }
+        public string Nome { get; set; }
+        public string Assunto { get; set; }
+        public string Descricao { get; set; }
+
+        public Email CriarDominio()
+        {
+            return new Email { Id = Id, Nome = Nome, Assunto = Assunto, Descricao = Descricao };
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Lansazo.AlphaBook.Dominio.Localizacao
+{
+    public class Cidade
+    {
+        public int Id { get; set; }
+        public string Nome { get; set; }
+        public UF UF { get; set; }
+        public decimal? Latitude { get; set; }
+        public decimal? Longitude { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
+
+namespace Lansazo.AlphaBook.Servicos.Contratos
+{
+    [ServiceContract]
+    public interface IServicoArquivo
+    {
+        [OperationContract]
+        IEnumerable<MaterialTreinamento> PesquisarMaterial(int ordenacao, int tipo, int pagina);
+
+        [OperationContract]
+        void SalvarMaterial(MaterialTreinamento material);
+
+        [OperationContract]
+        void ExcluirMaterial(int id);
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
+
+namespace Lansazo.AlphaBook.Servicos.Contratos
+{
+    [ServiceContract]
+    public interface IServicoCargo
+    {
+        [OperationContract]
+        IEnumerable<Cargo> ListarTodosCargos();
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
+
+namespace Lansazo.AlphaBook.Servicos.Contratos
+{
+    [ServiceContract]
+    public interface IServicoContato
+    {
+        [OperationContract]
+        IEnumerable<Categoria> ListarCategoria();
+
+        [OperationContract]
+        IEnumerable<Categoria> ListarCategoriasContato(string termo, int? ordenacao, int pagina, int? tamanhoPagina);
+
+        [OperationContract]
+        Categoria ObterCategoria(int categoriaId);
+
+        [OperationContract]
+        int SalvarCategoriaContato(Categoria categoria);
+
+        [OperationContract]
+        void ExcluirCategoriaContato(Categoria categoria);
+
+        [OperationContract]
+        bool ExistemContatosAssociados(Categoria categoria);
+    }
+}

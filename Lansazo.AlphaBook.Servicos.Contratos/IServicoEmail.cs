@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
+
+namespace Lansazo.AlphaBook.Servicos.Contratos
+{
+    [ServiceContract]
+    public interface IServicoEmail
+    {
+        [OperationContract]
+        IEnumerable<EmailDto> ListarEmail(int ordenacao, int tipo, int pagina, string termo);
+
+        [OperationContract]
+        EmailDto ObterEmail(long emailId);
+
+        [OperationContract]
+        void AtualizarEmail(Email email);
+    }
+}
