@@ -20,6 +20,13 @@ namespace Lansazo.AlphaBook.Servicos
 
         private static readonly string StringConexao = ConfigurationManager.ConnectionStrings[NomeConexao].ConnectionString;
 
+        /// <summary>
+        /// Pasta da biblioteca de documentos (no lugar do SharePoint): appSetting PastaBiblioteca,
+        /// relativa à pasta da aplicação.
+        /// </summary>
+        protected static readonly string PastaBiblioteca = System.IO.Path.GetFullPath(System.IO.Path.Combine(
+            AppDomain.CurrentDomain.BaseDirectory, ConfigurationManager.AppSettings["PastaBiblioteca"] ?? "biblioteca"));
+
         private NpgsqlConnection _conexao;
 
         protected NpgsqlConnection Conexao
