@@ -17,9 +17,16 @@ namespace Lansazo.AlphaBook.Servicos
                                                new { filtro = "%" + (nome ?? "") + "%" });
         }
 
+        /// <summary>
+        /// Departamentos ligados à taxonomia, por nome.
+        /// </summary>
         public IEnumerable<Departamento> ListarDepartamentosTaxonomia(long taxonomiaId)
         {
-            throw new NotImplementedException();
+            return Conexao.Query<Departamento>(
+                @"select d.id, d.nome from departamento d
+                    join taxonomia_departamento td on td.departamento_id = d.id
+                   where td.taxonomia_id = @taxonomiaId
+                   order by d.nome", new { taxonomiaId });
         }
     }
 }

@@ -1,26 +1,52 @@
-using System;
 using System.Collections.Generic;
+using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
+using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
+    /// <summary>
+    /// Textos dos e-mails que o portal envia: linhas de referência com ids fixos, que a
+    /// administração só altera.
+    /// </summary>
     public class ServicoEmail : ServicoBase, IServicoEmail
     {
+        /// <summary>
+        /// E-mails cujo nome ou assunto contém o termo, ordenados por nome (0) ou assunto (1).
+        /// </summary>
         public IEnumerable<EmailDto> ListarEmail(int ordenacao, int tipo, int pagina, string termo)
         {
-            throw new NotImplementedException();
+            var parametros = new DynamicParameters(new { termo = "%" + (termo ?? "").Trim() + "%" });
+
+            var sql = "select id, nome, assunto, descricao from email where (nome || ' ' || assunto) ilike @termo" +
+                      Ordenar(ordenacao, tipo, "nome", "assunto") +
+                      Paginar(parametros, pagina, null);
+
+            return Conexao.Query<EmailDto>(sql, parametros);
         }
 
         public EmailDto ObterEmail(long emailId)
         {
-            throw new NotImplementedException();
+            return Conexao.QuerySingleOrDefault<EmailDto>("select id, nome, assunto, descricao from email where id = @emailId", new { emailId });
         }
 
+        /// <summary>
+        /// Altera o nome, o assunto e o texto de um e-mail existente.
+        /// </summary>
         public void AtualizarEmail(Email email)
         {
-            throw new NotImplementedException();
+            Validar(new[]
+            {
+                string.IsNullOrWhiteSpace(email.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                string.IsNullOrWhiteSpace(email.Assunto) ? string.Format(Comum.DeveSerPreenchido, "Assunto") : null
+            });
+
+            var alterados = Conexao.Execute("update email set nome = @Nome, assunto = @Assunto, descricao = @Descricao where id = @Id",
+                                            new { email.Id, email.Nome, email.Assunto, email.Descricao });
+
+            Validar(new[] { alterados == 0 ? string.Format(Comum.NaoEncontrado, "E-mail") : null });
         }
     }
 }

@@ -1,31 +1,52 @@
-using System;
 using System.Collections.Generic;
+using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
+using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
     public class ServicoFaq : ServicoBase, IServicoFaq
     {
+        /// <summary>
+        /// Perguntas cujo título ou descrição contém o termo (vazio: todas), por título.
+        /// </summary>
         public IEnumerable<FaqDto> ListarFaqs(string termo, int pagina, int tamanhoPagina)
         {
-            throw new NotImplementedException();
+            var parametros = new DynamicParameters(new { termo = "%" + (termo ?? "").Trim() + "%" });
+
+            var sql = "select id, titulo, descricao from faq where (titulo || ' ' || coalesce(descricao, '')) ilike @termo order by titulo, id" +
+                      Paginar(parametros, pagina, tamanhoPagina);
+
+            return Conexao.Query<FaqDto>(sql, parametros);
         }
 
         public FaqDto ObterFaq(int faqId)
         {
-            throw new NotImplementedException();
+            return Conexao.QuerySingleOrDefault<FaqDto>("select id, titulo, descricao from faq where id = @faqId", new { faqId });
         }
 
+        /// <summary>
+        /// Inclui (Id 0, com o usuário e a data) ou altera o título e a descrição da pergunta.
+        /// </summary>
         public void Salvar(Faq faq)
         {
-            throw new NotImplementedException();
+            Validar(new[]
+            {
+                string.IsNullOrWhiteSpace(faq.Titulo) ? string.Format(Comum.DeveSerPreenchido, "Título") : null
+            });
+
+            if (faq.Id == 0)
+                faq.Id = Conexao.ExecuteScalar<int>("insert into faq (titulo, descricao, usuario_id) values (@Titulo, @Descricao, @usuarioId) returning id",
+                                                    new { faq.Titulo, faq.Descricao, usuarioId = faq.Usuario.Id });
+            else
+                Conexao.Execute("update faq set titulo = @Titulo, descricao = @Descricao where id = @Id", new { faq.Id, faq.Titulo, faq.Descricao });
         }
 
         public void Excluir(int faqId)
         {
-            throw new NotImplementedException();
+            Conexao.Execute("delete from faq where id = @faqId", new { faqId });
         }
     }
 }

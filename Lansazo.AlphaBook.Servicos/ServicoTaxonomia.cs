@@ -1,41 +1,148 @@
-using System;
 using System.Collections.Generic;
+using System.Linq;
+using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
+using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
+    /// <summary>
+    /// Taxonomias (pastas de documentos, ou de templates quando Template) e as classificações de
+    /// cada uma.
+    /// </summary>
     public class ServicoTaxonomia : ServicoBase, IServicoTaxonomia
     {
+        /// <summary>
+        /// Taxonomias do tipo pedido (template ou não), por nome; com classificacaoId, só a
+        /// taxonomia que tem essa classificação.
+        /// </summary>
         public IEnumerable<Taxonomia> ListarTaxonomias(long? classificacaoId, bool template)
         {
-            throw new NotImplementedException();
+            return Conexao.Query<Taxonomia>(
+                @"select t.id, t.nome, t.taxonomia_pai_id as TaxonomiaPaiId, t.template
+                    from taxonomia t
+                   where t.template = @template
+                     and (@classificacaoId::bigint is null or exists (select 1 from classificacao_taxonomia c
+                                                                      where c.taxonomia_id = t.id and c.id = @classificacaoId))
+                   order by t.nome", new { classificacaoId, template });
         }
 
+        /// <summary>
+        /// Inclui (Id 0) ou altera a taxonomia e troca os departamentos ligados a ela.
+        /// </summary>
         public void Salvar(Taxonomia taxonomia)
         {
-            throw new NotImplementedException();
+            Validar(new[]
+            {
+                string.IsNullOrWhiteSpace(taxonomia.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null
+            });
+
+            using (var transacao = Conexao.BeginTransaction())
+            {
+                if (taxonomia.Id == 0)
+                {
+                    taxonomia.Id = Conexao.ExecuteScalar<long>(
+                        @"insert into taxonomia (nome, taxonomia_pai_id, template) values (@Nome, @TaxonomiaPaiId, @Template) returning id",
+                        new { taxonomia.Nome, taxonomia.TaxonomiaPaiId, taxonomia.Template }, transacao);
+                }
+                else
+                {
+                    Conexao.Execute("update taxonomia set nome = @Nome, taxonomia_pai_id = @TaxonomiaPaiId, template = @Template where id = @Id",
+                                    new { taxonomia.Id, taxonomia.Nome, taxonomia.TaxonomiaPaiId, taxonomia.Template }, transacao);
+                    Conexao.Execute("delete from taxonomia_departamento where taxonomia_id = @Id", new { taxonomia.Id }, transacao);
+                }
+
+                Conexao.Execute("insert into taxonomia_departamento (taxonomia_id, departamento_id) values (@taxonomiaId, @departamentoId)",
+                                (taxonomia.Departamentos ?? new List<Departamento>()).Select(d => d.Id).Distinct()
+                                    .Select(id => new { taxonomiaId = taxonomia.Id, departamentoId = id }),
+                                transacao);
+
+                transacao.Commit();
+            }
         }
 
+        /// <summary>
+        /// Exclui a taxonomia (e suas ligações com departamentos); recusa se ela tem classificações
+        /// ou taxonomias filhas.
+        /// </summary>
         public void Excluir(Taxonomia taxonomia)
         {
-            throw new NotImplementedException();
+            Validar(new[]
+            {
+                Conexao.ExecuteScalar<bool>(
+                    @"select exists (select 1 from classificacao_taxonomia where taxonomia_id = @Id)
+                          or exists (select 1 from taxonomia where taxonomia_pai_id = @Id)", new { taxonomia.Id })
+                    ? Comum.NaoPodeSerExcluidoItensAssociados : null
+            });
+
+            Conexao.Execute("delete from taxonomia where id = @Id", new { taxonomia.Id });
         }
 
+        /// <summary>
+        /// Classificações pelos filtros dados (nulos não filtram); termo procura no nome e nas
+        /// palavras-chave.
+        /// </summary>
         public IEnumerable<ClassificacaoTaxonomiaDto> ListarClassificacoes(long? classificacaoId, long? taxonomiaId, long? privacidadeId, string termo, int? ordenacao, int? tipo, int pagina, int tamanhoPagina)
         {
-            throw new NotImplementedException();
+            var parametros = new DynamicParameters(new { classificacaoId, taxonomiaId, privacidadeId, termo = "%" + (termo ?? "").Trim() + "%" });
+
+            var sql =
+                @"select c.id, c.nome, c.taxonomia_id as IdTaxonomia, t.nome as NomeTaxonomia, c.privacidade_id as PrivacidadeId,
+                         p.nome as NomePrivacidade, c.para_que_serve as ParaQueServe, c.palavras_chave as PalavrasChave, c.milestone
+                    from classificacao_taxonomia c
+                    join taxonomia t on t.id = c.taxonomia_id
+                    join privacidade p on p.id = c.privacidade_id
+                   where (@classificacaoId::bigint is null or c.id = @classificacaoId)
+                     and (@taxonomiaId::bigint is null or c.taxonomia_id = @taxonomiaId)
+                     and (@privacidadeId::bigint is null or c.privacidade_id = @privacidadeId)
+                     and (c.nome || ' ' || coalesce(c.palavras_chave, '')) ilike @termo" +
+                Ordenar(ordenacao, tipo, "c.nome", "t.nome", "p.nome") +
+                Paginar(parametros, pagina, tamanhoPagina);
+
+            return Conexao.Query<ClassificacaoTaxonomiaDto>(sql, parametros);
         }
 
+        /// <summary>
+        /// Inclui (Id 0) ou altera a classificação.
+        /// </summary>
         public void SalvarClassificacao(ClassificacaoTaxonomia classificacao)
         {
-            throw new NotImplementedException();
+            var privacidadeId = classificacao.Privacidade == null ? 0 : classificacao.Privacidade.Id;
+
+            Validar(new[]
+            {
+                string.IsNullOrWhiteSpace(classificacao.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                classificacao.TaxonomiaId == 0 ? string.Format(Comum.DeveSerPreenchida, "Taxonomia") : null,
+                privacidadeId == 0 ? string.Format(Comum.DeveSerPreenchida, "Confidencialidade") : null
+            });
+
+            var parametros = new
+            {
+                classificacao.Id,
+                classificacao.Nome,
+                classificacao.TaxonomiaId,
+                privacidadeId,
+                classificacao.ParaQueServe,
+                classificacao.PalavrasChave,
+                classificacao.Milestone
+            };
+
+            if (classificacao.Id == 0)
+                classificacao.Id = Conexao.ExecuteScalar<long>(
+                    @"insert into classificacao_taxonomia (nome, taxonomia_id, privacidade_id, para_que_serve, palavras_chave, milestone)
+                      values (@Nome, @TaxonomiaId, @privacidadeId, @ParaQueServe, @PalavrasChave, @Milestone) returning id", parametros);
+            else
+                Conexao.Execute(
+                    @"update classificacao_taxonomia set nome = @Nome, taxonomia_id = @TaxonomiaId, privacidade_id = @privacidadeId,
+                             para_que_serve = @ParaQueServe, palavras_chave = @PalavrasChave, milestone = @Milestone
+                       where id = @Id", parametros);
         }
 
         public void ExcluirClassificacao(ClassificacaoTaxonomia classificacao)
         {
-            throw new NotImplementedException();
+            Conexao.Execute("delete from classificacao_taxonomia where id = @Id", new { classificacao.Id });
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
+using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
@@ -57,24 +58,122 @@ namespace Lansazo.AlphaBook.Servicos
                 new { usuarioId, secao = (int)secao, funcionalidade = (int)funcionalidade, acao = (int)acao });
         }
     
+        private const string SelectUsuarioDto =
+            @"select u.id, u.login, u.nome, u.sobrenome, u.email, u.dominio, u.funcao, u.administrador, u.inativo,
+                     u.cargo_id as IdCargo, c.nome as Cargo, u.departamento_id as DepartamentoId, d.nome as Departamento,
+                     u.coordenador_id as IdUsuarioSuperior, s.nome || ' ' || coalesce(s.sobrenome, '') as NomeUsuarioSuperior
+                from usuario u
+                join cargo c on c.id = u.cargo_id
+                join departamento d on d.id = u.departamento_id
+                left join usuario s on s.id = u.coordenador_id ";
+
+        /// <summary>
+        /// Usuários pelos filtros dados (nulos não filtram); termo procura no nome, sobrenome, login e e-mail.
+        /// </summary>
         public IEnumerable<UsuarioDto> ListarUsuarios(long? usuarioId, long? departamentoId, long? cargoId, bool? ativo, string termo, int? ordenacao, int? tipo, int pagina, int tamanhoPagina)
         {
-            throw new System.NotImplementedException();
+            var parametros = new DynamicParameters(new { usuarioId, departamentoId, cargoId, ativo, termo = "%" + (termo ?? "").Trim() + "%" });
+
+            var sql = SelectUsuarioDto +
+                @"where (@usuarioId::bigint is null or u.id = @usuarioId)
+                    and (@departamentoId::bigint is null or u.departamento_id = @departamentoId)
+                    and (@cargoId::bigint is null or u.cargo_id = @cargoId)
+                    and (@ativo::boolean is null or u.inativo <> @ativo)
+                    and (u.nome || ' ' || coalesce(u.sobrenome, '') || ' ' || u.login || ' ' || coalesce(u.email, '')) ilike @termo" +
+                Ordenar(ordenacao, tipo, "u.nome", "u.login", "d.nome", "c.nome") +
+                Paginar(parametros, pagina, tamanhoPagina);
+
+            return Conexao.Query<UsuarioDto>(sql, parametros);
         }
 
+        /// <summary>
+        /// Os usuários abaixo deste no departamento: os que o têm como superior, e os abaixo desses.
+        /// </summary>
         public IEnumerable<UsuarioDto> ListarUsuariosFilhos(int usuarioId, long departamentoId)
         {
-            throw new System.NotImplementedException();
+            return Conexao.Query<UsuarioDto>(
+                @"with recursive filhos as (
+                      select id from usuario where coordenador_id = @usuarioId and departamento_id = @departamentoId
+                      union
+                      select u.id from usuario u join filhos f on u.coordenador_id = f.id where u.departamento_id = @departamentoId)" +
+                SelectUsuarioDto + "where u.id in (select id from filhos) order by u.nome",
+                new { usuarioId, departamentoId });
         }
 
+        /// <summary>
+        /// Superiores possíveis para o cargo no departamento: os usuários ativos do departamento
+        /// cujo cargo tem nível acima (número menor).
+        /// </summary>
         public IEnumerable<UsuarioDto> ListarSuperiores(long departamentoId, int cargoId)
         {
-            throw new System.NotImplementedException();
+            return Conexao.Query<UsuarioDto>(SelectUsuarioDto +
+                @"where u.departamento_id = @departamentoId and not u.inativo
+                    and c.nivel < (select nivel from cargo where id = @cargoId)
+                  order by u.nome",
+                new { departamentoId, cargoId });
         }
 
+        /// <summary>
+        /// Inclui (Id 0) ou altera o usuário. Se ele muda de departamento, os que o tinham como
+        /// superior ficam sem superior.
+        /// </summary>
         public void SalvarUsuario(Usuario usuario)
         {
-            throw new System.NotImplementedException();
+            Validar(new[]
+            {
+                string.IsNullOrWhiteSpace(usuario.Login) ? string.Format(Comum.DeveSerPreenchido, "Login") : null,
+                string.IsNullOrWhiteSpace(usuario.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                usuario.Departamento == null || usuario.Departamento.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null,
+                usuario.Cargo == null || usuario.Cargo.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Cargo") : null
+            });
+
+            Validar(new[]
+            {
+                Conexao.ExecuteScalar<bool>("select exists (select 1 from usuario where lower(login) = lower(@Login) and id <> @id)",
+                                            new { usuario.Login, id = usuario.Id ?? 0 })
+                    ? string.Format(Comum.JaCadastrado, "login " + usuario.Login) : null
+            });
+
+            var parametros = new
+            {
+                id = usuario.Id ?? 0,
+                usuario.Login,
+                usuario.Nome,
+                usuario.Sobrenome,
+                usuario.Email,
+                usuario.Administrador,
+                usuario.Inativo,
+                usuario.DataInativacao,
+                usuario.Dominio,
+                usuario.Funcao,
+                cargoId = usuario.Cargo.Id,
+                departamentoId = usuario.Departamento.Id,
+                coordenadorId = usuario.Coordenador == null ? null : usuario.Coordenador.Id
+            };
+
+            using (var transacao = Conexao.BeginTransaction())
+            {
+                if (parametros.id == 0)
+                {
+                    Conexao.Execute(
+                        @"insert into usuario (login, nome, sobrenome, email, administrador, inativo, data_inativacao, dominio, funcao, cargo_id, departamento_id, coordenador_id)
+                          values (@Login, @Nome, @Sobrenome, @Email, @Administrador, @Inativo, @DataInativacao, @Dominio, @Funcao, @cargoId, @departamentoId, @coordenadorId)",
+                        parametros, transacao);
+                }
+                else
+                {
+                    if (usuario.DepartamentoAnteriorId.HasValue && usuario.DepartamentoAnteriorId != usuario.Departamento.Id)
+                        Conexao.Execute("update usuario set coordenador_id = null where coordenador_id = @id", parametros, transacao);
+
+                    Conexao.Execute(
+                        @"update usuario set login = @Login, nome = @Nome, sobrenome = @Sobrenome, email = @Email, administrador = @Administrador,
+                                 inativo = @Inativo, data_inativacao = case when @Inativo then coalesce(data_inativacao, @DataInativacao) end,
+                                 dominio = @Dominio, funcao = @Funcao, cargo_id = @cargoId, departamento_id = @departamentoId, coordenador_id = @coordenadorId
+                           where id = @id", parametros, transacao);
+                }
+
+                transacao.Commit();
+            }
         }
     }
 }

@@ -10,5 +10,8 @@ namespace Lansazo.AlphaBook.Dominio.Mensagens
         public static string DeveSerPreenchida { get { return "A {0} deve ser preenchida."; } }
         public static string DeveSerSelecionado { get { return "O campo {0} deve ser selecionado."; } }
         public static string ExcluidoComSucesso { get { return "Excluído com sucesso."; } }
+        public static string JaCadastrado { get { return "Já existe {0} cadastrado."; } }
+        public static string NaoPodeSerExcluidoItensAssociados { get { return "Não pode ser excluído: existem itens associados."; } }
+        public static string NaoEncontrado { get { return "{0} não encontrado."; } }
     }
 }

@@ -5,9 +5,11 @@ create table departamento (
     nome varchar(200) not null
 );
 
+-- nivel: 1 é o mais alto; os superiores possíveis de um cargo são os de nível menor.
 create table cargo (
     id serial primary key,
     nome varchar(200) not null,
+    nivel int not null,
     departamento_id bigint not null references departamento(id)
 );
 
@@ -19,8 +21,12 @@ create table usuario (
     email varchar(200),
     administrador boolean not null default false,
     inativo boolean not null default false,
+    data_inativacao timestamp,
+    dominio varchar(50),
+    funcao varchar(200),
     cargo_id int not null references cargo(id),
-    departamento_id bigint not null references departamento(id)
+    departamento_id bigint not null references departamento(id),
+    coordenador_id int references usuario(id)
 );
 
 -- Perfil de acesso: departamento + indicador de administrador. Cada linha é uma permissão

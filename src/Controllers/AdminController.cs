@@ -192,7 +192,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoUsuario>())
             {
-                IEnumerable<int> filhos = client.Proxy.ListarUsuariosFilhos(usuarioId: Sessao.Usuario.Id.Value,
+                IEnumerable<int> filhos = client.Proxy.ListarUsuariosFilhos(usuarioId: (int)usuarioId.GetValueOrDefault(),
                                                                             departamentoId: departamentoId)
                                                       .Select(x => x.Id);
 
