@@ -57,9 +57,9 @@ namespace Lansazo.AlphaBook.Servicos
 
             using (var transacao = Conexao.BeginTransaction())
             {
-                material.Id = Conexao.ExecuteScalar<int>(
+                Conexao.Execute(
                     @"insert into material_treinamento (titulo, usuario_id, nome_arquivo, referencia, data_criacao)
-                      values (@Titulo, @UsuarioId, @nome, @referencia, @DataCriacao) returning id",
+                      values (@Titulo, @UsuarioId, @nome, @referencia, @DataCriacao)",
                     new { material.Titulo, material.UsuarioId, nome = arquivo.Nome, referencia, arquivo.DataCriacao }, transacao);
 
                 Directory.CreateDirectory(pasta);

@@ -38,8 +38,8 @@ namespace Lansazo.AlphaBook.Servicos
             });
 
             if (faq.Id == 0)
-                faq.Id = Conexao.ExecuteScalar<int>("insert into faq (titulo, descricao, usuario_id) values (@Titulo, @Descricao, @usuarioId) returning id",
-                                                    new { faq.Titulo, faq.Descricao, usuarioId = faq.Usuario.Id });
+                Conexao.Execute("insert into faq (titulo, descricao, usuario_id) values (@Titulo, @Descricao, @usuarioId)",
+                                new { faq.Titulo, faq.Descricao, usuarioId = faq.Usuario.Id });
             else
                 Conexao.Execute("update faq set titulo = @Titulo, descricao = @Descricao where id = @Id", new { faq.Id, faq.Titulo, faq.Descricao });
         }

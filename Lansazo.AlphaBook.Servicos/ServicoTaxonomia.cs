@@ -39,11 +39,13 @@ namespace Lansazo.AlphaBook.Servicos
                 string.IsNullOrWhiteSpace(taxonomia.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null
             });
 
+            var taxonomiaId = taxonomia.Id;
+
             using (var transacao = Conexao.BeginTransaction())
             {
-                if (taxonomia.Id == 0)
+                if (taxonomiaId == 0)
                 {
-                    taxonomia.Id = Conexao.ExecuteScalar<long>(
+                    taxonomiaId = Conexao.ExecuteScalar<long>(
                         @"insert into taxonomia (nome, taxonomia_pai_id, template) values (@Nome, @TaxonomiaPaiId, @Template) returning id",
                         new { taxonomia.Nome, taxonomia.TaxonomiaPaiId, taxonomia.Template }, transacao);
                 }
@@ -56,7 +58,7 @@ namespace Lansazo.AlphaBook.Servicos
 
                 Conexao.Execute("insert into taxonomia_departamento (taxonomia_id, departamento_id) values (@taxonomiaId, @departamentoId)",
                                 (taxonomia.Departamentos ?? new List<Departamento>()).Select(d => d.Id).Distinct()
-                                    .Select(id => new { taxonomiaId = taxonomia.Id, departamentoId = id }),
+                                    .Select(id => new { taxonomiaId, departamentoId = id }),
                                 transacao);
 
                 transacao.Commit();
@@ -130,9 +132,9 @@ namespace Lansazo.AlphaBook.Servicos
             };
 
             if (classificacao.Id == 0)
-                classificacao.Id = Conexao.ExecuteScalar<long>(
+                Conexao.Execute(
                     @"insert into classificacao_taxonomia (nome, taxonomia_id, privacidade_id, para_que_serve, palavras_chave, milestone)
-                      values (@Nome, @TaxonomiaId, @privacidadeId, @ParaQueServe, @PalavrasChave, @Milestone) returning id", parametros);
+                      values (@Nome, @TaxonomiaId, @privacidadeId, @ParaQueServe, @PalavrasChave, @Milestone)", parametros);
             else
                 Conexao.Execute(
                     @"update classificacao_taxonomia set nome = @Nome, taxonomia_id = @TaxonomiaId, privacidade_id = @privacidadeId,
