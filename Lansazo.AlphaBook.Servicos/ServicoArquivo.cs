@@ -48,7 +48,7 @@ namespace Lansazo.AlphaBook.Servicos
 
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(material.Titulo) ? string.Format(Comum.DeveSerPreenchido, "Título") : null,
+                Obrigatorio(material.Titulo, "Título"),
                 arquivo == null || arquivo.Conteudo == null || string.IsNullOrEmpty(arquivo.Nome) ? string.Format(Comum.DeveSerSelecionado, "Arquivo") : null
             });
 

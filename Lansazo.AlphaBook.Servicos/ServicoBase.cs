@@ -4,6 +4,7 @@ using System.Configuration;
 using System.Linq;
 using System.ServiceModel;
 using Dapper;
+using Lansazo.AlphaBook.Dominio.Mensagens;
 using Npgsql;
 using Resource.Services.FaultContracts;
 
@@ -64,6 +65,14 @@ namespace Lansazo.AlphaBook.Servicos
             var indice = ordenacao.GetValueOrDefault();
             var coluna = indice >= 0 && indice < colunas.Length ? colunas[indice] : colunas[0];
             return string.Format(" order by {0} {1}", coluna, tipo == 1 ? "desc" : "asc");
+        }
+
+        /// <summary>
+        /// A mensagem de campo obrigatório quando o valor está vazio; senão null (para Validar).
+        /// </summary>
+        protected static string Obrigatorio(string valor, string campo)
+        {
+            return string.IsNullOrWhiteSpace(valor) ? string.Format(Comum.DeveSerPreenchido, campo) : null;
         }
 
         /// <summary>

@@ -48,7 +48,7 @@ namespace Lansazo.AlphaBook.Servicos
         /// </summary>
         public int SalvarCategoriaContato(Categoria categoria)
         {
-            Validar(new[] { string.IsNullOrWhiteSpace(categoria.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null });
+            Validar(new[] { Obrigatorio(categoria.Nome, "Nome") });
 
             var parametros = new { categoria.Id, Nome = categoria.Nome.Trim(), categoria.CategoriaPaiId };
 

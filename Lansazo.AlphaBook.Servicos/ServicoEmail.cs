@@ -39,8 +39,8 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(email.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
-                string.IsNullOrWhiteSpace(email.Assunto) ? string.Format(Comum.DeveSerPreenchido, "Assunto") : null
+                Obrigatorio(email.Nome, "Nome"),
+                Obrigatorio(email.Assunto, "Assunto")
             });
 
             var alterados = Conexao.Execute("update email set nome = @Nome, assunto = @Assunto, descricao = @Descricao where id = @Id",

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
-using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
@@ -34,7 +33,7 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(faq.Titulo) ? string.Format(Comum.DeveSerPreenchido, "Título") : null
+                Obrigatorio(faq.Titulo, "Título")
             });
 
             if (faq.Id == 0)

@@ -65,7 +65,7 @@ namespace Lansazo.AlphaBook.Servicos
 
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(cidade.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                Obrigatorio(cidade.Nome, "Nome"),
                 string.IsNullOrWhiteSpace(siglaEstado) ? string.Format(Comum.DeveSerSelecionado, "Estado") : null
             });
 

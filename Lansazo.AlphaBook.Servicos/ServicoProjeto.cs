@@ -36,7 +36,7 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(status.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                Obrigatorio(status.Nome, "Nome"),
                 status.Departamento == null || status.Departamento.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null
             });
 
@@ -93,8 +93,8 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(link.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
-                string.IsNullOrWhiteSpace(link.Url) ? string.Format(Comum.DeveSerPreenchido, "Url") : null
+                Obrigatorio(link.Nome, "Nome"),
+                Obrigatorio(link.Url, "Url")
             });
 
             var parametros = new { link.Id, link.Nome, link.Url, IconeId = link.Icone == null ? 0 : link.Icone.Id, link.UsuarioId };
@@ -137,7 +137,7 @@ namespace Lansazo.AlphaBook.Servicos
 
         public void SalvarUso(Uso uso)
         {
-            Validar(new[] { string.IsNullOrWhiteSpace(uso.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null });
+            Validar(new[] { Obrigatorio(uso.Nome, "Nome") });
 
             if (uso.Id <= 0)
                 Conexao.Execute("insert into uso (nome, padrao) values (@Nome, @Padrao)", uso);
@@ -172,7 +172,7 @@ namespace Lansazo.AlphaBook.Servicos
 
         public void SalvarProduto(Produto produto)
         {
-            Validar(new[] { string.IsNullOrWhiteSpace(produto.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null });
+            Validar(new[] { Obrigatorio(produto.Nome, "Nome") });
 
             if (produto.Id <= 0)
                 Conexao.Execute("insert into produto (nome) values (@Nome)", produto);

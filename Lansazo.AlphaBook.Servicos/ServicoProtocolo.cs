@@ -3,7 +3,6 @@ using System.Linq;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
-using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
@@ -31,7 +30,7 @@ namespace Lansazo.AlphaBook.Servicos
 
         public void SalvarStatusProtocolo(StatusProtocolo status)
         {
-            Validar(new[] { string.IsNullOrWhiteSpace(status.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null });
+            Validar(new[] { Obrigatorio(status.Nome, "Nome") });
 
             if (status.Id == 0)
                 Conexao.Execute("insert into status_protocolo (nome, descricao) values (@Nome, @Descricao)", status);

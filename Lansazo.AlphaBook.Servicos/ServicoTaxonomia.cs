@@ -36,7 +36,7 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(taxonomia.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null
+                Obrigatorio(taxonomia.Nome, "Nome")
             });
 
             var taxonomiaId = taxonomia.Id;
@@ -115,7 +115,7 @@ namespace Lansazo.AlphaBook.Servicos
 
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(classificacao.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                Obrigatorio(classificacao.Nome, "Nome"),
                 classificacao.TaxonomiaId == 0 ? string.Format(Comum.DeveSerPreenchida, "Taxonomia") : null,
                 privacidadeId == 0 ? string.Format(Comum.DeveSerPreenchida, "Confidencialidade") : null
             });

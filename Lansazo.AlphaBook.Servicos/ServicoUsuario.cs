@@ -121,8 +121,8 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Validar(new[]
             {
-                string.IsNullOrWhiteSpace(usuario.Login) ? string.Format(Comum.DeveSerPreenchido, "Login") : null,
-                string.IsNullOrWhiteSpace(usuario.Nome) ? string.Format(Comum.DeveSerPreenchido, "Nome") : null,
+                Obrigatorio(usuario.Login, "Login"),
+                Obrigatorio(usuario.Nome, "Nome"),
                 usuario.Departamento == null || usuario.Departamento.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null,
                 usuario.Cargo == null || usuario.Cargo.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Cargo") : null
             });
