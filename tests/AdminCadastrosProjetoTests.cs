@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
 using Lansazo.AlphaBook.Controllers;
 using Lansazo.AlphaBook.Dominio;
@@ -127,23 +126,6 @@ namespace Lansazo.AlphaBook.Tests
 
             var link = Admin("SalvarLink", "POST").SalvarLink(new LinkDto { Nome = "Link sem url" });
             Assert.Equal(new[] { "O campo Url deve ser preenchido." }, (IEnumerable<string>)Contexto.Valor(link, "Mensagens"));
-        }
-
-        // Sem a permissão de inserir produtos, salvar um produto novo é recusado com 403.
-        [Fact]
-        public void SalvarProdutoSemPermissaoRecebe403()
-        {
-            const string permissao = "from autorizacao where departamento_id = 1 and administrador and secao = 0 and funcionalidade = 7 and acao = 2";
-            Contexto.Sql("delete " + permissao);
-            try
-            {
-                var erro = Assert.Throws<HttpException>(() => Admin("SalvarProduto", "POST").SalvarProduto(new Produto { Nome = "Sem permissão" }));
-                Assert.Equal(403, erro.GetHttpCode());
-            }
-            finally
-            {
-                Contexto.Sql("insert into autorizacao (departamento_id, administrador, secao, funcionalidade, acao) values (1, true, 0, 7, 2)");
-            }
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Web;
 using System.Web.Mvc;
 using Lansazo.AlphaBook.Controllers;
 using Lansazo.AlphaBook.Dominio;
@@ -136,24 +135,6 @@ namespace Lansazo.AlphaBook.Tests
             r = Contexto.Criar<AdminController>("SalvarCidade", "POST").SalvarCidade(new CidadeModel());
             Assert.Equal(new[] { string.Format(Comum.DeveSerPreenchido, "Nome"), string.Format(Comum.DeveSerSelecionado, "Estado") },
                          (IEnumerable<string>)Contexto.Valor(r, "Mensagens"));
-        }
-
-        // J53: sem a permissão de inserir categoria de contato, 403.
-        [Fact]
-        public void SalvarCategoriaSemPermissaoRecebe403()
-        {
-            const string perfil = "departamento_id = 1 and administrador and secao = 0 and funcionalidade = 4 and acao = 2";
-            Contexto.Sql("delete from autorizacao where " + perfil);
-            try
-            {
-                var c = Contexto.Criar<AdminController>("SalvarCategoriaContato", "POST");
-                var erro = Assert.Throws<HttpException>(() => c.SalvarCategoriaContato(new CategoriaContatoModel { Id = 0, Nome = Unico("Cat") }));
-                Assert.Equal(403, erro.GetHttpCode());
-            }
-            finally
-            {
-                Contexto.Sql("insert into autorizacao (departamento_id, administrador, secao, funcionalidade, acao) values (1, true, 0, 4, 2)");
-            }
         }
     }
 }

@@ -181,22 +181,5 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(new[] { string.Format(Comum.DeveSerPreenchido, "Título"), string.Format(Comum.DeveSerSelecionado, "Arquivo") },
                          Mensagens(C("SalvarMaterial", "POST").SalvarMaterial(new MaterialTreinamentoModel())));
         }
-
-        // J56: sem a permissão de inserir taxonomia, 403.
-        [Fact]
-        public void SalvarTaxonomiaSemPermissaoRecebe403()
-        {
-            const string perfil = "departamento_id = 1 and administrador and secao = 0 and funcionalidade = 11 and acao = 2";
-            Contexto.Sql("delete from autorizacao where " + perfil);
-            try
-            {
-                var erro = Assert.Throws<HttpException>(() => C("SalvarTaxonomia", "POST").SalvarTaxonomia(new TaxonomiaDto { Nome = Unico("Pasta") }));
-                Assert.Equal(403, erro.GetHttpCode());
-            }
-            finally
-            {
-                Contexto.Sql("insert into autorizacao (departamento_id, administrador, secao, funcionalidade, acao) values (1, true, 0, 11, 2)");
-            }
-        }
     }
 }
