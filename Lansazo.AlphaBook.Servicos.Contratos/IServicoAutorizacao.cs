@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO.Admin.PerfilAcesso;
 using Lansazo.AlphaBook.Dominio.Permissao;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Dapper;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO.Admin.PerfilAcesso;
 using Lansazo.AlphaBook.Dominio.Permissao;
 using Lansazo.AlphaBook.Servicos.Contratos;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Lansazo.AlphaBook.Controllers;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.Admin.PerfilAcesso;
 using Lansazo.AlphaBook.Models.Admin;

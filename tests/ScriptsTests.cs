@@ -1,5 +1,6 @@
 using System.Web.Mvc;
 using Lansazo.AlphaBook.Controllers;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Tests.Apoio;
 using Xunit;
 

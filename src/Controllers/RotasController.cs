@@ -83,9 +83,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             foreach (string t in enumsArquivos)
             {
-                // GetType is given a bare name with no namespace. If no type in the assembly has
-                // that exact full name it returns null, and tipo.Name then throws.
-                var tipo = assembly.GetType(t);
+                var tipo = assembly.GetType("Lansazo.AlphaBook.Dominio." + t);
 
                 var namespaceTipo = string.Format("autorizacao.{0}", tipo.Name.ToCamelCaseWord());
                 sb.Append(namespaceTipo.ToJsObjectDeclaration(Constantes.NamespaceJsPortal));

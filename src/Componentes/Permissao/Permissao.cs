@@ -1,5 +1,6 @@
 using System.Web.Mvc;
 using Lansazo.AlphaBook.Componentes.Sessao;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using Resource.Services;
 
