@@ -7,7 +7,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoDocumento : ServicoBase, IServicoDocumento
+    public partial class ServicoDocumento : ServicoBase, IServicoDocumento
     {
         /// <summary>
         /// Taxonomias de documentos (template falso) ou de templates, pelos filtros dados (nulos não

@@ -1,6 +1,5 @@
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
-using Lansazo.AlphaBook.Helper;
 using Lansazo.AlphaBook.Models;
 using Lansazo.AlphaBook.Models.Documentos;
 using Lansazo.AlphaBook.Models.Home;
@@ -266,6 +265,11 @@ namespace Lansazo.AlphaBook.Controllers
                         if (Path.GetExtension(arquivoCsv.FileName) == ".csv")
                         {
 
+                            // A planilha 1 é lida e gravada inteira por Processar1, uma vez; uma
+                            // linha com erro volta no JSON, e o laço abaixo não acha mais linhas.
+                            if (id == "1" && Processar1(arquivoCsv) is JsonResult erroPlanilha1)
+                                return erroPlanilha1;
+
                             using (var reader = new StreamReader(arquivoCsv.InputStream))
                             {
                                 var listaSecuritizacoes = new List<Dominio.DTO.PlanilhasBI.SecuritizacoesDTO>();
@@ -316,25 +320,8 @@ namespace Lansazo.AlphaBook.Controllers
                                     // id matches does any work. A failure in any row aborts the
                                     // whole request before anything is inserted, because inserts
                                     // only happen after the loop ends.
-                                    try
-                                    {
-                                        if (id == "1")
-                                        {
-                                            // For sheet 1, Processar1 reads arquivoCsv.InputStream
-                                            // on its own and inserts rows itself. It is called
-                                            // once per data line of this loop, and its returned
-                                            // object is not inspected. As a result
-                                            // listaSecuritizacoes here stays empty, and case "1"
-                                            // below inserts nothing.
-                                            Processar1(arquivoCsv);
-                                        }
-                                    }
-                                    catch (Exception ex)
-                                    {
-                                        // The exception detail is not sent back. The user sees
-                                        // only the row number.
-                                        return Json(new { sucesso = false, mensagem = $"Problema na linha {linhaAtual}, favor verificar!." });
-                                    }
+                                    // A planilha 1 já foi lida e gravada por Processar1, antes
+                                    // deste laço.
 
                                     #endregion
 
@@ -1452,9 +1439,8 @@ namespace Lansazo.AlphaBook.Controllers
                 if (Path.GetExtension(arquivoCsv.FileName) == ".csv")
                 {
 
-                    // This reader wraps the same InputStream the caller is already reading, and
-                    // disposing it closes that stream.
-                    using (var reader = new StreamReader(arquivoCsv.InputStream))
+                    // Este leitor deixa aberto o InputStream, que ProcessarArquivoCsv lê depois.
+                    using (var reader = new StreamReader(arquivoCsv.InputStream, System.Text.Encoding.UTF8, true, 1024, true))
                     {
 
                         var linha = reader.ReadLine();
