@@ -12,6 +12,9 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
         IEnumerable<FaqDto> ListarFaqs(string termo, int pagina, int tamanhoPagina);
 
         [OperationContract]
+        IEnumerable<FaqDto> ListarFaqsFiltros(string termo, long ultimaLinha);
+
+        [OperationContract]
         FaqDto ObterFaq(int faqId);
 
         [OperationContract]

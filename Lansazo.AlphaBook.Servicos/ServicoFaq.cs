@@ -13,10 +13,26 @@ namespace Lansazo.AlphaBook.Servicos
         /// </summary>
         public IEnumerable<FaqDto> ListarFaqs(string termo, int pagina, int tamanhoPagina)
         {
-            var parametros = new DynamicParameters(new { termo = "%" + (termo ?? "").Trim() + "%" });
+            var parametros = new DynamicParameters();
+            return Pesquisar(termo, parametros, Paginar(parametros, pagina, tamanhoPagina));
+        }
+
+        /// <summary>
+        /// As próximas perguntas da pesquisa (uma página do tamanho padrão) depois das ultimaLinha já
+        /// mostradas.
+        /// </summary>
+        public IEnumerable<FaqDto> ListarFaqsFiltros(string termo, long ultimaLinha)
+        {
+            var parametros = new DynamicParameters(new { ultimaLinha, limite = TamanhoPaginaPadrao });
+            return Pesquisar(termo, parametros, " limit @limite offset @ultimaLinha");
+        }
+
+        private IEnumerable<FaqDto> Pesquisar(string termo, DynamicParameters parametros, string paginacao)
+        {
+            parametros.Add("termo", "%" + (termo ?? "").Trim() + "%");
 
             var sql = "select id, titulo, descricao from faq where (titulo || ' ' || coalesce(descricao, '')) ilike @termo order by titulo, id" +
-                      Paginar(parametros, pagina, tamanhoPagina);
+                      paginacao;
 
             return Conexao.Query<FaqDto>(sql, parametros);
         }

@@ -17,22 +17,6 @@ namespace Lansazo.AlphaBook.Tests
 {
     public class AdminConteudoTests : Teste
     {
-        private class ArquivoPostado : HttpPostedFileBase
-        {
-            private readonly MemoryStream _conteudo;
-            private readonly string _nome;
-
-            public ArquivoPostado(string nome, byte[] conteudo)
-            {
-                _nome = nome;
-                _conteudo = new MemoryStream(conteudo);
-            }
-
-            public override string FileName { get { return _nome; } }
-            public override Stream InputStream { get { return _conteudo; } }
-            public override int ContentLength { get { return (int)_conteudo.Length; } }
-        }
-
         private static string Unico(string nome)
         {
             return nome + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
