@@ -2,7 +2,7 @@ namespace Lansazo.AlphaBook.Dominio
 {
     public class Privacidade
     {
-        public long Id { get; set; }
+        public int? Id { get; set; }
         public string Nome { get; set; }
     }
 }

@@ -25,5 +25,16 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         bool ExistemContatosAssociados(Categoria categoria);
+
+        [OperationContract]
+        IEnumerable<ContatoDto> ListarContatos(int usuarioId, int pagina, string tiposContato, string estados, string cidade, bool? meusProjetos,
+                                               bool? projetosSeguidos, long? categoriaId, string letra, long? projetoId, string termo,
+                                               bool contatosDoProjeto, string idsContatos, int tamanhoPagina, bool exportacao);
+
+        [OperationContract]
+        void AssociarProjetos(long contatoId, IEnumerable<long> projetos);
+
+        [OperationContract]
+        void DissociarProjetos(long contatoId, IEnumerable<long> projetos, bool todosProjetos);
     }
 }

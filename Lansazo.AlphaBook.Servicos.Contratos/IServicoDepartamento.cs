@@ -9,7 +9,7 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
     public interface IServicoDepartamento
     {
         [OperationContract]
-        IEnumerable<Departamento> ListarDepartamentos(string nome);
+        IEnumerable<Departamento> ListarDepartamentos(string nome = "");
 
         [OperationContract]
         IEnumerable<Departamento> ListarDepartamentosTaxonomia(long taxonomiaId);

@@ -16,5 +16,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void AtualizarEmail(Email email);
+
+        [OperationContract]
+        void RemoverEmail(int emailId);
     }
 }

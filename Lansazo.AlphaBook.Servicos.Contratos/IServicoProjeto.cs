@@ -6,7 +6,7 @@ using Lansazo.AlphaBook.Dominio.DTO;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoProjeto
+    public partial interface IServicoProjeto
     {
         [OperationContract]
         IEnumerable<StatusProjetoDto> ListarStatusProjetos(long? statusId, long? departamentoId, string termo, int? ordenacao, int? tipo, int pagina, int? tamanhoPagina);

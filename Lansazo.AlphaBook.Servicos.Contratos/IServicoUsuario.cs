@@ -26,5 +26,20 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void SalvarUsuario(Usuario usuario);
+
+        [OperationContract]
+        UsuarioDto ObterUsuario(int usuarioId, long? departamentoId = null);
+
+        [OperationContract]
+        Departamento ObterDepartamento(int usuarioId);
+
+        [OperationContract]
+        bool UsuarioEhSuperior(int usuarioId, int superiorId);
+
+        [OperationContract]
+        IEnumerable<ProjetoDto> ListarProjetos(int usuarioId, string nome, string uf, string status, int tipoFiltro);
+
+        [OperationContract]
+        IEnumerable<LinkDto> ListarLinks();
     }
 }

@@ -86,6 +86,21 @@ namespace Lansazo.AlphaBook.Servicos
                 throw new FaultException<DomainFaultContract>(new DomainFaultContract(lista), string.Join(" ", lista));
         }
 
+        /// <summary>
+        /// Verdadeiro quando superiorId está acima de usuarioId na cadeia de superiores
+        /// (coordenador, o coordenador dele e assim por diante).
+        /// </summary>
+        protected bool SuperiorDe(int usuarioId, int superiorId)
+        {
+            return Conexao.ExecuteScalar<bool>(
+                @"with recursive superiores as (
+                      select coordenador_id as id from usuario where id = @usuarioId
+                      union
+                      select u.coordenador_id from usuario u join superiores s on u.id = s.id)
+                  select exists (select 1 from superiores where id = @superiorId)",
+                new { usuarioId, superiorId });
+        }
+
         public void Dispose()
         {
             if (_conexao != null)

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
@@ -79,6 +80,64 @@ namespace Lansazo.AlphaBook.Servicos
                 @"select exists (select 1 from contato where categoria_id = @Id)
                       or exists (select 1 from categoria_contato where categoria_pai_id = @Id)",
                 new { categoria.Id });
+        }
+
+        /// <summary>
+        /// Contatos paginados (exportacao: todos), pelos filtros dados (nulos não filtram): estados
+        /// (siglas separadas por vírgula) e cidade do contato, categoria, primeira letra e termo no
+        /// nome, ids separados por vírgula, contatos dos projetos de que o usuário é responsável
+        /// (meusProjetos) ou que ele segue (projetosSeguidos). Com o projeto, contatosDoProjeto
+        /// escolhe os contatos dele (o principal primeiro) ou os que ainda não são dele. O filtro de
+        /// tipos de contato vem com o cadastro de contatos (J27).
+        /// </summary>
+        public IEnumerable<ContatoDto> ListarContatos(int usuarioId, int pagina, string tiposContato, string estados, string cidade, bool? meusProjetos,
+                                                      bool? projetosSeguidos, long? categoriaId, string letra, long? projetoId, string termo,
+                                                      bool contatosDoProjeto, string idsContatos, int tamanhoPagina, bool exportacao)
+        {
+            var parametros = new DynamicParameters(new { usuarioId, categoriaId, projetoId, contatosDoProjeto, meusProjetos, projetosSeguidos });
+            parametros.Add("estados", string.IsNullOrEmpty(estados) ? null : estados.Split(','));
+            parametros.Add("ids", string.IsNullOrEmpty(idsContatos) ? null : idsContatos.Split(',').Select(long.Parse).ToArray());
+            parametros.Add("cidade", cidade, DbType.String);
+            parametros.Add("letra", letra, DbType.String);
+            parametros.Add("termo", termo, DbType.String);
+
+            var sql = @"select c.id, c.nome, cc.nome as Categoria, ci.nome as Cidade, coalesce(pc.principal, false) as Principal
+                          from contato c
+                          left join categoria_contato cc on cc.id = c.categoria_id
+                          left join cidade ci on ci.id = c.cidade_id
+                          left join projeto_contato pc on pc.contato_id = c.id and pc.projeto_id = @projetoId
+                         where (@projetoId::bigint is null or (pc.contato_id is not null) = @contatosDoProjeto)
+                           and (cast(@estados as text[]) is null or ci.uf_id = any(cast(@estados as text[])))
+                           and (@cidade is null or ci.nome ilike '%' || @cidade || '%')
+                           and (@categoriaId::bigint is null or c.categoria_id = @categoriaId)
+                           and (@letra is null or upper(left(c.nome, 1)) = upper(@letra))
+                           and (@termo is null or c.nome ilike '%' || @termo || '%')
+                           and (cast(@ids as bigint[]) is null or c.id = any(cast(@ids as bigint[])))
+                           and (not coalesce(@meusProjetos::boolean, false) or exists (
+                                select 1 from projeto_contato x join projeto p on p.id = x.projeto_id
+                                 where x.contato_id = c.id and p.usuario_responsavel_id = @usuarioId))
+                           and (not coalesce(@projetosSeguidos::boolean, false) or exists (
+                                select 1 from projeto_contato x join projeto_seguidor s on s.projeto_id = x.projeto_id
+                                 where x.contato_id = c.id and s.usuario_id = @usuarioId))
+                         order by coalesce(pc.principal, false) desc, c.nome"
+                      + (exportacao ? "" : Paginar(parametros, pagina, tamanhoPagina));
+
+            return Conexao.Query<ContatoDto>(sql, parametros);
+        }
+
+        public void AssociarProjetos(long contatoId, IEnumerable<long> projetos)
+        {
+            Conexao.Execute("insert into projeto_contato (projeto_id, contato_id) values (@projetoId, @contatoId) on conflict do nothing",
+                            projetos.Select(projetoId => new { projetoId, contatoId }));
+        }
+
+        /// <summary>
+        /// Tira o contato dos projetos dados, ou de todos (todosProjetos).
+        /// </summary>
+        public void DissociarProjetos(long contatoId, IEnumerable<long> projetos, bool todosProjetos)
+        {
+            Conexao.Execute("delete from projeto_contato where contato_id = @contatoId and (@todosProjetos or projeto_id = any(@projetos))",
+                            new { contatoId, todosProjetos, projetos = projetos.ToArray() });
         }
     }
 }

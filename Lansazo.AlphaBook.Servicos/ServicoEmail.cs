@@ -48,5 +48,13 @@ namespace Lansazo.AlphaBook.Servicos
 
             Validar(new[] { alterados == 0 ? string.Format(Comum.NaoEncontrado, "E-mail") : null });
         }
+
+        /// <summary>
+        /// Remove o e-mail de cobrança de documentação que não pôde ser enviado (J20).
+        /// </summary>
+        public void RemoverEmail(int emailId)
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

@@ -8,7 +8,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoProjeto : ServicoBase, IServicoProjeto
+    public partial class ServicoProjeto : ServicoBase, IServicoProjeto
     {
         #region Status de projeto
 

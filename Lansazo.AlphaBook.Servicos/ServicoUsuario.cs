@@ -175,5 +175,43 @@ namespace Lansazo.AlphaBook.Servicos
                 transacao.Commit();
             }
         }
+
+        /// <summary>
+        /// Dados de um usuário (J32, J47).
+        /// </summary>
+        public UsuarioDto ObterUsuario(int usuarioId, long? departamentoId = null)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        public Departamento ObterDepartamento(int usuarioId)
+        {
+            return Conexao.QuerySingleOrDefault<Departamento>(
+                "select d.id, d.nome from usuario u join departamento d on d.id = u.departamento_id where u.id = @usuarioId", new { usuarioId });
+        }
+
+        /// <summary>
+        /// Verdadeiro quando superiorId é superior (direto ou acima) de usuarioId.
+        /// </summary>
+        public bool UsuarioEhSuperior(int usuarioId, int superiorId)
+        {
+            return SuperiorDe(usuarioId, superiorId);
+        }
+
+        /// <summary>
+        /// Projetos do carrossel da página inicial, pelos filtros da busca (J02).
+        /// </summary>
+        public IEnumerable<ProjetoDto> ListarProjetos(int usuarioId, string nome, string uf, string status, int tipoFiltro)
+        {
+            throw new System.NotImplementedException();
+        }
+
+        /// <summary>
+        /// Links da página inicial (J02).
+        /// </summary>
+        public IEnumerable<LinkDto> ListarLinks()
+        {
+            throw new System.NotImplementedException();
+        }
     }
 }

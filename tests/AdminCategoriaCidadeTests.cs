@@ -15,11 +15,6 @@ namespace Lansazo.AlphaBook.Tests
 {
     public class AdminCategoriaCidadeTests : Teste
     {
-        private static string Unico(string nome)
-        {
-            return nome + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
         private static int SalvarCategoria(string nome, int? idPai = null, int? id = 0)
         {
             var r = Contexto.Criar<AdminController>("SalvarCategoriaContato", "POST")
@@ -54,7 +49,7 @@ namespace Lansazo.AlphaBook.Tests
         public void CategoriaContatoCadastraListaEditaExclui()
         {
             Assert.Equal("CategoriaContato/Index", ((ViewResult)Contexto.Criar<AdminController>("CategoriaContato").CategoriaContato()).ViewName);
-            var termo = Unico("Cat");
+            var termo = Contexto.Unico("Cat");
             var pai = SalvarCategoria(termo + " pai");
             var filha = SalvarCategoria(termo + " filha", pai);
 
@@ -81,7 +76,7 @@ namespace Lansazo.AlphaBook.Tests
         public void CidadeCadastraListaEditaExclui()
         {
             Assert.Equal("Cidade/Index", ((ViewResult)Contexto.Criar<AdminController>("Cidade").Cidade()).ViewName);
-            var nome = Unico("Cidade");
+            var nome = Contexto.Unico("Cidade");
             var r = Contexto.Criar<AdminController>("SalvarCidade", "POST")
                             .SalvarCidade(new CidadeModel { Nome = nome, SiglaEstado = "SP", Latitude = -23.5m, Longitude = -46.6m });
             Assert.True((bool)Contexto.Valor(r, "Salvou"));
@@ -104,8 +99,8 @@ namespace Lansazo.AlphaBook.Tests
         [Fact]
         public void ExclusaoRecusadaComContatoAssociado()
         {
-            var categoria = SalvarCategoria(Unico("Cat assoc"));
-            var nome = Unico("Cidade assoc");
+            var categoria = SalvarCategoria(Contexto.Unico("Cat assoc"));
+            var nome = Contexto.Unico("Cidade assoc");
             Contexto.Criar<AdminController>("SalvarCidade", "POST").SalvarCidade(new CidadeModel { Nome = nome, SiglaEstado = "MG" });
             var cidade = ListarCidades(nome).Single().Id;
             Contexto.Sql(string.Format("insert into contato (nome, categoria_id, cidade_id) values ('{0}', {1}, {2})", nome, categoria, cidade));

@@ -33,19 +33,9 @@ namespace Lansazo.AlphaBook.Tests
             public override int ContentLength { get { return (int)_conteudo.Length; } }
         }
 
-        private static string Unico(string nome)
-        {
-            return nome + " " + Guid.NewGuid().ToString("N").Substring(0, 8);
-        }
-
         private static AdminController C(string acao, string metodo = "GET")
         {
             return Contexto.Criar<AdminController>(acao, metodo);
-        }
-
-        private static T Modelo<T>(ActionResult r)
-        {
-            return (T)((ViewResultBase)r).Model;
         }
 
         private static bool Salvou(ActionResult r)
@@ -60,7 +50,7 @@ namespace Lansazo.AlphaBook.Tests
 
         private static List<TaxonomiaDto> Taxonomias(string termo, long? departamentoId = null)
         {
-            return Modelo<IEnumerable<TaxonomiaDto>>(C("ListarTaxonomia").ListarTaxonomia(
+            return Contexto.Modelo<IEnumerable<TaxonomiaDto>>(C("ListarTaxonomia").ListarTaxonomia(
                 new PesquisaTaxonomiaModel { termo = termo, departamentoId = departamentoId, pagina = 1 })).ToList();
         }
 
@@ -70,7 +60,7 @@ namespace Lansazo.AlphaBook.Tests
         public void TaxonomiaEClassificacaoCadastraListaEditaExclui()
         {
             Assert.Equal("Documentos/Index", ((ViewResult)C("Taxonomia").Taxonomia(false)).ViewName);
-            var nome = Unico("Pasta");
+            var nome = Contexto.Unico("Pasta");
             Assert.True(Salvou(C("SalvarTaxonomia", "POST").SalvarTaxonomia(new TaxonomiaDto { Nome = nome + " pai", DepartamentosIds = new long[] { 1 } })));
             var pai = Taxonomias(nome).Single().Id;
             Assert.True(Salvou(C("SalvarTaxonomia", "POST").SalvarTaxonomia(new TaxonomiaDto { Nome = nome + " filha", TaxonomiaPaiId = pai, DepartamentosIds = new long[] { 1, 2 } })));
@@ -80,20 +70,20 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(nome + " pai", filha.NomeTaxonomiaPai);
             Assert.Equal(new[] { "Aquisição de Terrenos", "Incorporação" }, filha.Departamentos.Select(d => d.Nome));
 
-            var edicao = Modelo<TaxonomiaModel>(C("EditarTaxonomia").EditarTaxonomia(filha.Id));
+            var edicao = Contexto.Modelo<TaxonomiaModel>(C("EditarTaxonomia").EditarTaxonomia(filha.Id));
             Assert.Equal(new long[] { 1, 2 }, edicao.TaxonomiaEdicao.DepartamentosIds);
             Assert.Contains("Incorpora", edicao.ItensDepartamento);
             Assert.Contains(edicao.Taxonomias, t => t.Id == pai);
             Assert.Contains(edicao.Privacidades, p => p.Id == 3);
 
-            var nova = Modelo<ClassificacaoModel>(C("EditarClassificacao").EditarClassificacao(null, filha.Id, filha.Nome));
+            var nova = Contexto.Modelo<ClassificacaoModel>(C("EditarClassificacao").EditarClassificacao(null, filha.Id, filha.Nome));
             Assert.Equal(filha.Id, nova.ClassificacaoEdicao.IdTaxonomia);
             Assert.True(Salvou(C("SalvarClassificacao", "POST").SalvarClassificacao(
                 new ClassificacaoTaxonomiaDto { Nome = "Contrato", IdTaxonomia = filha.Id, PrivacidadeId = 3, PalavrasChave = "minuta", Milestone = true })));
-            var classificacao = Modelo<IEnumerable<ClassificacaoTaxonomiaDto>>(C("ListarClassificacoesTaxonomia")
+            var classificacao = Contexto.Modelo<IEnumerable<ClassificacaoTaxonomiaDto>>(C("ListarClassificacoesTaxonomia")
                 .ListarClassificacoesTaxonomia(new PesquisaClassificacaoModel { taxonomiaId = filha.Id, pagina = 1 })).Single();
             Assert.Equal("Departamento", classificacao.NomePrivacidade);
-            var editada = Modelo<ClassificacaoModel>(C("EditarClassificacao").EditarClassificacao(classificacao.Id, null)).ClassificacaoEdicao;
+            var editada = Contexto.Modelo<ClassificacaoModel>(C("EditarClassificacao").EditarClassificacao(classificacao.Id, null)).ClassificacaoEdicao;
             Assert.Equal(filha.Nome, editada.NomeTaxonomia);
             Assert.True(editada.Milestone);
             using (var servico = new Servicos.ServicoTaxonomia())
@@ -113,14 +103,14 @@ namespace Lansazo.AlphaBook.Tests
         public void EmailListaEditaSalva()
         {
             Assert.Equal("Email/Index", ((ViewResult)C("Email").Email()).ViewName);
-            var lista = Modelo<IEnumerable<EmailDto>>(C("ListarEmail").ListarEmail(new PesquisaEmailModel { ordenacao = 0, tipo = 0, pagina = 1, termo = "compromisso" }));
+            var lista = Contexto.Modelo<IEnumerable<EmailDto>>(C("ListarEmail").ListarEmail(new PesquisaEmailModel { ordenacao = 0, tipo = 0, pagina = 1, termo = "compromisso" }));
             Assert.Equal(new long[] { 5, 9 }, lista.Select(e => e.Id));
 
-            var email = Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao;
+            var email = Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao;
             var assunto = email.Assunto;
-            email.Assunto = Unico("Assunto");
+            email.Assunto = Contexto.Unico("Assunto");
             Assert.True(Salvou(C("SalvarEmail", "POST").SalvarEmail(email)));
-            Assert.Equal(email.Assunto, Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao.Assunto);
+            Assert.Equal(email.Assunto, Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao.Assunto);
             email.Assunto = assunto;
             Assert.True(Salvou(C("SalvarEmail", "POST").SalvarEmail(email)));
         }
@@ -130,14 +120,14 @@ namespace Lansazo.AlphaBook.Tests
         public void FaqCadastraListaEditaExclui()
         {
             Assert.Equal("Faq/Index", ((ViewResult)C("Faq").Faq()).ViewName);
-            var titulo = Unico("Pergunta");
+            var titulo = Contexto.Unico("Pergunta");
             foreach (var sufixo in new[] { " 1", " 2" })
                 Assert.True(Salvou(C("SalvarFaq", "POST").SalvarFaq(new FaqModel { Titulo = titulo + sufixo, Descricao = "Resposta" })));
-            Func<List<FaqDto>> listar = () => Modelo<IEnumerable<FaqDto>>(C("ListarFaq").ListarFaq(new PesquisaFaqModel { Termo = titulo, pagina = 1 })).ToList();
+            Func<List<FaqDto>> listar = () => Contexto.Modelo<IEnumerable<FaqDto>>(C("ListarFaq").ListarFaq(new PesquisaFaqModel { Termo = titulo, pagina = 1 })).ToList();
             var lista = listar();
             Assert.Equal(2, lista.Count);
 
-            var faq = Modelo<FaqModel>(C("EditarFaq").EditarFaq(lista[0].Id));
+            var faq = Contexto.Modelo<FaqModel>(C("EditarFaq").EditarFaq(lista[0].Id));
             faq.Descricao = "Nova resposta";
             Assert.True(Salvou(C("SalvarFaq", "POST").SalvarFaq(faq)));
             Assert.True(Salvou(C("ExcluirFaq", "POST").ExcluirFaq(lista[1].Id)));
@@ -151,7 +141,7 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal("MaterialTreinamento/Index", ((ViewResult)C("Material").Material()).ViewName);
             var pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "biblioteca", "MaterialTreinamento");
             var antes = Directory.Exists(pasta) ? Directory.GetFiles(pasta) : new string[0];
-            var titulo = Unico("Manual");
+            var titulo = Contexto.Unico("Manual");
             var bytes = new byte[] { 1, 2, 3 };
             Assert.True(Salvou(C("SalvarMaterial", "POST").SalvarMaterial(
                 new MaterialTreinamentoModel { Titulo = titulo, file = new ArquivoPostado("manual.pdf", bytes) })));
@@ -159,7 +149,7 @@ namespace Lansazo.AlphaBook.Tests
             var arquivo = Directory.GetFiles(pasta).Except(antes).Single();
             Assert.EndsWith(".pdf", arquivo);
             Assert.Equal(bytes, File.ReadAllBytes(arquivo));
-            var material = Modelo<IEnumerable<MaterialTreinamento>>(C("ListarMaterial").ListarMaterial(2, 1, 1)).Single(m => m.Titulo == titulo);
+            var material = Contexto.Modelo<IEnumerable<MaterialTreinamento>>(C("ListarMaterial").ListarMaterial(2, 1, 1)).Single(m => m.Titulo == titulo);
             Assert.Equal("manual.pdf", material.Arquivo.Nome);
 
             Assert.True(Salvou(C("ExcluirMaterial", "POST").ExcluirMaterial(material.Id)));

@@ -19,7 +19,7 @@ namespace Lansazo.AlphaBook.Dominio.DTO
                 Id = Id,
                 Nome = Nome,
                 TaxonomiaId = IdTaxonomia,
-                Privacidade = new Privacidade { Id = PrivacidadeId },
+                Privacidade = new Privacidade { Id = (int)PrivacidadeId },
                 ParaQueServe = ParaQueServe,
                 PalavrasChave = PalavrasChave,
                 Milestone = Milestone

@@ -6,6 +6,7 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public string Nome { get; set; }
         public string Assunto { get; set; }
         public string Descricao { get; set; }
+        public long IdProjeto { get; set; }
 
         public Email CriarDominio()
         {

@@ -13,5 +13,6 @@ namespace Lansazo.AlphaBook.Dominio.Mensagens
         public static string JaCadastrado { get { return "Já existe {0} cadastrado."; } }
         public static string NaoPodeSerExcluidoItensAssociados { get { return "Não pode ser excluído: existem itens associados."; } }
         public static string NaoEncontrado { get { return "{0} não encontrado."; } }
+        public static string PassagemMesmoDepartamento { get { return "O projeto já está neste departamento: escolha outro."; } }
     }
 }

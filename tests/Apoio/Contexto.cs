@@ -94,6 +94,35 @@ namespace Lansazo.AlphaBook.Tests.Apoio
             }
         }
 
+        /// <summary>
+        /// O modelo da view que a ação devolveu.
+        /// </summary>
+        public static T Modelo<T>(ActionResult resultado)
+        {
+            return (T)((ViewResultBase)resultado).Model;
+        }
+
+        /// <summary>
+        /// O nome com um sufixo único, para os testes não dependerem uns dos outros.
+        /// </summary>
+        public static string Unico(string nome)
+        {
+            return nome + " " + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+        }
+
+        /// <summary>
+        /// O primeiro valor da consulta no banco de testes.
+        /// </summary>
+        public static long Escalar(string consulta)
+        {
+            using (var banco = new Npgsql.NpgsqlConnection(ConnectionString))
+            {
+                banco.Open();
+                using (var sql = new Npgsql.NpgsqlCommand(consulta, banco))
+                    return System.Convert.ToInt64(sql.ExecuteScalar());
+            }
+        }
+
         public static T Criar<T>(string acao, string metodo = "GET", NameValueCollection formulario = null) where T : Controller, new()
         {
             return Autorizar(Preparar(new T(), metodo, formulario), acao);

@@ -18,5 +18,10 @@ namespace System.Linq
         {
             return valores == null ? null : string.Join(separador, valores);
         }
+
+        public static bool IsNullOrEmptyCollection<T>(this IEnumerable<T> valores)
+        {
+            return valores == null || !valores.Any();
+        }
     }
 }

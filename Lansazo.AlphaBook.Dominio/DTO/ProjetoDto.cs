@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using Lansazo.AlphaBook.Dominio.DTO.Projeto;
+
+namespace Lansazo.AlphaBook.Dominio.DTO
+{
+    /// <summary>
+    /// Projeto como o carrossel e o cabeçalho o mostram.
+    /// </summary>
+    public class ProjetoDto
+    {
+        public long Id { get; set; }
+        public string Nome { get; set; }
+        public string Codigo { get; set; }
+        public string NomeStatus { get; set; }
+        public string Cidade { get; set; }
+        public string UfId { get; set; }
+        public int UsuarioResponsavelId { get; set; }
+        public string NomeResponsavel { get; set; }
+        public int Seguidores { get; set; }
+        public bool Favorito { get; set; }
+        public bool PossuiProjetosFilhos { get; set; }
+        public IEnumerable<FaseProjetoDto> ProjetosFilhos { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Lansazo.AlphaBook.Dominio
+{
+    public enum TipoPostagem
+    {
+        Protocolo = 1
+    }
+
+    /// <summary>
+    /// Privacidades que o código nomeia (tabela privacidade): 3 departamento, 5 usuários específicos.
+    /// </summary>
+    public enum EPrivacidade
+    {
+        PrivadoDeToda = 3,
+        UsuariosEspecificos = 5
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+
+namespace Lansazo.AlphaBook.Dominio
+{
+    /// <summary>
+    /// Postagem da linha do tempo (J32-J34).
+    /// </summary>
+    public class Postagem
+    {
+        public long Id { get; set; }
+        public string Titulo { get; set; }
+        public string Conteudo { get; set; }
+        public bool Marco { get; set; }
+        public DateTime? DataRetroativa { get; set; }
+        public DateTime? DataLembrete { get; set; }
+        public Privacidade Privacidade { get; set; }
+        public Departamento DepartamentoPrivacidade { get; set; }
+        public IEnumerable<Usuario> UsuariosEspecificos { get; set; }
+        public Usuario Usuario { get; set; }
+        public List<DadosProjeto> Projetos { get; set; }
+        public long ProjetoId { get; set; }
+        public bool Notificacao { get; set; }
+        public long? ContatoId { get; set; }
+        public Etapa Etapa { get; set; }
+        public bool EtapaConcluida { get; set; }
+        public StatusEtapa StatusEtapaPara { get; set; }
+        public decimal? Latitude { get; set; }
+        public decimal? Longitude { get; set; }
+        public long? IdProtocolo { get; set; }
+        public TipoPostagem? Tipo { get; set; }
+
+        /// <summary>
+        /// Regra de exclusão da postagem (J34).
+        /// </summary>
+        public bool PodeExcluir(bool comprometente, bool administrador, int usuarioId, int usuarioDonoId, int usuarioDonoPostagemId, TipoPostagem? tipo, DateTime dataPublicacao)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

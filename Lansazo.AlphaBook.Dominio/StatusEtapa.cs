@@ -1,0 +1,7 @@
+namespace Lansazo.AlphaBook.Dominio
+{
+    public class StatusEtapa
+    {
+        public long Id { get; set; }
+    }
+}
