@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.InteligenciaMercado;
 
 namespace Lansazo.AlphaBook.Servicos.Contratos
@@ -25,5 +26,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void CancelarUpload(CargaInteligenciaMercado carga);
+
+        [OperationContract]
+        DadosCidadeDto ObterDadosCidadePorProjeto(long projetoId);
     }
 }

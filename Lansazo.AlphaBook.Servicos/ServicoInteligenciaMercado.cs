@@ -7,6 +7,7 @@ using System.Linq;
 using ClosedXML.Excel;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.InteligenciaMercado;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
@@ -262,6 +263,14 @@ namespace Lansazo.AlphaBook.Servicos
         public void CancelarUpload(CargaInteligenciaMercado carga)
         {
             Conexao.Execute("delete from carga_mercado where id = @IdStream and data_efetivacao is null", new { carga.IdStream });
+        }
+
+        /// <summary>
+        /// Dados de mercado da cidade do projeto (J20).
+        /// </summary>
+        public DadosCidadeDto ObterDadosCidadePorProjeto(long projetoId)
+        {
+            throw new NotImplementedException();
         }
     }
 }
