@@ -177,11 +177,12 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
-        /// Dados de um usuário (J32, J47).
+        /// Dados de um usuário; com departamentoId, só se ele for desse departamento.
         /// </summary>
         public UsuarioDto ObterUsuario(int usuarioId, long? departamentoId = null)
         {
-            throw new System.NotImplementedException();
+            return Conexao.QueryFirstOrDefault<UsuarioDto>(SelectUsuarioDto +
+                "where u.id = @usuarioId and (@departamentoId::bigint is null or u.departamento_id = @departamentoId)", new { usuarioId, departamentoId });
         }
 
         public Departamento ObterDepartamento(int usuarioId)
