@@ -6,7 +6,7 @@ using Lansazo.AlphaBook.Dominio.DTO;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoContato
+    public partial interface IServicoContato
     {
         [OperationContract]
         IEnumerable<Categoria> ListarCategoria();

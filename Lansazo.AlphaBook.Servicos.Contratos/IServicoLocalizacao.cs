@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ServiceModel;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.Localizacao;
 
 namespace Lansazo.AlphaBook.Servicos.Contratos
@@ -24,5 +25,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         bool ExistemItensAssociadosCidade(Cidade cidade);
+
+        [OperationContract]
+        IEnumerable<LocalidadeDto> ListarLocalidades(string chave);
     }
 }

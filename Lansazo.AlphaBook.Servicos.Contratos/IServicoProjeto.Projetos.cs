@@ -20,6 +20,9 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
         ProjetoDto ObterProjeto(long projetoId, int usuarioId);
 
         [OperationContract]
+        IEnumerable<ProjetoDto> ListarProjetos(string termo);
+
+        [OperationContract]
         IEnumerable<FaseProjetoDto> ListarProjetosFilhos(long projetoId);
 
         [OperationContract]

@@ -9,7 +9,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoContato : ServicoBase, IServicoContato
+    public partial class ServicoContato : ServicoBase, IServicoContato
     {
         private const string SelectCategoria =
             @"select c.id, c.nome, c.categoria_pai_id as CategoriaPaiId, p.nome as NomeCategoriaPai
@@ -87,8 +87,8 @@ namespace Lansazo.AlphaBook.Servicos
         /// (siglas separadas por vírgula) e cidade do contato, categoria, primeira letra e termo no
         /// nome, ids separados por vírgula, contatos dos projetos de que o usuário é responsável
         /// (meusProjetos) ou que ele segue (projetosSeguidos). Com o projeto, contatosDoProjeto
-        /// escolhe os contatos dele (o principal primeiro) ou os que ainda não são dele. O filtro de
-        /// tipos de contato vem com o cadastro de contatos (J27).
+        /// escolhe os contatos dele (o principal primeiro) ou os que ainda não são dele. Os tipos de
+        /// contato (ids de categoria separados por vírgula) filtram a categoria do contato.
         /// </summary>
         public IEnumerable<ContatoDto> ListarContatos(int usuarioId, int pagina, string tiposContato, string estados, string cidade, bool? meusProjetos,
                                                       bool? projetosSeguidos, long? categoriaId, string letra, long? projetoId, string termo,
@@ -96,6 +96,7 @@ namespace Lansazo.AlphaBook.Servicos
         {
             var parametros = new DynamicParameters(new { usuarioId, categoriaId, projetoId, contatosDoProjeto, meusProjetos, projetosSeguidos });
             parametros.Add("estados", string.IsNullOrEmpty(estados) ? null : estados.Split(','));
+            parametros.Add("tipos", string.IsNullOrEmpty(tiposContato) ? null : tiposContato.Split(',').Select(int.Parse).ToArray());
             parametros.Add("ids", string.IsNullOrEmpty(idsContatos) ? null : idsContatos.Split(',').Select(long.Parse).ToArray());
             parametros.Add("cidade", cidade, DbType.String);
             parametros.Add("letra", letra, DbType.String);
@@ -107,9 +108,10 @@ namespace Lansazo.AlphaBook.Servicos
                           left join cidade ci on ci.id = c.cidade_id
                           left join projeto_contato pc on pc.contato_id = c.id and pc.projeto_id = @projetoId
                          where (@projetoId::bigint is null or (pc.contato_id is not null) = @contatosDoProjeto)
-                           and (cast(@estados as text[]) is null or ci.uf_id = any(cast(@estados as text[])))
+                           and (cast(@estados as text[]) is null or coalesce(ci.uf_id, c.uf_id) = any(cast(@estados as text[])))
                            and (@cidade is null or ci.nome ilike '%' || @cidade || '%')
                            and (@categoriaId::bigint is null or c.categoria_id = @categoriaId)
+                           and (cast(@tipos as int[]) is null or c.categoria_id = any(cast(@tipos as int[])))
                            and (@letra is null or upper(left(c.nome, 1)) = upper(@letra))
                            and (@termo is null or c.nome ilike '%' || @termo || '%')
                            and (cast(@ids as bigint[]) is null or c.id = any(cast(@ids as bigint[])))

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Dapper;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.Localizacao;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
@@ -95,6 +96,19 @@ namespace Lansazo.AlphaBook.Servicos
         public bool ExistemItensAssociadosCidade(Cidade cidade)
         {
             return Conexao.ExecuteScalar<bool>("select exists (select 1 from contato where cidade_id = @Id)", new { cidade.Id });
+        }
+
+        /// <summary>
+        /// Cidades com a chave no nome, pelo nome (a busca de cidades por nome).
+        /// </summary>
+        public IEnumerable<LocalidadeDto> ListarLocalidades(string chave)
+        {
+            var parametros = new DynamicParameters();
+            parametros.Add("chave", chave, DbType.String);
+
+            return Conexao.Query<LocalidadeDto>(
+                @"select id, nome, 'C' as Tipo, uf_id as Classificador from cidade
+                   where @chave is null or nome ilike '%' || @chave || '%' order by nome", parametros);
         }
     }
 }

@@ -61,6 +61,18 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
+        /// Projetos com o termo no nome, pelo nome (para associar ao contato).
+        /// </summary>
+        public IEnumerable<ProjetoDto> ListarProjetos(string termo)
+        {
+            var parametros = new DynamicParameters();
+            parametros.Add("termo", termo, DbType.String);
+
+            return Conexao.Query<ProjetoDto>(
+                "select id, nome from projeto where @termo is null or nome ilike '%' || @termo || '%' order by nome", parametros);
+        }
+
+        /// <summary>
         /// Status do departamento dado ou, com o projeto, do departamento em que o projeto está.
         /// </summary>
         public IEnumerable<StatusProjetoDto> ListarStatusProjeto(long? projetoId, long? departamentoId)

@@ -19,5 +19,10 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public int? IdUsuarioSuperior { get; set; }
         public int? IdUsuarioSuperiorAnterior { get; set; }
         public string NomeUsuarioSuperior { get; set; }
+
+        public string NomeCompleto
+        {
+            get { return (Nome + " " + Sobrenome).Trim(); }
+        }
     }
 }

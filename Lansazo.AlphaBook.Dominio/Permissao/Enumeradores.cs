@@ -28,7 +28,8 @@ namespace Lansazo.AlphaBook.Dominio
         Timeline = 12,
         Uso = 13,
         Usuario = 14,
-        VisualizarPost = 15
+        VisualizarPost = 15,
+        exportarContatoEscritorio = 16
     }
 
     public enum Acao

@@ -20,11 +20,10 @@ namespace Lansazo.AlphaBook.Controllers
 {
     public class ContatosController : BaseController
     {
-        private readonly Int32 _usuarioId;
+        private Int32 _usuarioId { get { return Sessao.Usuario.Id.Value; } }
 
         public ContatosController()
         {
-            _usuarioId = Sessao.Usuario.Id.Value;
         }
 
         [ValidateInput(false)]

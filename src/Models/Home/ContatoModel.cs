@@ -80,7 +80,7 @@ namespace Lansazo.AlphaBook.Models.Home
             {
                 if (Confidencialidade == ConfidencialidadeContato.Departamento)
                 {
-                    return string.Format(Contatos.DadosRestritos, NomeDepartamentoConfidencialidade);
+                    return string.Format(Dominio.Mensagens.Contatos.DadosRestritos, NomeDepartamentoConfidencialidade);
                 }
                 // Lists the creator first, then the allowed users, e.g. "Ana Lima, Rui Costa, Eva
                 // Dias". The creator is left out when its id is 1. Throws if
@@ -92,7 +92,7 @@ namespace Lansazo.AlphaBook.Models.Home
                     {
                         msgCriador = string.Format("{0} {1}, ", NomeUsuarioCriador, SobrenomeUsuarioCriador);
                     }
-                    return string.Format(Contatos.DadosRestritos,
+                    return string.Format(Dominio.Mensagens.Contatos.DadosRestritos,
                         msgCriador + string.Join(", ", UsuariosConfidencialidade.Select(u => u.NomeCompleto)));
                 }
 

@@ -8,6 +8,27 @@ namespace System
         {
             return string.IsNullOrWhiteSpace(valor);
         }
+
+        public static bool IsNullOrEmpty(this string valor)
+        {
+            return string.IsNullOrEmpty(valor);
+        }
+
+        /// <summary>
+        /// Os primeiros tamanho caracteres do texto, com o sufixo quando ele foi cortado.
+        /// </summary>
+        public static string Truncate(this string valor, int tamanho, string sufixo)
+        {
+            return valor == null || valor.Length <= tamanho ? valor : valor.Substring(0, tamanho) + sufixo;
+        }
+
+        /// <summary>
+        /// O valor, ou null quando ele é o padrão do tipo (false, 0): um filtro desmarcado não filtra.
+        /// </summary>
+        public static T? GetValueOrNull<T>(this T? valor) where T : struct
+        {
+            return valor.HasValue && !valor.Value.Equals(default(T)) ? valor : null;
+        }
     }
 }
 

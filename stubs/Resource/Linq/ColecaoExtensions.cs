@@ -19,6 +19,11 @@ namespace System.Linq
             return valores == null ? null : string.Join(separador, valores);
         }
 
+        public static bool HasItems<T>(this IEnumerable<T> valores)
+        {
+            return valores != null && valores.Any();
+        }
+
         public static bool IsNullOrEmptyCollection<T>(this IEnumerable<T> valores)
         {
             return valores == null || !valores.Any();
