@@ -1,9 +1,15 @@
+using System;
+
 namespace Lansazo.AlphaBook.Dominio
 {
     /// <summary>
-    /// Adiantamento previsto no contrato (J18); os membros vêm com esse job.
+    /// Adiantamento previsto no contrato do projeto (J18): quando, quanto e a sua particularidade.
     /// </summary>
     public class ParticularidadeAdiantamento
     {
+        public long Id { get; set; }
+        public DateTime? Data { get; set; }
+        public decimal? Valor { get; set; }
+        public string Descricao { get; set; }
     }
 }

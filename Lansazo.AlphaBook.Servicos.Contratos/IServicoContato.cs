@@ -36,5 +36,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void DissociarProjetos(long contatoId, IEnumerable<long> projetos, bool todosProjetos);
+
+        [OperationContract]
+        ContatoDto ObterContatoPrincipalProjeto(long projetoId);
     }
 }

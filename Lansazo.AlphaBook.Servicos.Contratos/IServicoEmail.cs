@@ -19,5 +19,12 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void RemoverEmail(int emailId);
+
+        [OperationContract]
+        EmailDto ObterInformacoesEmail(int tipoEmail, long idProjeto, int idUsuario, long? idPostagem = null, long? idCompromisso = null,
+                                       long? idUsuarioAnterior = null, long? idUsuarioNovo = null, long? idArquivo = null);
+
+        [OperationContract]
+        void SalvarEmail(string destinatario, string assunto, string descricao);
     }
 }

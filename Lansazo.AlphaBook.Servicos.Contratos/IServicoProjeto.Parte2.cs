@@ -8,8 +8,8 @@ using Lansazo.AlphaBook.Dominio.DTO.Projeto;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     /// <summary>
-    /// Projetos, parte 2: contrato, atas, cobrança de documentação, dados financeiros e linha do
-    /// tempo (J18-J22).
+    /// Projetos, parte 2: contrato, atas, cobrança de documentação, dados financeiros, linha do
+    /// tempo, projetos recebidos e do departamento (J18-J24).
     /// </summary>
     public partial interface IServicoProjeto
     {
@@ -84,5 +84,17 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void AtualizarDataPrevisao(EtapaLinhaTempo etapaLinhaTempo, long projetoId, int usuarioId);
+
+        [OperationContract]
+        IEnumerable<ProjetoDto> ListarProjetosRecebidos(int usuarioId, long departamentoId, int ordenacao, int tipo, int pagina, bool? cidadeAlvo,
+                                                        string estados, string cidade, string idStatus, string termoBusca, int? tamanhoPagina);
+
+        [OperationContract]
+        IEnumerable<ProjetoDto> ListarProjetosDepartamento(int usuarioId, long departamentoId, int ordenacao, int tipo, int pagina, bool? cidadeAlvo,
+                                                           string estados, string cidade, string idStatus, string nomeProjeto, string idsProjetos,
+                                                           int? tamanhoPagina);
+
+        [OperationContract]
+        void AtualizarResponsavel(long projetoId, int usuarioResponsavelId, int usuarioId);
     }
 }

@@ -139,5 +139,19 @@ namespace Lansazo.AlphaBook.Servicos
             Conexao.Execute("delete from projeto_contato where contato_id = @contatoId and (@todosProjetos or projeto_id = any(@projetos))",
                             new { contatoId, todosProjetos, projetos = projetos.ToArray() });
         }
+
+        /// <summary>
+        /// O contato principal do projeto (J23); null quando o projeto não tem um.
+        /// </summary>
+        public ContatoDto ObterContatoPrincipalProjeto(long projetoId)
+        {
+            return Conexao.QuerySingleOrDefault<ContatoDto>(
+                @"select c.id, c.nome, cc.nome as Categoria, ci.nome as Cidade, pc.principal
+                    from projeto_contato pc
+                    join contato c on c.id = pc.contato_id
+                    left join categoria_contato cc on cc.id = c.categoria_id
+                    left join cidade ci on ci.id = c.cidade_id
+                   where pc.projeto_id = @projetoId and pc.principal", new { projetoId });
+        }
     }
 }

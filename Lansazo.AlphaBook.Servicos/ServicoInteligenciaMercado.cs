@@ -268,9 +268,17 @@ namespace Lansazo.AlphaBook.Servicos
         /// <summary>
         /// Dados de mercado da cidade do projeto (J20).
         /// </summary>
+        /// <summary>
+        /// Os parâmetros de mercado da cidade do projeto (J20); null quando o projeto não tem
+        /// cidade ou a cidade não tem parâmetros.
+        /// </summary>
         public DadosCidadeDto ObterDadosCidadePorProjeto(long projetoId)
         {
-            throw new NotImplementedException();
+            var cidadeId = Conexao.ExecuteScalar<int?>("select cidade_id from projeto where id = @projetoId", new { projetoId });
+
+            return cidadeId.HasValue
+                ? Conexao.QuerySingleOrDefault<DadosCidadeDto>(SelectParametros, Filtros(null, cidadeId.ToString(), false, null))
+                : null;
         }
     }
 }

@@ -46,19 +46,20 @@ namespace Lansazo.AlphaBook.Servicos
         /// </summary>
         public ProjetoDto ObterProjeto(long projetoId, int usuarioId)
         {
-            return Conexao.QuerySingleOrDefault<ProjetoDto>(
-                @"select p.id, p.nome, p.codigo, s.nome as NomeStatus, c.nome as Cidade, c.uf_id as UfId,
-                         coalesce(p.usuario_responsavel_id, 0) as UsuarioResponsavelId,
-                         r.nome || ' ' || coalesce(r.sobrenome, '') as NomeResponsavel,
-                         (select count(*)::int from projeto_seguidor ps where ps.projeto_id = p.id) as Seguidores,
-                         exists (select 1 from projeto_seguidor ps where ps.projeto_id = p.id and ps.usuario_id = @usuarioId) as Favorito,
-                         exists (select 1 from projeto f where f.projeto_pai_id = p.id) as PossuiProjetosFilhos
-                    from projeto p
-                    left join status_projeto s on s.id = p.status_projeto_id
-                    left join cidade c on c.id = p.cidade_id
-                    left join usuario r on r.id = p.usuario_responsavel_id
-                   where p.id = @projetoId", new { projetoId, usuarioId });
+            return Conexao.QuerySingleOrDefault<ProjetoDto>(SelectProjeto + "where p.id = @projetoId", new { projetoId, usuarioId });
         }
+
+        private const string SelectProjeto =
+            @"select p.id, p.nome, p.codigo, s.nome as NomeStatus, c.nome as Cidade, c.uf_id as UfId,
+                     coalesce(p.usuario_responsavel_id, 0) as UsuarioResponsavelId,
+                     r.nome || ' ' || coalesce(r.sobrenome, '') as NomeResponsavel,
+                     (select count(*)::int from projeto_seguidor ps where ps.projeto_id = p.id) as Seguidores,
+                     exists (select 1 from projeto_seguidor ps where ps.projeto_id = p.id and ps.usuario_id = @usuarioId) as Favorito,
+                     exists (select 1 from projeto f where f.projeto_pai_id = p.id) as PossuiProjetosFilhos
+                from projeto p
+                left join status_projeto s on s.id = p.status_projeto_id
+                left join cidade c on c.id = p.cidade_id
+                left join usuario r on r.id = p.usuario_responsavel_id ";
 
         /// <summary>
         /// Status do departamento dado ou, com o projeto, do departamento em que o projeto está.

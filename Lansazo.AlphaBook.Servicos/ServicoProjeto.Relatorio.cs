@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using ClosedXML.Excel;
@@ -7,7 +9,7 @@ using Lansazo.AlphaBook.Dominio.Mensagens;
 namespace Lansazo.AlphaBook.Servicos
 {
     /// <summary>
-    /// Planilha (xlsx) dos dados do projeto e do terreno (J11).
+    /// Planilhas (xlsx) dos dados do projeto e do terreno (J11).
     /// </summary>
     public partial class ServicoProjeto
     {
@@ -38,17 +40,23 @@ namespace Lansazo.AlphaBook.Servicos
                 new object[] { "Matrículas", string.Join("; ", terreno.Matriculas.Select(m => m.Numero + (m.Cartorio == null ? "" : " - " + m.Cartorio))) }
             };
 
+            return CriarPlanilha("Dados do projeto", linhas, planilha => planilha.Column(1).Style.Font.Bold = true);
+        }
+
+        /// <summary>
+        /// Uma pasta xlsx de uma aba com as linhas dadas; destacar marca os títulos em negrito.
+        /// </summary>
+        private static Stream CriarPlanilha(string aba, IList<object[]> linhas, Action<IXLWorksheet> destacar)
+        {
             using (var pasta = new XLWorkbook())
             {
-                var planilha = pasta.Worksheets.Add("Dados do projeto");
+                var planilha = pasta.Worksheets.Add(aba);
 
-                for (var i = 0; i < linhas.Length; i++)
-                {
-                    planilha.Cell(i + 1, 1).Value = linhas[i][0];
-                    planilha.Cell(i + 1, 2).Value = linhas[i][1];
-                }
+                for (var i = 0; i < linhas.Count; i++)
+                    for (var j = 0; j < linhas[i].Length; j++)
+                        planilha.Cell(i + 1, j + 1).Value = linhas[i][j];
 
-                planilha.Column(1).Style.Font.Bold = true;
+                destacar(planilha);
                 planilha.Columns().AdjustToContents();
 
                 var arquivo = new MemoryStream();

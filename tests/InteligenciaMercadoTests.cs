@@ -18,14 +18,14 @@ namespace Lansazo.AlphaBook.Tests
 {
     public class InteligenciaMercadoTests : Teste
     {
-        private static readonly string[] Titulos =
+        internal static readonly string[] Titulos =
         {
             "UF", "Cidade", "Região Metropolitana", "Cidade Alvo", "População", "Taxa Crescimento Populacional", "Total Domicílios",
             "Domicílios Classe A", "Domicílios Classe B", "Domicílios Classe C1", "Domicílios Classe C2", "Domicílios Classe C3",
             "Domicílios Classe DE", "Índice de Desenvolvimento Municipal", "Índice de Violência Municipal"
         };
 
-        private static InteligenciaMercadoController C(string acao, string metodo = "GET")
+        internal static InteligenciaMercadoController C(string acao, string metodo = "GET")
         {
             return Contexto.Criar<InteligenciaMercadoController>(acao, metodo);
         }
@@ -33,7 +33,7 @@ namespace Lansazo.AlphaBook.Tests
         /// <summary>
         /// A planilha .xlsx enviada: os títulos na primeira linha e uma linha por item.
         /// </summary>
-        private static HttpPostedFileBase Planilha(string[] titulos, params object[][] linhas)
+        internal static HttpPostedFileBase Planilha(string[] titulos, params object[][] linhas)
         {
             using (var pasta = new XLWorkbook())
             using (var memoria = new MemoryStream())
@@ -50,17 +50,17 @@ namespace Lansazo.AlphaBook.Tests
             }
         }
 
-        private static ActionResult Validar(HttpPostedFileBase arquivo)
+        internal static ActionResult Validar(HttpPostedFileBase arquivo)
         {
             return C("ValidarImportacao", "POST").ValidarImportacao(arquivo);
         }
 
-        private static bool Sucesso(ActionResult r)
+        internal static bool Sucesso(ActionResult r)
         {
             return (bool)Contexto.Valor(r, "Sucesso");
         }
 
-        private static ImportacaoMercadoModel Sumario(ActionResult r)
+        internal static ImportacaoMercadoModel Sumario(ActionResult r)
         {
             Assert.True(Sucesso(r));
             return (ImportacaoMercadoModel)Contexto.Valor(r, "model");

@@ -8,6 +8,11 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public string Descricao { get; set; }
         public long IdProjeto { get; set; }
 
+        /// <summary>
+        /// Se o e-mail deste texto é enviado (email.ativo).
+        /// </summary>
+        public bool Ativo { get; set; }
+
         public Email CriarDominio()
         {
             return new Email { Id = Id, Nome = Nome, Assunto = Assunto, Descricao = Descricao };
