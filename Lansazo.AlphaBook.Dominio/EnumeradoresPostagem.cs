@@ -13,4 +13,12 @@ namespace Lansazo.AlphaBook.Dominio
         PrivadoDeToda = 3,
         UsuariosEspecificos = 5
     }
+
+    /// <summary>
+    /// A privacidade pública das postagens (a dos marcos de etapa).
+    /// </summary>
+    public enum PostagemPrivacidade
+    {
+        Publica = 1
+    }
 }

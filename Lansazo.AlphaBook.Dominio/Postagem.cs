@@ -31,11 +31,20 @@ namespace Lansazo.AlphaBook.Dominio
         public TipoPostagem? Tipo { get; set; }
 
         /// <summary>
-        /// Regra de exclusão da postagem (J34).
+        /// Quem exclui a postagem: o administrador, o autor (usuarioDonoPostagemId), um superior do
+        /// autor (comprometente) e o responsável pelo projeto principal (usuarioDonoId), como na
+        /// exclusão das postagens de protocolo. A postagem de protocolo registra o andamento dele:
+        /// além do administrador, só o autor a exclui, e no dia em que a publicou.
         /// </summary>
         public bool PodeExcluir(bool comprometente, bool administrador, int usuarioId, int usuarioDonoId, int usuarioDonoPostagemId, TipoPostagem? tipo, DateTime dataPublicacao)
         {
-            throw new NotImplementedException();
+            if (administrador)
+                return true;
+
+            if (tipo == TipoPostagem.Protocolo)
+                return usuarioId == usuarioDonoPostagemId && dataPublicacao.Date == DateTime.Today;
+
+            return usuarioId == usuarioDonoPostagemId || comprometente || usuarioId == usuarioDonoId;
         }
     }
 }

@@ -96,5 +96,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void InserirlistaZTloans(ZTloansDTO item);
+
+        [OperationContract]
+        IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId);
     }
 }

@@ -23,5 +23,44 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         bool PodeAlterar(long postagemId, int usuarioId, bool administrador);
+
+        [OperationContract]
+        long Postar(Postagem postagem);
+
+        [OperationContract]
+        PostagemDto ObterPrimeiroPostProtocolo(long protocoloId, int usuarioId);
+
+        [OperationContract]
+        PostagemDto ObterPost(long postagemId, int? usuarioId = null);
+
+        [OperationContract]
+        IEnumerable<ProjetoDto> ListarProjetosAssociados(long postagemId, int usuarioId);
+
+        [OperationContract]
+        void AssociarProjetosPost(long postagemId, IEnumerable<long> projetos, int usuarioId);
+
+        [OperationContract]
+        void DesassociarProjetosPost(long postagemId, IEnumerable<long> projetos);
+
+        [OperationContract]
+        void AtualizarPostagem(Postagem postagem);
+
+        [OperationContract]
+        void AtualizarMarcoPostagem(Postagem postagem);
+
+        [OperationContract]
+        void AlterarEtapaPost(Postagem postagem);
+
+        [OperationContract]
+        PostagemDto CurtirPostagem(long postagemId, int usuarioId);
+
+        [OperationContract]
+        PostagemDto RemoverCurtir(long postagemId, int usuarioId);
+
+        [OperationContract]
+        void ExcluirPostagem(long postagemId, int usuarioId);
+
+        [OperationContract]
+        IEnumerable<UsuarioDto> ListarCurtidores(long postagemId);
     }
 }

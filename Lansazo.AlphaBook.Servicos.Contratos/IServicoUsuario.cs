@@ -41,5 +41,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         IEnumerable<LinkDto> ListarLinks();
+
+        [OperationContract]
+        IEnumerable<UsuarioDto> ListarPorNome(string termo, long? departamentoId);
     }
 }

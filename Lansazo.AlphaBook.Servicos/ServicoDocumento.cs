@@ -33,5 +33,19 @@ namespace Lansazo.AlphaBook.Servicos
 
             return Conexao.Query<TaxonomiaDto>(sql, parametros);
         }
+
+        /// <summary>
+        /// Anexos da postagem, paginados. Ordenação: 0 nome, 1 data.
+        /// </summary>
+        public IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId)
+        {
+            var parametros = new DynamicParameters(new { postagemId });
+
+            var sql = "select id as IdArquivo, nome_original as NomeOriginal, data_criacao as DataCriacao from arquivo where postagem_id = @postagemId" +
+                      Ordenar(ordenacao, tipo, "nome_original", "data_criacao") +
+                      Paginar(parametros, pagina, null);
+
+            return Conexao.Query<ArquivoDto>(sql, parametros);
+        }
     }
 }

@@ -98,11 +98,6 @@ namespace Lansazo.AlphaBook.Servicos
             throw new NotImplementedException();
         }
 
-        public IEnumerable<EtapaLinhaTempo> ListarEtapasPost(long projetoId, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
         public IEnumerable<FaseProjetoDto> ListarFasesProjetoEtapa(long projetoId, long etapaId)
         {
             throw new NotImplementedException();

@@ -15,8 +15,9 @@ namespace Lansazo.AlphaBook.Servicos
     public class ServicoTaxonomia : ServicoBase, IServicoTaxonomia
     {
         /// <summary>
-        /// Taxonomias do tipo pedido (template ou não), por nome; com classificacaoId, só a
-        /// taxonomia que tem essa classificação.
+        /// Taxonomias do tipo pedido (template ou não), por nome. Os que chamam passam em
+        /// classificacaoId o departamento do usuário: com ele, só as taxonomias ligadas a esse
+        /// departamento (null: todas, como na administração).
         /// </summary>
         public IEnumerable<Taxonomia> ListarTaxonomias(long? classificacaoId, bool template)
         {
@@ -24,8 +25,8 @@ namespace Lansazo.AlphaBook.Servicos
                 @"select t.id, t.nome, t.taxonomia_pai_id as TaxonomiaPaiId, t.template
                     from taxonomia t
                    where t.template = @template
-                     and (@classificacaoId::bigint is null or exists (select 1 from classificacao_taxonomia c
-                                                                      where c.taxonomia_id = t.id and c.id = @classificacaoId))
+                     and (@classificacaoId::bigint is null or exists (select 1 from taxonomia_departamento td
+                                                                      where td.taxonomia_id = t.id and td.departamento_id = @classificacaoId))
                    order by t.nome", new { classificacaoId, template });
         }
 

@@ -58,7 +58,7 @@ namespace Lansazo.AlphaBook.Servicos
                 new { usuarioId, secao = (int)secao, funcionalidade = (int)funcionalidade, acao = (int)acao });
         }
     
-        private const string SelectUsuarioDto =
+        internal const string SelectUsuarioDto =
             @"select u.id, u.login, u.nome, u.sobrenome, u.email, u.dominio, u.funcao, u.administrador, u.inativo,
                      u.cargo_id as IdCargo, c.nome as Cargo, u.departamento_id as DepartamentoId, d.nome as Departamento,
                      u.coordenador_id as IdUsuarioSuperior, s.nome || ' ' || coalesce(s.sobrenome, '') as NomeUsuarioSuperior
@@ -213,6 +213,18 @@ namespace Lansazo.AlphaBook.Servicos
         public IEnumerable<LinkDto> ListarLinks()
         {
             throw new System.NotImplementedException();
+        }
+
+        /// <summary>
+        /// Usuários ativos cujo nome (com o sobrenome) contém o termo; com departamentoId, só os
+        /// desse departamento.
+        /// </summary>
+        public IEnumerable<UsuarioDto> ListarPorNome(string termo, long? departamentoId)
+        {
+            return Conexao.Query<UsuarioDto>(SelectUsuarioDto +
+                @"where not u.inativo and (@departamentoId::bigint is null or u.departamento_id = @departamentoId)
+                    and (u.nome || ' ' || coalesce(u.sobrenome, '')) ilike @termo
+                  order by u.nome, u.sobrenome", new { termo = "%" + (termo ?? "").Trim() + "%", departamentoId });
         }
     }
 }

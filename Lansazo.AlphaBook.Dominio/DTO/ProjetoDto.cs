@@ -20,5 +20,11 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public bool Favorito { get; set; }
         public bool PossuiProjetosFilhos { get; set; }
         public IEnumerable<FaseProjetoDto> ProjetosFilhos { get; set; }
+
+        /// <summary>
+        /// Entre os projetos de uma postagem: o principal, e se o usuário pode tirá-lo da postagem.
+        /// </summary>
+        public bool Principal { get; set; }
+        public bool PodeDesassociar { get; set; }
     }
 }

@@ -13,7 +13,6 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 using Resource.Services;
 using Resource.Services.FaultContracts;
 using Resource.Web;
-using Resource.Web.Mvc;
 
 namespace Lansazo.AlphaBook.Controllers
 {

@@ -7,12 +7,9 @@ using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Models.Home;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Resource.Core.Web;
 using Resource.Services;
 using Resource.Services.FaultContracts;
 using Resource.Web.Extensions;
-using Resource.Web.ModelsValidation;
-using Resource.Web.Routing;
 
 namespace Lansazo.AlphaBook.Controllers
 {

@@ -4,7 +4,6 @@ using Lansazo.AlphaBook.Dominio.DTO.Projeto;
 using Lansazo.AlphaBook.Models.Home;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using Resource.Core;
-using Resource.Core.Web;
 using Resource.Services;
 using Resource.Services.FaultContracts;
 using Resource.Web.Extensions;

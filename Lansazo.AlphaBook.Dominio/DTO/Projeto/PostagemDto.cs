@@ -25,6 +25,8 @@ namespace Lansazo.AlphaBook.Dominio.DTO.Projeto
         public int PrivacidadeId { get; set; }
         public string Privacidade { get; set; }
         public string DepartamentoPrivacidade { get; set; }
+        public long DepartamentoPrivacidadeId { get; set; }
+        public System.Collections.Generic.IEnumerable<int> UsuariosEspecificosIds { get; set; }
         public int Curtidas { get; set; }
         public int QuantidadeCurtir { get; set; }
         public bool Curtiu { get; set; }
@@ -38,5 +40,10 @@ namespace Lansazo.AlphaBook.Dominio.DTO.Projeto
         public string EtapaNome { get; set; }
         public long? StatusEtapaDeId { get; set; }
         public long? StatusEtapaParaId { get; set; }
+
+        /// <summary>
+        /// Exibição detalhada dos anexos (CarregarAnexosPost).
+        /// </summary>
+        public bool Detalhado { get; set; }
     }
 }
