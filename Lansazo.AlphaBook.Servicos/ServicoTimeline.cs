@@ -121,7 +121,7 @@ namespace Lansazo.AlphaBook.Servicos
             {
                 Obrigatorio(postagem.Conteudo, "Postagem"),
                 privacidadeId.GetValueOrDefault() == 0 ? string.Format(Comum.DeveSerSelecionado, "Confidencialidade") : null,
-                privacidadeId == Privacidade.Departamento && postagem.DepartamentoPrivacidade == null ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null,
+                privacidadeId == Privacidade.Departamento && (postagem.DepartamentoPrivacidade == null || postagem.DepartamentoPrivacidade.Id == 0) ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null,
                 privacidadeId == Privacidade.UsuariosEspecificos && usuarios.Count == 0 ? string.Format(Comum.DeveSerSelecionado, "Usuários") : null
             });
 

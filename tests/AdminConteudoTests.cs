@@ -71,7 +71,7 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(filha.Nome, editada.NomeTaxonomia);
             Assert.True(editada.Milestone);
             using (var servico = new Servicos.ServicoTaxonomia())
-                Assert.Equal(filha.Id, servico.ListarTaxonomias(classificacao.Id, false).Single().Id);
+                Assert.Equal(new[] { filha.Id }, servico.ListarTaxonomias(2, false).Where(t => t.Nome.StartsWith(nome)).Select(t => t.Id));
 
             foreach (var id in new[] { filha.Id, pai })
                 Assert.Equal(new[] { Comum.NaoPodeSerExcluidoItensAssociados }, Mensagens(C("ExcluirTaxonomia", "POST").ExcluirTaxonomia(id)));

@@ -28,7 +28,7 @@ namespace Lansazo.AlphaBook.Tests
             return ((ContadorDto)((System.Web.Mvc.JsonResult)Projeto("ObterContador", "POST").ObterContador(projetoId, contador)).Data).Quantidade;
         }
 
-        private static int NovoUsuario(string login, int cargo, int? superior)
+        internal static int NovoUsuario(string login, int cargo, int? superior)
         {
             Contexto.Criar<AdminController>("SalvarUsuario", "POST").SalvarUsuario(new UsuarioDto
             {
