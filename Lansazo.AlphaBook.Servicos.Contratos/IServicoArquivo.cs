@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Lansazo.AlphaBook.Dominio;
@@ -16,5 +17,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void ExcluirMaterial(int id);
+
+        [OperationContract]
+        ImageStreamFileMigracaoDto ObterArquivosStreamMigracao(Guid idArquivo);
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Servicos.Contratos;
 
@@ -78,6 +79,17 @@ namespace Lansazo.AlphaBook.Servicos
 
             if (referencia != null)
                 File.Delete(Path.Combine(PastaBiblioteca, BibliotecaMaterial, referencia));
+        }
+
+        /// <summary>
+        /// O arquivo guardado no banco com esse id; null se não há.
+        /// </summary>
+        public ImageStreamFileMigracaoDto ObterArquivosStreamMigracao(Guid idArquivo)
+        {
+            return Conexao.QueryFirstOrDefault<ImageStreamFileMigracaoDto>(
+                @"select id as ImagemId, nome_original as ImagemOriginalNome, extensao as ImagemExtensao, conteudo as ArquivoBytes,
+                         hash, tabela, coalesce(usuario_id, 0) as IdUsuario, true as SaveResult
+                    from arquivo_stream where id = @idArquivo", new { idArquivo });
         }
     }
 }

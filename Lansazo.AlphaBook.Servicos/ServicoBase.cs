@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data;
 using System.Linq;
 using System.ServiceModel;
 using Dapper;
+using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Npgsql;
 using Resource.Services.FaultContracts;
@@ -99,6 +101,27 @@ namespace Lansazo.AlphaBook.Servicos
                       select u.coordenador_id from usuario u join superiores s on u.id = s.id)
                   select exists (select 1 from superiores where id = @superiorId)",
                 new { usuarioId, superiorId });
+        }
+
+        /// <summary>
+        /// Guarda o arquivo no banco (arquivo_stream) e devolve o id dele: o do arquivo, ou um novo
+        /// quando vazio. Sem hash, calcula o MD5 do conteúdo.
+        /// </summary>
+        protected Guid GravarArquivoStream(ImageStreamFileMigracaoDto arquivo, IDbTransaction transacao = null)
+        {
+            var id = arquivo.ImagemId == Guid.Empty ? Guid.NewGuid() : arquivo.ImagemId;
+            string hash = arquivo.Hash;
+
+            if (hash == null)
+                using (var md5 = System.Security.Cryptography.MD5.Create())
+                    hash = BitConverter.ToString(md5.ComputeHash(arquivo.ArquivoBytes)).Replace("-", "").ToLowerInvariant();
+
+            Conexao.Execute(
+                @"insert into arquivo_stream (id, nome_original, extensao, conteudo, hash, tabela, usuario_id)
+                  values (@id, @ImagemOriginalNome, @ImagemExtensao, @ArquivoBytes, @hash, @Tabela, nullif(@IdUsuario, 0))",
+                new { id, arquivo.ImagemOriginalNome, arquivo.ImagemExtensao, arquivo.ArquivoBytes, hash, arquivo.Tabela, arquivo.IdUsuario }, transacao);
+
+            return id;
         }
 
         public void Dispose()
