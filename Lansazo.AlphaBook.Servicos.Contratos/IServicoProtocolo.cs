@@ -19,5 +19,26 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void ExcluirStatusProtocolo(StatusProtocolo status);
+
+        [OperationContract(Name = "ListarTodosStatusProtocolo")]
+        IEnumerable<StatusProtocoloDto> ListarStatusProtocolo();
+
+        [OperationContract]
+        IEnumerable<ProtocoloDto> ListarProtocolosProjeto(int ordenacao, int tipo, int pagina, long usuarioId, long departamentoId, long? projetoId, string status, string termo, string idsProtocolos, int tamanhoPagina);
+
+        [OperationContract]
+        ProtocoloDto ObterProtocolo(long protocoloId, bool filhos);
+
+        [OperationContract]
+        IEnumerable<ProtocoloDto> ListarProtocolosPai(int usuarioId, long departamentoId, long projetoId);
+
+        [OperationContract]
+        long Incluir(Protocolo protocolo);
+
+        [OperationContract]
+        void Editar(Protocolo protocolo);
+
+        [OperationContract]
+        void ExcluirProtocolo(Protocolo protocolo);
     }
 }

@@ -25,5 +25,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void ExcluirClassificacao(ClassificacaoTaxonomia classificacao);
+
+        [OperationContract]
+        ClassificacaoTaxonomiaDto ObterClassificacaoPadraoProtocolos();
     }
 }

@@ -62,5 +62,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         IEnumerable<UsuarioDto> ListarCurtidores(long postagemId);
+
+        [OperationContract]
+        IEnumerable<PostagemDto> ListarPostsProtocolo(long protocoloId, int usuarioId);
     }
 }

@@ -59,8 +59,8 @@ namespace Lansazo.AlphaBook.Servicos
 
         private static readonly string ColunasParametro = "cidade_id, regiao, " + string.Join(", ", ColunasNumericas.Select(c => c[2]));
 
-        private static readonly string SelectParametros =
-            "select c.id as CidadeId, c.uf_id as NmUF, c.nome as nmCidade, p.regiao as nmRegiao, c.cidade_alvo as CidadeAlvo, " +
+        internal static readonly string SelectParametros =
+            "select c.id as CidadeId, c.id, c.latitude, c.longitude, c.uf_id as NmUF, c.nome as nmCidade, p.regiao as nmRegiao, c.cidade_alvo as CidadeAlvo, " +
             string.Join(", ", ColunasNumericas.Select(c => "p." + c[2] + " as " + c[1])) +
             @" from parametro_mercado p
                join cidade c on c.id = p.cidade_id
@@ -103,7 +103,7 @@ namespace Lansazo.AlphaBook.Servicos
             return Conexao.Query<ParametroMercadoDTO>(SelectParametros + " order by NmUF, nmCidade", Filtros(estados, cidades, cidadeAlvo, termoBusca));
         }
 
-        private static DynamicParameters Filtros(string estados, string cidades, bool cidadeAlvo, string termoBusca)
+        internal static DynamicParameters Filtros(string estados, string cidades, bool cidadeAlvo, string termoBusca)
         {
             var parametros = new DynamicParameters();
             parametros.Add("estados", string.IsNullOrEmpty(estados) ? null : estados.Split(','));

@@ -9,10 +9,10 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoLocalizacao : ServicoBase, IServicoLocalizacao
+    public partial class ServicoLocalizacao : ServicoBase, IServicoLocalizacao
     {
         private const string SelectCidade =
-            @"select c.id, c.nome, c.latitude, c.longitude, u.id, u.nome
+            @"select c.id, c.nome, c.latitude, c.longitude, c.cidade_alvo as CidadeAlvo, u.id, u.nome
                 from cidade c
                 join uf u on u.id = c.uf_id ";
 

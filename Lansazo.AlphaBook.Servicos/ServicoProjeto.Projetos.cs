@@ -55,7 +55,10 @@ namespace Lansazo.AlphaBook.Servicos
                      r.nome || ' ' || coalesce(r.sobrenome, '') as NomeResponsavel,
                      (select count(*)::int from projeto_seguidor ps where ps.projeto_id = p.id) as Seguidores,
                      exists (select 1 from projeto_seguidor ps where ps.projeto_id = p.id and ps.usuario_id = @usuarioId) as Favorito,
-                     exists (select 1 from projeto f where f.projeto_pai_id = p.id) as PossuiProjetosFilhos
+                     exists (select 1 from projeto f where f.projeto_pai_id = p.id) as PossuiProjetosFilhos,
+                     c.uf_id as Estado, exists (select 1 from projeto_coordenada x where x.projeto_id = p.id) as Localizacao,
+                     p.area_total as AreaTotal,
+                     (select ct.nome from projeto_contato x join contato ct on ct.id = x.contato_id where x.projeto_id = p.id and x.principal) as NomeOfertante
                 from projeto p
                 left join status_projeto s on s.id = p.status_projeto_id
                 left join cidade c on c.id = p.cidade_id
@@ -193,8 +196,9 @@ namespace Lansazo.AlphaBook.Servicos
                          c.uf_id as EstadoId, u.nome as Estado, p.cidade_id as CidadeId, c.nome as Cidade,
                          c2.uf_id as EstadoSecundarioId, u2.nome as EstadoSecundario, p.cidade_secundaria_id as CidadeSecundariaId,
                          c2.nome as CidadeSecundaria, p.matricula_unificada as MatriculaUnificada, p.area_total as AreaTotal,
-                         p.area_poligono as AreaPoligono
+                         p.area_poligono as AreaPoligono, p.codigo as ProjetoCodigo, p.nome as ProjetoNome, s.cor as CorPoligono
                     from projeto p
+                    left join status_projeto s on s.id = p.status_projeto_id
                     left join cidade c on c.id = p.cidade_id
                     left join uf u on u.id = c.uf_id
                     left join cidade c2 on c2.id = p.cidade_secundaria_id
@@ -250,12 +254,7 @@ namespace Lansazo.AlphaBook.Servicos
                                 matriculas.Select(m => new { projetoId, m.Numero, m.Cartorio, m.Area }), transacao);
 
                 if (dadosTerreno.CoordenadaTerreno != null && dadosTerreno.CoordenadaTerreno.Count > 0)
-                {
-                    Conexao.Execute("delete from projeto_coordenada where projeto_id = @projetoId", parametros, transacao);
-                    Conexao.Execute(@"insert into projeto_coordenada (projeto_id, ordem, latitude, longitude)
-                                      values (@projetoId, @Ordem, @Latitude, @Longitude)",
-                                    dadosTerreno.CoordenadaTerreno.Select(c => new { projetoId, c.Ordem, c.Latitude, c.Longitude }), transacao);
-                }
+                    GravarCoordenadas(projetoId, dadosTerreno.CoordenadaTerreno, transacao);
 
                 transacao.Commit();
             }

@@ -108,6 +108,16 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
+        /// A classificação padrão dos protocolos (a marcada protocolo_padrao), com a sua taxonomia.
+        /// </summary>
+        public ClassificacaoTaxonomiaDto ObterClassificacaoPadraoProtocolos()
+        {
+            var id = Conexao.ExecuteScalar<long?>("select id from classificacao_taxonomia where protocolo_padrao");
+
+            return id == null ? null : ListarClassificacoes(id, null, null, null, null, null, 1, 1).SingleOrDefault();
+        }
+
+        /// <summary>
         /// Inclui (Id 0) ou altera a classificação.
         /// </summary>
         public void SalvarClassificacao(ClassificacaoTaxonomia classificacao)

@@ -44,6 +44,15 @@ namespace Lansazo.AlphaBook.Servicos
                 left join lateral (select count(*)::int as curtidas from postagem_curtida x where x.postagem_id = p.id) c on true ";
 
         /// <summary>
+        /// A postagem p é vista pelo usuário @usuarioId do departamento @departamentoId: é dele, é
+        /// pública, é do departamento dele ou dirigida a ele.
+        /// </summary>
+        internal const string PostagemVisivel =
+            @"(p.usuario_id = @usuarioId or p.privacidade_id = 1
+               or (p.privacidade_id = 3 and p.departamento_privacidade_id = @departamentoId)
+               or (p.privacidade_id = 5 and exists (select 1 from postagem_usuario x where x.postagem_id = p.id and x.usuario_id = @usuarioId)))";
+
+        /// <summary>
         /// As postagens do filtro dado (com o SelectPostagem; os parâmetros levam usuarioId).
         /// </summary>
         internal IEnumerable<PostagemDto> Consultar(string filtro, object parametros)
@@ -70,9 +79,7 @@ namespace Lansazo.AlphaBook.Servicos
             parametros.Add("termo", termo, DbType.String);
 
             return Consultar(
-                @"where (p.usuario_id = @usuarioId or p.privacidade_id = 1
-                         or (p.privacidade_id = 3 and p.departamento_privacidade_id = @departamentoId)
-                         or (p.privacidade_id = 5 and exists (select 1 from postagem_usuario x where x.postagem_id = p.id and x.usuario_id = @usuarioId)))
+                "where " + PostagemVisivel + @"
                     and (@id::bigint is null or p.id < @id)
                     and (@termo is null or (coalesce(p.titulo, '') || ' ' || coalesce(p.conteudo, '')) ilike '%' || @termo || '%')
                     and (@projetoId::bigint is null or exists (select 1 from postagem_projeto x where x.postagem_id = p.id and x.projeto_id = @projetoId))
@@ -289,6 +296,14 @@ namespace Lansazo.AlphaBook.Servicos
             });
 
             Conexao.Execute("delete from postagem where id = @postagemId", new { postagemId });
+        }
+
+        /// <summary>
+        /// As postagens do protocolo (o andamento dele), da primeira à última.
+        /// </summary>
+        public IEnumerable<PostagemDto> ListarPostsProtocolo(long protocoloId, int usuarioId)
+        {
+            return Consultar("where p.protocolo_id = @protocoloId order by p.id", new { protocoloId, usuarioId }).ToList();
         }
 
         public IEnumerable<UsuarioDto> ListarCurtidores(long postagemId)

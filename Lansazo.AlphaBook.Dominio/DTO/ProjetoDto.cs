@@ -26,5 +26,14 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         /// </summary>
         public bool Principal { get; set; }
         public bool PodeDesassociar { get; set; }
+
+        /// <summary>
+        /// No mapa: a sigla do estado, se o terreno tem polígono (Localizacao), o ofertante (o
+        /// contato principal) e a área total.
+        /// </summary>
+        public string Estado { get; set; }
+        public bool Localizacao { get; set; }
+        public string NomeOfertante { get; set; }
+        public decimal? AreaTotal { get; set; }
     }
 }

@@ -1,9 +1,10 @@
 namespace Lansazo.AlphaBook.Dominio.DTO
 {
-    public class StatusProjetoDto
+    /// <summary>
+    /// O status com o departamento; é também o StatusProjeto das listas de status (o mapa).
+    /// </summary>
+    public class StatusProjetoDto : StatusProjeto
     {
-        public long Id { get; set; }
-        public string Nome { get; set; }
         public long DepartamentoId { get; set; }
         public string NomeDepartamento { get; set; }
 

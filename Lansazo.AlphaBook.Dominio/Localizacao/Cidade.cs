@@ -7,5 +7,6 @@ namespace Lansazo.AlphaBook.Dominio.Localizacao
         public UF UF { get; set; }
         public decimal? Latitude { get; set; }
         public decimal? Longitude { get; set; }
+        public bool CidadeAlvo { get; set; }
     }
 }

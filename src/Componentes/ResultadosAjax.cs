@@ -15,6 +15,26 @@ namespace Lansazo.AlphaBook.Componentes
     }
 
     /// <summary>
+    /// Resposta JSON de sucesso com um dado (o id do que foi incluído, por exemplo).
+    /// </summary>
+    public class AjaxSuccessResult<T, TDado> : Sucesso<T, TDado>
+    {
+        public AjaxSuccessResult(T success, TDado data) : base(success, data)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Resposta JSON de sucesso com a mensagem para o usuário.
+    /// </summary>
+    public class LansazoJsonResult<T, TMensagem> : SucessoMensagem<T, TMensagem>
+    {
+        public LansazoJsonResult(T success, TMensagem message) : base(success, message)
+        {
+        }
+    }
+
+    /// <summary>
     /// Resposta JSON de falha com as mensagens: as de validação, quando vem a falha de domínio.
     /// </summary>
     public class AjaxFailureResult<T, TMensagens> : Erro<T, object>

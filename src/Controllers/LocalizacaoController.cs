@@ -1,4 +1,3 @@
-using Lansazo.AlphaBook.Dominio.DTO.Autorizacao;
 using Lansazo.AlphaBook.Dominio.DTO.Localizacao;
 using Lansazo.AlphaBook.Dominio.Localizacao;
 using Lansazo.AlphaBook.Servicos.Contratos;

@@ -22,5 +22,13 @@ namespace Lansazo.AlphaBook.Dominio.DTO.Projeto
         public decimal? AreaPoligono { get; set; }
         public Matricula[] Matriculas { get; set; }
         public bool PermitidoAlteracao { get; set; }
+
+        /// <summary>
+        /// O código e o nome do projeto (o nome do KML exportado) e a cor do polígono no mapa (a do
+        /// status do projeto).
+        /// </summary>
+        public string ProjetoCodigo { get; set; }
+        public string ProjetoNome { get; set; }
+        public string CorPoligono { get; set; }
     }
 }

@@ -10,7 +10,6 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 using Resource.Services;
 using SharpKml.Dom;
 using SharpKml.Engine;
-using Lansazo.AlphaBook.Dominio.Enum;
 
 namespace Lansazo.AlphaBook.Models.Home
 {

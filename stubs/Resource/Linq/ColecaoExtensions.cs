@@ -24,6 +24,15 @@ namespace System.Linq
             return valores != null && valores.Any();
         }
 
+        /// <summary>
+        /// Executa a ação em cada item, na ordem.
+        /// </summary>
+        public static void ForEach<T>(this IEnumerable<T> valores, Action<T> acao)
+        {
+            foreach (var valor in valores)
+                acao(valor);
+        }
+
         public static bool IsNullOrEmptyCollection<T>(this IEnumerable<T> valores)
         {
             return valores == null || !valores.Any();
