@@ -26,7 +26,7 @@ namespace Lansazo.AlphaBook.Tests
             return Contexto.Criar<ContatosController>(acao, metodo);
         }
 
-        private static int Categoria(string nome)
+        internal static int Categoria(string nome)
         {
             var r = Contexto.Criar<AdminController>("SalvarCategoriaContato", "POST").SalvarCategoriaContato(new CategoriaContatoModel { Id = 0, Nome = nome });
             return (int)Contexto.Valor(r, "Id");
@@ -61,7 +61,7 @@ namespace Lansazo.AlphaBook.Tests
         /// <summary>
         /// Um campo de cada item de uma lista JSON anônima.
         /// </summary>
-        private static List<object> Itens(ActionResult resultado, string campo)
+        internal static List<object> Itens(ActionResult resultado, string campo)
         {
             return ((IEnumerable<object>)((JsonResult)resultado).Data).Select(i => i.GetType().GetProperty(campo).GetValue(i, null)).ToList();
         }

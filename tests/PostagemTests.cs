@@ -110,8 +110,7 @@ namespace Lansazo.AlphaBook.Tests
         public void PostagemDeProtocoloLevaAPrivacidadeDaPrimeira()
         {
             var projeto = NovoProjeto(Contexto.Unico("Post"));
-            var id = (long)Contexto.Valor(Postar(new PostagemModel { ProjetoId = projeto, Postagem = "Protocolo", PrivacidadeId = 5, UsuariosEspecificosIds = new[] { 1 } }), "idPostagem");
-            Contexto.Sql("update postagem set protocolo_id = id where id = " + id);
+            var id = ProtocoloMapaTests.NovoProtocolo(projeto, "Protocolo", usuarios: new[] { 1 });
             var seguinte = (long)Contexto.Valor(Postar(new PostagemModel { ProjetoId = projeto, Postagem = "Andamento", PrivacidadeId = 1, ProtocoloId = id }), "idPostagem");
             var post = Posts(T("Home").Home(null, projetoId: projeto)).First();
             Assert.Equal(new object[] { seguinte, 5, TipoPostagem.Protocolo }, new object[] { post.Id, post.PrivacidadeId, post.Tipo });
