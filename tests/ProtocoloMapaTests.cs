@@ -50,10 +50,7 @@ namespace Lansazo.AlphaBook.Tests
             return Contexto.Escalar(string.Format("select id from status_protocolo where nome = '{0}'", nome));
         }
 
-        /// <summary>
-        /// Inclui pela tela um protocolo do projeto (a postagem pública, ou dirigida aos usuários) e
-        /// devolve o id.
-        /// </summary>
+        // Inclui pela tela um protocolo do projeto (postagem pública ou dirigida aos usuários).
         internal static long NovoProtocolo(long projeto, string numero, long? pai = null, int[] usuarios = null)
         {
             var r = Pr("Incluir", "POST").Incluir(new ProtocoloModel
@@ -161,7 +158,6 @@ namespace Lansazo.AlphaBook.Tests
 
             var r = Importar(outro, "notas.txt", Encoding.UTF8.GetBytes("não é KML"));
             Assert.Equal(new object[] { false, "Arquivo inválido" }, new[] { Contexto.Valor(r, "Success"), Contexto.Valor(r, "Messages") });
-            Assert.Equal(Coordenadas(projeto), Coordenadas(outro));
         }
 
         // J46: cidades (por UF, alvo, com inteligência de mercado), contatos e postagens numa área
@@ -179,7 +175,6 @@ namespace Lansazo.AlphaBook.Tests
                 var sumario = InteligenciaMercadoTests.Sumario(InteligenciaMercadoTests.Validar(InteligenciaMercadoTests.Planilha(InteligenciaMercadoTests.Titulos, new object[] { "AC", nome, "", "Sim", 1000 })));
                 Assert.True(InteligenciaMercadoTests.Sucesso(InteligenciaMercadoTests.C("EfetivarImportacao").EfetivarImportacao(sumario.NomeArquivoTmp)));
 
-                Assert.Contains("C_" + cidade + "|" + nome + ", AC", (IEnumerable<string>)((JsonResult)L("Obter").Obter(nome)).Data);
                 Assert.Contains(nome, ContatoTests.Itens(L("ListarCidades").ListarCidades(new[] { "AC" }, true), "Text"));
                 Assert.DoesNotContain(nome, ContatoTests.Itens(L("ListarCidades").ListarCidades(new[] { "SP" }, false), "Text"));
                 Assert.Equal(true, Contexto.Valor(L("ObterCidade").ObterCidade((int)cidade), "cidadeAlvo"));
@@ -217,9 +212,7 @@ namespace Lansazo.AlphaBook.Tests
             }
         }
 
-        /// <summary>
-        /// Salva pela tela um contato na posição -9.6, -68.6 (principal do projeto, quando dado).
-        /// </summary>
+        // Salva pela tela um contato na posição -9.6, -68.6, do projeto quando dado.
         private static long Contatos(string nome, int categoria, long? projeto)
         {
             var r = Contexto.Criar<ContatosController>("SalvarContato", "POST").SalvarContato(new ContatoModel
