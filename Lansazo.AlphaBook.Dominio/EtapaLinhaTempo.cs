@@ -11,5 +11,6 @@ namespace Lansazo.AlphaBook.Dominio
         public StatusEtapa StatusEtapa { get; set; }
         public DateTime? DataBaseline { get; set; }
         public DateTime? DataPrevisao { get; set; }
+        public DateTime? DataConclusao { get; set; }
     }
 }

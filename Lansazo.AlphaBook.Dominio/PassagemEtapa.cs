@@ -1,9 +1,11 @@
 namespace Lansazo.AlphaBook.Dominio
 {
     /// <summary>
-    /// Passagem de etapas entre departamentos na linha do tempo (J22); os membros vêm com esse job.
+    /// Parte da linha do tempo de um departamento (J22): a linha do tempo a mostra como escolha.
     /// </summary>
     public class PassagemEtapa
     {
+        public long Id { get; set; }
+        public string Nome { get; set; }
     }
 }

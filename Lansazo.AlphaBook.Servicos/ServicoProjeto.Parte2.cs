@@ -11,8 +11,8 @@ using Lansazo.AlphaBook.Dominio.Mensagens;
 namespace Lansazo.AlphaBook.Servicos
 {
     /// <summary>
-    /// Projetos, parte 2 (J18-J22): contrato, atas, cobrança de documentação e dados financeiros;
-    /// a linha do tempo (J22) ainda não foi feita.
+    /// Projetos, parte 2 (J18-J21): contrato, atas, cobrança de documentação e dados financeiros;
+    /// a linha do tempo (J22) está em ServicoProjeto.LinhaTempo.cs.
     /// </summary>
     public partial class ServicoProjeto
     {
@@ -320,60 +320,5 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         #endregion
-
-        public IEnumerable<PassagemEtapa> ListarPassagensEtapa(long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<Etapa> ListarEtapas(long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<EtapaLinhaTempo> ListarEtapasLinhaTempo(long projetoId, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<EtapaLinhaTempo> ListarEtapasLinhaTempoCronologica(long projetoId, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<EtapaLinhaTempo> ListarEtapasLinhaTempoFases(long projetoId, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<FaseProjetoDto> ListarFasesProjetoEtapa(long projetoId, long etapaId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public EtapaLinhaTempo ObterEtapaLinhaTempo(long projetoId, long etapaId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<PostagemDto> ListarPostsLinhaTempo(DetalheLinhaTempoDTO detalhe)
-        {
-            throw new NotImplementedException();
-        }
-
-        public IEnumerable<PostagemDto> ListarPostsEtapaLinhaTempo(long projetoId, long etapaId, int usuarioId, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void SalvarBaseline(LinhaTempo linhaTempo, long departamentoId)
-        {
-            throw new NotImplementedException();
-        }
-
-        public void AtualizarDataPrevisao(EtapaLinhaTempo etapaLinhaTempo, long projetoId, int usuarioId)
-        {
-            throw new NotImplementedException();
-        }
     }
 }

@@ -25,14 +25,11 @@ namespace Lansazo.AlphaBook.Servicos
                left join usuario r on r.id = p.usuario_responsavel_id ";
 
         /// <summary>
-        /// O status que a etapa ({1}) tem no projeto ({0}): o último que uma postagem do projeto
-        /// (principal) deu a ela.
+        /// O status que a etapa tem na linha do tempo do projeto (o que as postagens e a aprovação
+        /// deram a ela; null: nenhum ainda).
         /// </summary>
-        private const string StatusEtapaNoProjeto =
-            @"select x.status_etapa_para_id from postagem x join postagem_projeto xp on xp.postagem_id = x.id and xp.principal
-               where xp.projeto_id = {0} and x.etapa_id = {1} and x.status_etapa_para_id is not null order by x.id desc limit 1";
-
-        internal static readonly string SelectStatusEtapaNoProjeto = string.Format(StatusEtapaNoProjeto, "@projetoId", "@etapaId");
+        internal const string SelectStatusEtapaNoProjeto =
+            "select status_etapa_id from linha_tempo_etapa where projeto_id = @projetoId and etapa_id = @etapaId";
 
         /// <summary>
         /// Projetos que ainda não estão na postagem nem entre os já escolhidos (associados), pelos
@@ -87,11 +84,7 @@ namespace Lansazo.AlphaBook.Servicos
         /// </summary>
         public IEnumerable<EtapaLinhaTempo> ListarEtapasPost(long projetoId, long departamentoId)
         {
-            return Conexao.Query<Etapa, StatusEtapa, EtapaLinhaTempo>(
-                "select e.id, e.nome, coalesce((" + string.Format(StatusEtapaNoProjeto, "@projetoId", "e.id") + @"), 1) as id
-                   from etapa e where e.departamento_id = @departamentoId order by e.id",
-                (etapa, status) => new EtapaLinhaTempo { Etapa = etapa, StatusEtapa = status },
-                new { projetoId, departamentoId });
+            return ConsultarEtapasLinhaTempo("where e.departamento_id = @departamentoId order by e.id", new { projetoId, departamentoId });
         }
     }
 }

@@ -66,7 +66,16 @@ namespace Lansazo.AlphaBook.Servicos
         /// </summary>
         public IEnumerable<PostagemDto> ListarPostsTimelineHome(int usuarioId, long departamentoId, long? id, string termo, long? projetoId, int? Top = null)
         {
-            var parametros = new DynamicParameters(new { usuarioId, departamentoId, id, projetoId, Top });
+            return ListarPostsVisiveis("", new { usuarioId, departamentoId, id, projetoId, Top }, termo);
+        }
+
+        /// <summary>
+        /// As postagens de ListarPostsTimelineHome com mais um filtro (os valores levam usuarioId,
+        /// departamentoId, id, projetoId e Top).
+        /// </summary>
+        internal IEnumerable<PostagemDto> ListarPostsVisiveis(string filtro, object valores, string termo)
+        {
+            var parametros = new DynamicParameters(valores);
             parametros.Add("termo", termo, DbType.String);
 
             return Consultar(
@@ -75,7 +84,7 @@ namespace Lansazo.AlphaBook.Servicos
                          or (p.privacidade_id = 5 and exists (select 1 from postagem_usuario x where x.postagem_id = p.id and x.usuario_id = @usuarioId)))
                     and (@id::bigint is null or p.id < @id)
                     and (@termo is null or (coalesce(p.titulo, '') || ' ' || coalesce(p.conteudo, '')) ilike '%' || @termo || '%')
-                    and (@projetoId::bigint is null or exists (select 1 from postagem_projeto x where x.postagem_id = p.id and x.projeto_id = @projetoId))
+                    and (@projetoId::bigint is null or exists (select 1 from postagem_projeto x where x.postagem_id = p.id and x.projeto_id = @projetoId))" + filtro + @"
                   order by p.id desc
                   limit @Top", parametros);
         }
@@ -110,7 +119,8 @@ namespace Lansazo.AlphaBook.Servicos
         /// <summary>
         /// Grava a postagem com os seus projetos (o principal e os associados) e os usuários a que
         /// ela é dirigida; a postagem de uma etapa guarda o status que a etapa tinha no projeto
-        /// principal. Devolve o id.
+        /// principal e dá a ela o novo (a que conclui a etapa a deixa aguardando aprovação).
+        /// Devolve o id.
         /// </summary>
         public long Postar(Postagem postagem)
         {
@@ -167,6 +177,9 @@ namespace Lansazo.AlphaBook.Servicos
                 if (privacidadeId == Privacidade.UsuariosEspecificos)
                     Conexao.Execute("insert into postagem_usuario (postagem_id, usuario_id) values (@id, @usuarioId)",
                                     usuarios.Select(u => new { id, usuarioId = u }), transacao);
+
+                if (principal != null && etapaId != null)
+                    ServicoProjeto.GravarStatusEtapa(Conexao, principal.Id, etapaId.Value, postagem.EtapaConcluida ? (long)StatusEtapaEnum.AguardandoAprovacao : parametros.statusPara, transacao);
 
                 transacao.Commit();
                 return id;
@@ -241,7 +254,8 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
-        /// Liga a postagem (pública) a uma etapa da linha do tempo, como marco.
+        /// Liga a postagem (pública) a uma etapa da linha do tempo, como marco; a que conclui a
+        /// etapa a deixa aguardando aprovação no projeto da postagem.
         /// </summary>
         public void AlterarEtapaPost(Postagem postagem)
         {
@@ -255,8 +269,16 @@ namespace Lansazo.AlphaBook.Servicos
                     ? Post.EtapaSomentePostagemPublica : null
             });
 
-            Conexao.Execute("update postagem set etapa_id = @etapaId, etapa_concluida = @EtapaConcluida, marco = @Marco where id = @Id",
-                            new { postagem.Id, etapaId, postagem.EtapaConcluida, postagem.Marco });
+            using (var transacao = Conexao.BeginTransaction())
+            {
+                Conexao.Execute("update postagem set etapa_id = @etapaId, etapa_concluida = @EtapaConcluida, marco = @Marco where id = @Id",
+                                new { postagem.Id, etapaId, postagem.EtapaConcluida, postagem.Marco }, transacao);
+
+                if (postagem.EtapaConcluida)
+                    ServicoProjeto.GravarStatusEtapa(Conexao, postagem.ProjetoId, etapaId, (long)StatusEtapaEnum.AguardandoAprovacao, transacao);
+
+                transacao.Commit();
+            }
         }
 
         public PostagemDto CurtirPostagem(long postagemId, int usuarioId)

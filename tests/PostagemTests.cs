@@ -136,8 +136,9 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal("status-post-concluido", posts[0].ObterClasseCssStatusEtapa());
 
             var comum = Postar(projeto, "Comum");
+            // a postagem que conclui a etapa a deixa aguardando aprovação (J25)
             var edicao = Contexto.Modelo<EtapaPostModel>(P("AlterarEtapaPost").AlterarEtapaPost(comum));
-            Assert.Equal(new object[] { projeto, true, 6L }, new object[] { edicao.ProjetoId, edicao.PrivacidadePublica, edicao.Etapas.First(e => e.Etapa.Id == etapa).StatusEtapa.Id });
+            Assert.Equal(new object[] { projeto, true, 4L }, new object[] { edicao.ProjetoId, edicao.PrivacidadePublica, edicao.Etapas.First(e => e.Etapa.Id == etapa).StatusEtapa.Id });
             var r = P("SalvarEtapaPost", "POST").SalvarEtapaPost(new EtapaPostModel { PostagemId = comum, ProjetoId = projeto, EtapaId = outra });
             Assert.Equal(true, Contexto.Valor(r, "success"));
             Assert.Equal(new object[] { outra, true }, new object[] { Posts(T("Home").Home(null, projetoId: projeto)).First().EtapaId, Posts(T("Home").Home(null, projetoId: projeto)).First().LinhaTempo });

@@ -29,6 +29,14 @@ namespace System
         {
             return valor.HasValue && !valor.Value.Equals(default(T)) ? valor : null;
         }
+
+        /// <summary>
+        /// A data do texto como as telas a escrevem: dd/MM/yyyy, e com hora dd/MM/yyyy HH:mm.
+        /// </summary>
+        public static DateTime ToDateTime(this string valor, bool comHora)
+        {
+            return DateTime.ParseExact((valor ?? "").Trim(), comHora ? "dd/MM/yyyy HH:mm" : "dd/MM/yyyy", Globalization.CultureInfo.InvariantCulture);
+        }
     }
 }
 
