@@ -21,5 +21,13 @@ namespace Lansazo.AlphaBook.Dominio
         /// Projeto principal entre os de uma postagem.
         /// </summary>
         public bool Principal { get; set; }
+
+        /// <summary>
+        /// Biblioteca dos documentos do projeto (PRJ e o id).
+        /// </summary>
+        public string NomeBiblioteca
+        {
+            get { return "PRJ" + Id; }
+        }
     }
 }

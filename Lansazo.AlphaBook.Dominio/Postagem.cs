@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Lansazo.AlphaBook.Dominio
 {
@@ -8,7 +9,7 @@ namespace Lansazo.AlphaBook.Dominio
     /// </summary>
     public class Postagem
     {
-        public long Id { get; set; }
+        public long? Id { get; set; }
         public string Titulo { get; set; }
         public string Conteudo { get; set; }
         public bool Marco { get; set; }
@@ -29,6 +30,25 @@ namespace Lansazo.AlphaBook.Dominio
         public decimal? Longitude { get; set; }
         public long? IdProtocolo { get; set; }
         public TipoPostagem? Tipo { get; set; }
+
+        /// <summary>
+        /// A postagem nova a partir da que a tela montou: título (Descricao), texto, privacidade e
+        /// autor (UsuarioDonoId), datas de retroação e lembrete.
+        /// </summary>
+        public static Postagem CriarDominio(DTO.Projeto.PostagemDto post)
+        {
+            return new Postagem
+            {
+                Titulo = post.Descricao,
+                Conteudo = post.Conteudo,
+                DataRetroativa = post.Retroativa,
+                DataLembrete = post.Lembrete,
+                Privacidade = new Privacidade { Id = post.PrivacidadeId },
+                DepartamentoPrivacidade = new Departamento { Id = post.DepartamentoPrivacidadeId },
+                UsuariosEspecificos = (post.UsuariosEspecificosIds ?? new int[0]).Select(id => new Usuario { Id = id }).ToList(),
+                Usuario = new Usuario { Id = post.UsuarioDonoId, Email = post.EmailDonoPostagem }
+            };
+        }
 
         /// <summary>
         /// Quem exclui a postagem: o administrador, o autor (usuarioDonoPostagemId), um superior do

@@ -13,5 +13,8 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         IEnumerable<Departamento> ListarDepartamentosTaxonomia(long taxonomiaId);
+
+        [OperationContract]
+        Departamento Obter(long id);
     }
 }

@@ -8,7 +8,7 @@ using Lansazo.AlphaBook.Dominio.DTO.PlanilhasBI;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoDocumento
+    public partial interface IServicoDocumento
     {
         [OperationContract]
         IEnumerable<TaxonomiaDto> ListarTaxonomiaDocumentos(long? taxonomiaId, long? departamentoId, string termo, int? ordenacao, int? tipo, int pagina, int? tamanhoPagina, bool template);

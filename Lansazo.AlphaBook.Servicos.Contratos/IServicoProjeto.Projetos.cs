@@ -102,5 +102,11 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void SalvarContatoPrincipal(long contatoId, long projetoId);
+
+        [OperationContract]
+        void ExcluirTerreno(long projetoId);
+
+        [OperationContract]
+        void ExcluirProjeto(long projetoId);
     }
 }

@@ -25,5 +25,20 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
 
         [OperationContract]
         void ExcluirClassificacao(ClassificacaoTaxonomia classificacao);
+
+        [OperationContract]
+        IEnumerable<ClassificacaoTaxonomiaDto> ListarClassificacoesTaxonomia(long taxonomiaId);
+
+        [OperationContract]
+        ClassificacaoTaxonomiaDto ObterClassificacaoTaxonomia(long classificacaoTaxonomiaId);
+
+        [OperationContract]
+        void Incluir(string nome, long? taxonomiaPaiId, long departamentoId, bool template);
+
+        [OperationContract]
+        void IncluirClassificacao(long taxonomiaId, long privacidadeId, string paraQueServe, string palavrasChave, string nome, bool milestone);
+
+        [OperationContract]
+        void AtualizarDadosTaxonomia(long arquivoId, long classificacaoTaxonomiaId);
     }
 }

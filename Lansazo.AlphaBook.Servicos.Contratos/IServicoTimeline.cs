@@ -7,7 +7,7 @@ using Lansazo.AlphaBook.Dominio.DTO.Projeto;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoTimeline
+    public partial interface IServicoTimeline
     {
         [OperationContract]
         IEnumerable<Privacidade> ListarPrivacidade();

@@ -28,5 +28,10 @@ namespace Lansazo.AlphaBook.Servicos
                    where td.taxonomia_id = @taxonomiaId
                    order by d.nome", new { taxonomiaId });
         }
+
+        public Departamento Obter(long id)
+        {
+            return Conexao.QuerySingleOrDefault<Departamento>("select id, nome from departamento where id = @id", new { id });
+        }
     }
 }

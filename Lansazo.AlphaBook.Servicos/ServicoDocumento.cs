@@ -41,8 +41,8 @@ namespace Lansazo.AlphaBook.Servicos
         {
             var parametros = new DynamicParameters(new { postagemId });
 
-            var sql = "select id as IdArquivo, nome_original as NomeOriginal, data_criacao as DataCriacao from arquivo where postagem_id = @postagemId" +
-                      Ordenar(ordenacao, tipo, "nome_original", "data_criacao") +
+            var sql = ServicoArquivo.SelectArquivoDto + "where " + ServicoArquivo.AnexosDaPostagem("@postagemId") +
+                      Ordenar(ordenacao, tipo, "a.nome_original", "a.data_criacao") +
                       Paginar(parametros, pagina, null);
 
             return Conexao.Query<ArquivoDto>(sql, parametros);

@@ -147,5 +147,55 @@ namespace Lansazo.AlphaBook.Servicos
         {
             Conexao.Execute("delete from classificacao_taxonomia where id = @Id", new { classificacao.Id });
         }
+
+        public IEnumerable<ClassificacaoTaxonomiaDto> ListarClassificacoesTaxonomia(long taxonomiaId)
+        {
+            return ListarClassificacoes(null, taxonomiaId, null, null, 0, 0, 1, int.MaxValue);
+        }
+
+        public ClassificacaoTaxonomiaDto ObterClassificacaoTaxonomia(long classificacaoTaxonomiaId)
+        {
+            return ListarClassificacoes(classificacaoTaxonomiaId, null, null, null, 0, 0, 1, 1).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Inclui a taxonomia (uma pasta dentro de outra) ligada ao departamento do usuário.
+        /// </summary>
+        public void Incluir(string nome, long? taxonomiaPaiId, long departamentoId, bool template)
+        {
+            Salvar(new Taxonomia
+            {
+                Nome = nome,
+                TaxonomiaPaiId = taxonomiaPaiId,
+                Template = template,
+                Departamentos = new List<Departamento> { new Departamento { Id = departamentoId } }
+            });
+        }
+
+        public void IncluirClassificacao(long taxonomiaId, long privacidadeId, string paraQueServe, string palavrasChave, string nome, bool milestone)
+        {
+            SalvarClassificacao(new ClassificacaoTaxonomia
+            {
+                Nome = nome,
+                TaxonomiaId = taxonomiaId,
+                Privacidade = new Privacidade { Id = (int)privacidadeId },
+                ParaQueServe = paraQueServe,
+                PalavrasChave = palavrasChave,
+                Milestone = milestone
+            });
+        }
+
+        /// <summary>
+        /// Troca a classificação (e, com ela, a taxonomia) do documento ou template.
+        /// </summary>
+        public void AtualizarDadosTaxonomia(long arquivoId, long classificacaoTaxonomiaId)
+        {
+            Validar(new[] { classificacaoTaxonomiaId == 0 ? string.Format(Comum.DeveSerPreenchida, "Classificação") : null });
+
+            var alterados = Conexao.Execute("update arquivo set classificacao_taxonomia_id = @classificacaoTaxonomiaId where id = @arquivoId",
+                                            new { arquivoId, classificacaoTaxonomiaId });
+
+            Validar(new[] { alterados == 0 ? string.Format(Comum.NaoEncontrado, "Arquivo") : null });
+        }
     }
 }

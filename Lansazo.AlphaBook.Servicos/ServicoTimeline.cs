@@ -11,13 +11,13 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoTimeline : ServicoBase, IServicoTimeline
+    public partial class ServicoTimeline : ServicoBase, IServicoTimeline
     {
         /// <summary>
         /// A postagem como a linha do tempo a mostra, vista pelo usuário @usuarioId (curtiu, é
         /// administrador). UsuarioDonoId é o responsável pelo projeto principal.
         /// </summary>
-        private const string SelectPostagem =
+        private static readonly string SelectPostagem =
             @"select p.id, p.titulo as TituloPostagem, p.conteudo as Postagem, p.data_publicacao as DataPublicacao,
                      p.data_retroativa as Retroativa, p.data_lembrete as Lembrete, p.notificacao, p.marco as LinhaTempo, p.tipo,
                      p.usuario_id as UsuarioDonoPostagemId, coalesce(pr.usuario_responsavel_id, 0) as UsuarioDonoId,
@@ -29,7 +29,7 @@ namespace Lansazo.AlphaBook.Servicos
                      (select count(*)::int from postagem_projeto x where x.postagem_id = p.id) as ProjetosAssociados,
                      c.curtidas as Curtidas, c.curtidas as QuantidadeCurtir,
                      exists (select 1 from postagem_curtida x where x.postagem_id = p.id and x.usuario_id = @usuarioId) as Curtiu,
-                     (select count(*) from arquivo x where x.postagem_id = p.id) as Anexos,
+                     (select count(*) from arquivo a where " + ServicoArquivo.AnexosDaPostagem("p.id") + @") as Anexos,
                      coalesce(p.latitude, 0) as Latitude, coalesce(p.longitude, 0) as Longitude, p.contato_id as ContatoId,
                      p.etapa_id as EtapaId, e.nome as EtapaNome, p.status_etapa_de_id as StatusEtapaDeId, p.status_etapa_para_id as StatusEtapaParaId,
                      exists (select 1 from usuario x where x.id = @usuarioId and x.administrador) as Administrador

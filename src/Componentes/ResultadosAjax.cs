@@ -2,7 +2,7 @@ using System.ServiceModel;
 using Resource.Services.FaultContracts;
 using Resource.Web.Controllers;
 
-namespace Lansazo.AlphaBook.Componentes
+namespace Lansazo.AlphaBook
 {
     /// <summary>
     /// Resposta JSON de uma chamada dos scripts das páginas: Success diz se deu certo.

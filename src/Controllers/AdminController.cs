@@ -19,6 +19,8 @@ using Lansazo.AlphaBook.Models.Admin.Faq;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using Lansazo.AlphaBook.Util;
 using Resource.Services;
+using ClassificacaoModel = Lansazo.AlphaBook.Models.Admin.ClassificacaoModel;
+using TaxonomiaModel = Lansazo.AlphaBook.Models.Admin.TaxonomiaModel;
 
 namespace Lansazo.AlphaBook.Controllers
 {

@@ -1,6 +1,7 @@
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
-using Lansazo.AlphaBook.Dominio.Enum;
+using Lansazo.AlphaBook.Servicos.Contratos;
+using Mensagens = Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Models;
 using Lansazo.AlphaBook.Models.Documentos;
 using Lansazo.AlphaBook.Models.Home;

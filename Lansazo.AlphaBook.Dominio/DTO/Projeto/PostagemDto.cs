@@ -45,5 +45,12 @@ namespace Lansazo.AlphaBook.Dominio.DTO.Projeto
         /// Exibição detalhada dos anexos (CarregarAnexosPost).
         /// </summary>
         public bool Detalhado { get; set; }
+
+        /// <summary>
+        /// Título e texto de uma postagem nova feita a partir desta (nova versão de documento).
+        /// </summary>
+        public string Descricao { get; set; }
+        public string Conteudo { get; set; }
+        public string EmailDonoPostagem { get; set; }
     }
 }

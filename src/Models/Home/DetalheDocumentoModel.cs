@@ -16,6 +16,7 @@ namespace Lansazo.AlphaBook.Models.Home
         public ClassificacaoTaxonomiaDto ClassificacaoTaxonomia { get; set; }
         public IEnumerable<Taxonomia> Taxonomias { get; set; }
         public IEnumerable<ClassificacaoTaxonomiaDto> Classificacoes { get; set; }
+        public string MensagemErro { get; set; }
         public bool UsuarioAdministrador { get; set; }
     }
 }
