@@ -192,14 +192,14 @@ namespace Lansazo.AlphaBook.Servicos
 
         /// <summary>
         /// Guarda o e-mail (como ServicoEmail guarda os enviados) com os arquivos escolhidos, pelas
-        /// referências deles: ao menos um, e juntos até o limite.
+        /// referências (ou ids do conteúdo) deles: ao menos um, e juntos até o limite.
         /// </summary>
         public void SalvarEmailArquivo(ArquivoEmail arquivoEmail)
         {
             var referencias = (arquivoEmail.ArquivosSelecionados ?? new string[0]).Where(r => !string.IsNullOrWhiteSpace(r)).Distinct().ToArray();
             var arquivos = Conexao.Query(
                 @"select distinct on (h.referencia) h.nome_arquivo as nome, h.referencia, h.arquivo_stream_id as conteudo, h.tamanho
-                    from historico_arquivo h where h.referencia = any(@referencias)", new { referencias }).ToList();
+                    from historico_arquivo h where h.referencia = any(@referencias) or h.arquivo_stream_id::text = any(@referencias)", new { referencias }).ToList();
             var total = arquivos.Sum(a => (long)a.tamanho);
 
             Validar(new[]

@@ -13,14 +13,15 @@ namespace Lansazo.AlphaBook.Servicos
     {
         /// <summary>
         /// Posta a versão nova de um documento nos projetos da postagem original (o principal
-        /// continua principal), como uma postagem comum.
+        /// continua principal), como uma postagem comum; sem texto (a observação da versão), o
+        /// texto é o título.
         /// </summary>
         public long PostarVersao(Postagem postagem, IEnumerable<ProjetoDto> projetos)
         {
             return Postar(new Postagem
             {
                 Titulo = postagem.Titulo,
-                Conteudo = postagem.Conteudo,
+                Conteudo = string.IsNullOrWhiteSpace(postagem.Conteudo) ? postagem.Titulo : postagem.Conteudo,
                 DataRetroativa = postagem.DataRetroativa,
                 DataLembrete = postagem.DataLembrete,
                 Privacidade = postagem.Privacidade,

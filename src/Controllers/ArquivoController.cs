@@ -78,7 +78,7 @@ namespace Lansazo.AlphaBook.Controllers
                     clientProjeto.Proxy.ExcluirTerreno(projetoId);
                     clientProjeto.Proxy.ExcluirProjeto(projetoId);
                 }
-                return Json(new { Sucesso = false, Erros = exc });
+                return Json(new { Sucesso = false, Erros = exc.Detail.Messages });
             }
             return Json(new { Sucesso = true });
         }
