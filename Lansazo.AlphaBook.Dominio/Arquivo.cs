@@ -8,5 +8,6 @@ namespace Lansazo.AlphaBook.Dominio
         public byte[] Conteudo { get; set; }
         public System.DateTime DataCriacao { get; set; }
         public int UsuarioUpload { get; set; }
+        public ClassificacaoTaxonomia ClassificacaoTaxonomia { get; set; }
     }
 }

@@ -7,7 +7,7 @@ using Lansazo.AlphaBook.Dominio.DTO;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoArquivo
+    public partial interface IServicoArquivo
     {
         [OperationContract]
         IEnumerable<MaterialTreinamento> PesquisarMaterial(int ordenacao, int tipo, int pagina);

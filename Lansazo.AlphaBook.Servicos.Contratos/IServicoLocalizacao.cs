@@ -6,7 +6,7 @@ using Lansazo.AlphaBook.Dominio.Localizacao;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoLocalizacao
+    public partial interface IServicoLocalizacao
     {
         [OperationContract]
         IEnumerable<UF> ListarUf();

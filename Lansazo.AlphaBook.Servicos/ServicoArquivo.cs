@@ -14,7 +14,7 @@ namespace Lansazo.AlphaBook.Servicos
     /// de treinamento fica na biblioteca MaterialTreinamento, com o nome original e a referência
     /// do arquivo na biblioteca gravados no banco.
     /// </summary>
-    public class ServicoArquivo : ServicoBase, IServicoArquivo
+    public partial class ServicoArquivo : ServicoBase, IServicoArquivo
     {
         private const string BibliotecaMaterial = "MaterialTreinamento";
 

@@ -59,10 +59,7 @@ namespace Lansazo.AlphaBook.Servicos
             if (contato == null)
                 return null;
 
-            contato.Telefones = Conexao.Query<TelefoneDTO>(
-                @"select t.id, t.ddd, t.numero, t.tipo_telefone_id as IdTipoTelefone, tt.descricao as DescricaoTipoTelefone
-                    from contato_telefone t join tipo_telefone tt on tt.id = t.tipo_telefone_id
-                   where t.contato_id = @contatoId order by t.id", new { contatoId }).ToArray();
+            contato.Telefones = ListarTelefonesPorContato(contatoId).ToArray();
             contato.Projetos = Conexao.Query<ProjetoDto>(
                 @"select p.id, p.nome from projeto_contato x join projeto p on p.id = x.projeto_id
                    where x.contato_id = @contatoId order by p.nome", new { contatoId });

@@ -9,7 +9,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoLocalizacao : ServicoBase, IServicoLocalizacao
+    public partial class ServicoLocalizacao : ServicoBase, IServicoLocalizacao
     {
         private const string SelectCidade =
             @"select c.id, c.nome, c.latitude, c.longitude, u.id, u.nome

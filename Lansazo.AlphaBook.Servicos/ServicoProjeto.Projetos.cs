@@ -49,7 +49,7 @@ namespace Lansazo.AlphaBook.Servicos
             return Conexao.QuerySingleOrDefault<ProjetoDto>(SelectProjeto + "where p.id = @projetoId", new { projetoId, usuarioId });
         }
 
-        private const string SelectProjeto =
+        internal const string SelectProjeto =
             @"select p.id, p.nome, p.codigo, s.nome as NomeStatus, c.nome as Cidade, c.uf_id as UfId,
                      coalesce(p.usuario_responsavel_id, 0) as UsuarioResponsavelId,
                      r.nome || ' ' || coalesce(r.sobrenome, '') as NomeResponsavel,

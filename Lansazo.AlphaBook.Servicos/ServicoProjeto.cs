@@ -57,7 +57,7 @@ namespace Lansazo.AlphaBook.Servicos
 
         #region Links
 
-        private const string SelectLink =
+        internal const string SelectLink =
             @"select l.id, l.nome, l.url, coalesce(l.icone_link_id, 0) as IconeId, i.nome as NomeIcone
                 from link l
                 left join icone_link i on i.id = l.icone_link_id ";

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using Dapper;
 using Lansazo.AlphaBook.Dominio;
@@ -8,7 +9,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoUsuario : ServicoBase, IServicoUsuario
+    public partial class ServicoUsuario : ServicoBase, IServicoUsuario
     {
         private const string SelectUsuario =
             @"select u.id, u.login, u.nome, u.sobrenome, u.email, u.administrador,
@@ -61,7 +62,9 @@ namespace Lansazo.AlphaBook.Servicos
         internal const string SelectUsuarioDto =
             @"select u.id, u.login, u.nome, u.sobrenome, u.email, u.dominio, u.funcao, u.administrador, u.inativo,
                      u.cargo_id as IdCargo, c.nome as Cargo, u.departamento_id as DepartamentoId, d.nome as Departamento,
-                     u.coordenador_id as IdUsuarioSuperior, s.nome || ' ' || coalesce(s.sobrenome, '') as NomeUsuarioSuperior
+                     u.coordenador_id as IdUsuarioSuperior, s.nome || ' ' || coalesce(s.sobrenome, '') as NomeUsuarioSuperior,
+                     u.foto_perfil_referencia as FotoPerfilReferencia, u.foto_perfil_original as FotoPerfilOriginal,
+                     coalesce(u.foto_perfil_stream_id, '00000000-0000-0000-0000-000000000000') as IdStream
                 from usuario u
                 join cargo c on c.id = u.cargo_id
                 join departamento d on d.id = u.departamento_id
@@ -200,19 +203,37 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
-        /// Projetos do carrossel da página inicial, pelos filtros da busca (J02).
+        /// Projetos do carrossel da página inicial (J02): os projetos (não as fases) que o usuário
+        /// vê, pelo nome, pelas UFs e pelos status (ids separados por vírgula; vazios não filtram).
+        /// tipoFiltro: 0 todos, 1 os de que ele é responsável, 2 os que ele segue.
         /// </summary>
         public IEnumerable<ProjetoDto> ListarProjetos(int usuarioId, string nome, string uf, string status, int tipoFiltro)
         {
-            throw new System.NotImplementedException();
+            var parametros = new DynamicParameters(new
+            {
+                usuarioId,
+                tipoFiltro,
+                ufs = string.IsNullOrEmpty(uf) ? null : uf.Split(','),
+                status = string.IsNullOrEmpty(status) ? null : status.Split(',').Select(long.Parse).ToArray()
+            });
+            parametros.Add("nome", string.IsNullOrWhiteSpace(nome) ? null : nome.Trim(), DbType.String);
+
+            return Conexao.Query<ProjetoDto>(ServicoProjeto.SelectProjeto +
+                "where p.projeto_pai_id is null and " + ServicoProjeto.ProjetoVisivel + @"
+                   and (@tipoFiltro <> 1 or p.usuario_responsavel_id = @usuarioId)
+                   and (@tipoFiltro <> 2 or exists (select 1 from projeto_seguidor ps where ps.projeto_id = p.id and ps.usuario_id = @usuarioId))
+                   and (@ufs::text[] is null or c.uf_id = any(@ufs))
+                   and (@status::bigint[] is null or p.status_projeto_id = any(@status))
+                   and (@nome is null or p.nome ilike '%' || @nome || '%')
+                 order by p.nome", parametros);
         }
 
         /// <summary>
-        /// Links da página inicial (J02).
+        /// Links da página inicial (J02), pelo nome.
         /// </summary>
         public IEnumerable<LinkDto> ListarLinks()
         {
-            throw new System.NotImplementedException();
+            return Conexao.Query<LinkDto>(ServicoProjeto.SelectLink + "order by l.nome");
         }
 
         /// <summary>

@@ -20,6 +20,18 @@ iniciar_postgres() {
     fi
 }
 
+# Inicia os substitutos dos serviços externos (stubs/) que ainda não estão rodando: o clima na
+# porta 8081 e a consulta de CEP na 8082.
+iniciar_substitutos() {
+    local nome
+    for nome in Clima:8081 Correios:8082; do
+        if [ ! -f "$RUN/${nome%:*}.pid" ] || ! kill -0 "$(cat "$RUN/${nome%:*}.pid")" 2>/dev/null; then
+            nohup python3 "$RAIZ/stubs/${nome%:*}/servidor.py" "${nome#*:}" > "$RUN/${nome%:*}.log" 2>&1 &
+            echo $! > "$RUN/${nome%:*}.pid"
+        fi
+    done
+}
+
 psql_admin() { como_postgres "psql -h 127.0.0.1 -p 5432 -U postgres -v ON_ERROR_STOP=1 -q $*"; }
 
 # Cria o banco $1 a partir dos arquivos SQL (apaga-o antes se $2 = recriar).

@@ -6,5 +6,6 @@ namespace Lansazo.AlphaBook.Dominio.Mensagens
     public static class Contatos
     {
         public static string DadosRestritos { get { return "Dados restritos a {0}."; } }
+        public static string AssociadoOutroUsuario { get { return "Este contato já está associado a outro usuário."; } }
     }
 }

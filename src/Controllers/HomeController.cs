@@ -6,8 +6,6 @@ using Lansazo.AlphaBook.Componentes.Repositorio;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.Localizacao;
-using Lansazo.AlphaBook.Dominio.DTO.Paginacao;
-using Lansazo.AlphaBook.Dominio.FaultContract;
 using Lansazo.AlphaBook.Models.Home;
 using Lansazo.AlphaBook.Servicos.Contratos;
 using Lansazo.AlphaBook.Util;

@@ -29,6 +29,18 @@ namespace System
         {
             return valor.HasValue && !valor.Value.Equals(default(T)) ? valor : null;
         }
+
+        /// <summary>
+        /// O telefone como se lê: "(DDD) 3333-4444" (o hífen antes dos quatro últimos dígitos).
+        /// </summary>
+        public static string ToPhoneFormat(this string numero, string ddd)
+        {
+            if (string.IsNullOrEmpty(numero))
+                return numero;
+
+            var telefone = numero.Length > 4 ? numero.Insert(numero.Length - 4, "-") : numero;
+            return string.IsNullOrEmpty(ddd) ? telefone : string.Format("({0}) {1}", ddd, telefone);
+        }
     }
 }
 
