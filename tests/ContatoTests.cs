@@ -26,13 +26,13 @@ namespace Lansazo.AlphaBook.Tests
             return Contexto.Criar<ContatosController>(acao, metodo);
         }
 
-        private static int Categoria(string nome)
+        internal static int Categoria(string nome)
         {
             var r = Contexto.Criar<AdminController>("SalvarCategoriaContato", "POST").SalvarCategoriaContato(new CategoriaContatoModel { Id = 0, Nome = nome });
             return (int)Contexto.Valor(r, "Id");
         }
 
-        private static int Cidade(string nome, string uf)
+        internal static int Cidade(string nome, string uf)
         {
             Contexto.Criar<AdminController>("SalvarCidade", "POST").SalvarCidade(new CidadeModel { Nome = nome, SiglaEstado = uf });
             return (int)Contexto.Escalar(string.Format("select id from cidade where nome = '{0}'", nome));
@@ -41,7 +41,7 @@ namespace Lansazo.AlphaBook.Tests
         /// <summary>
         /// Salva o contato pela tela e devolve o id dele.
         /// </summary>
-        private static long Salvar(ContatoModel contato)
+        internal static long Salvar(ContatoModel contato)
         {
             var r = Contatos("SalvarContato", "POST").SalvarContato(contato);
             Assert.Equal(true, Contexto.Valor(r, "Result"));

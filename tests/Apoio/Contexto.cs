@@ -1,6 +1,7 @@
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -30,6 +31,20 @@ namespace Lansazo.AlphaBook.Tests.Apoio
         }
 
         public static readonly string ConnectionString;
+
+        /// <summary>
+        /// A configuração dos testes (a do assembly). Quando um teste inicia o HttpRuntime do Mono
+        /// (o UrlHelper, por exemplo), ele a troca pela do site, vazia fora dele: sem as chaves e os
+        /// endpoints que os serviços leem a cada chamada. Cada teste começa com ela de volta.
+        /// </summary>
+        private static readonly object Configuracao = typeof(System.Configuration.ConfigurationManager)
+            .GetField("configSystem", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+
+        public static void RestaurarConfiguracao()
+        {
+            typeof(System.Configuration.ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new[] { Configuracao });
+        }
 
         /// <summary>
         /// O login que a requisição carrega (DOMINIO\login), o do usuário do seed. Fora do site, o
@@ -137,6 +152,7 @@ namespace Lansazo.AlphaBook.Tests.Apoio
         protected Teste()
         {
             Assert.NotNull(Contexto.ConnectionString);
+            Contexto.RestaurarConfiguracao();
         }
     }
 
