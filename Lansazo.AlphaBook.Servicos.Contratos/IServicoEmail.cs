@@ -6,7 +6,7 @@ using Lansazo.AlphaBook.Dominio.DTO;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoEmail
+    public partial interface IServicoEmail
     {
         [OperationContract]
         IEnumerable<EmailDto> ListarEmail(int ordenacao, int tipo, int pagina, string termo);

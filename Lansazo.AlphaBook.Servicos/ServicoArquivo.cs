@@ -16,7 +16,7 @@ namespace Lansazo.AlphaBook.Servicos
     /// </summary>
     public partial class ServicoArquivo : ServicoBase, IServicoArquivo
     {
-        private const string BibliotecaMaterial = "MaterialTreinamento";
+        internal const string BibliotecaMaterial = "MaterialTreinamento";
 
         /// <summary>
         /// Materiais ordenados por título (0), nome do arquivo (1) ou data (2).

@@ -124,6 +124,37 @@ namespace Lansazo.AlphaBook.Servicos
             return id;
         }
 
+        /// <summary>
+        /// As linhas da consulta de inicial a final (a partir de 1), numeradas em ColIndex pela
+        /// coluna chave: as páginas da migração da biblioteca de documentos.
+        /// </summary>
+        protected IEnumerable<T> ListarPorIndex<T>(string consulta, string chave, int inicial, int final)
+        {
+            return Conexao.Query<T>(
+                "select * from (select x.*, row_number() over (order by x." + chave + ") as ColIndex from (" + consulta + @") x) y
+                  where y.ColIndex between @inicial and @final order by y.ColIndex", new { inicial, final });
+        }
+
+        /// <summary>
+        /// Guarda no banco o arquivo trazido da biblioteca e o liga ao registro pelo comando dado
+        /// (@id é o arquivo guardado, @idRegistro o registro). SaveResult diz se o registro existe.
+        /// </summary>
+        protected ImageStreamFileMigracaoDto GravarArquivoMigracao(ImageStreamFileMigracaoDto arquivo, string ligacao, long idRegistro)
+        {
+            using (var transacao = Conexao.BeginTransaction())
+            {
+                arquivo.ImagemId = GravarArquivoStream(arquivo, transacao);
+                arquivo.SaveResult = Conexao.Execute(ligacao, new { id = arquivo.ImagemId, idRegistro }, transacao) == 1;
+
+                if (arquivo.SaveResult)
+                    transacao.Commit();
+                else
+                    arquivo.ErrorMessage = string.Format(Comum.NaoEncontrado, "Registro");
+            }
+
+            return arquivo;
+        }
+
         public void Dispose()
         {
             if (_conexao != null)

@@ -12,7 +12,7 @@ namespace Lansazo.AlphaBook.Servicos
     /// Textos dos e-mails que o portal envia: linhas de referência com ids fixos, que a
     /// administração só altera; e os e-mails enviados, guardados como o código os entrega.
     /// </summary>
-    public class ServicoEmail : ServicoBase, IServicoEmail
+    public partial class ServicoEmail : ServicoBase, IServicoEmail
     {
         /// <summary>
         /// E-mails cujo nome ou assunto contém o termo, ordenados por nome (0) ou assunto (1).

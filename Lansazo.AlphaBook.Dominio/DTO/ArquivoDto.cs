@@ -14,5 +14,10 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public System.Guid IdStream { get; set; }
         public long PostagemId { get; set; }
         public long IdHistoricoArquivo { get; set; }
+
+        /// <summary>
+        /// O número da linha na lista da migração da biblioteca (a partir de 1).
+        /// </summary>
+        public long ColIndex { get; set; }
     }
 }

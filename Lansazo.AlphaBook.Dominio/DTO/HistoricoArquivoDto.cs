@@ -20,6 +20,11 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public DateTime DataCriacao { get; set; }
 
         /// <summary>
+        /// O número da linha na lista da migração da biblioteca (a partir de 1).
+        /// </summary>
+        public long ColIndex { get; set; }
+
+        /// <summary>
         /// Preenchidos pela tela: o usuário é administrador (pode excluir) e o nome do departamento dele.
         /// </summary>
         public bool UsuarioAdministrador { get; set; }

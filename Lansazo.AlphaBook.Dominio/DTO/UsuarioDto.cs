@@ -20,9 +20,22 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public int? IdUsuarioSuperiorAnterior { get; set; }
         public string NomeUsuarioSuperior { get; set; }
 
+        /// <summary>
+        /// A foto de perfil: a referência na biblioteca, o nome do arquivo enviado e o id dele no
+        /// banco (arquivo_stream; vazio sem foto).
+        /// </summary>
+        public string FotoPerfilReferencia { get; set; }
+        public string FotoPerfilOriginal { get; set; }
+        public System.Guid IdStream { get; set; }
+
         public string NomeCompleto
         {
             get { return (Nome + " " + Sobrenome).Trim(); }
         }
+
+        /// <summary>
+        /// O número da linha na lista da migração da biblioteca (a partir de 1).
+        /// </summary>
+        public long ColIndex { get; set; }
     }
 }

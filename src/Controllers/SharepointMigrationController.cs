@@ -61,7 +61,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             arquivo.NomeOriginal,
                                             extensao,
                                             arquivo.IdArquivo,
-                                            SharepointMigrationUtil.tabelas.ARQUIVO,
+                                            SharepointMigrationUtil.tabelas.arquivos,
                                             Sessao.Usuario.Id.Value);
                                 }
                                 else
@@ -108,7 +108,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             usuario.FotoPerfilOriginal,
                                             extensao,
                                             usuario.Id,
-                                            SharepointMigrationUtil.tabelas.USUARIO,
+                                            SharepointMigrationUtil.tabelas.usuarios,
                                             Sessao.Usuario.Id.Value);
                                 }
                                 else
@@ -168,7 +168,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             historico.NomeArquivo,
                                             extensao,
                                             historico.HistoricoId,
-                                            SharepointMigrationUtil.tabelas.HISTORICO_ARQUIVO,
+                                            SharepointMigrationUtil.tabelas.historicoArquivos,
                                             Sessao.Usuario.Id.Value);
                                 }
                                 else
@@ -216,7 +216,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             linkEmail.Nome,
                                             extensao,
                                             linkEmail.Id,
-                                            SharepointMigrationUtil.tabelas.LINK_EMAIL,
+                                            SharepointMigrationUtil.tabelas.linkEmail,
                                             Sessao.Usuario.Id.Value);
                                 }
                                 else
@@ -264,7 +264,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             material.NomeOriginal,
                                             extensao,
                                             material.Id,
-                                            SharepointMigrationUtil.tabelas.MATERIAL_TREINAMENTO,
+                                            SharepointMigrationUtil.tabelas.materialTreinamento,
                                             Sessao.Usuario.Id.Value);
                                 }
                                 else
