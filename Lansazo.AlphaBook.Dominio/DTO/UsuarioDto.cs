@@ -32,5 +32,10 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         {
             get { return (Nome + " " + Sobrenome).Trim(); }
         }
+
+        /// <summary>
+        /// O número da linha na lista da migração da biblioteca (a partir de 1).
+        /// </summary>
+        public long ColIndex { get; set; }
     }
 }
