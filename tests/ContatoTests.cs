@@ -9,9 +9,7 @@ using Lansazo.AlphaBook.Models.Admin.CategoriaContato;
 using Lansazo.AlphaBook.Models.Admin.Cidade;
 using Lansazo.AlphaBook.Models.Contatos;
 using Lansazo.AlphaBook.Models.Home;
-using Lansazo.AlphaBook.Servicos.Contratos;
 using Lansazo.AlphaBook.Tests.Apoio;
-using Resource.Services;
 using Xunit;
 
 namespace Lansazo.AlphaBook.Tests
@@ -176,7 +174,7 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Empty(Contexto.Modelo<AvaliacaoContatoModel>(Contatos("ContatoAvaliacao").ContatoAvaliacao(id, null)).Avaliacoes);
         }
 
-        // J29: projetos do contato, postagens (inseridas por SQL: o site ainda não as cria), local, agenda e página do projeto.
+        // J29: projetos do contato, postagens feitas com ele, local, agenda e página do projeto.
         [Fact]
         public void ProjetosPostagensLocalEAgenda()
         {
@@ -193,17 +191,10 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Contains(nome + " P2", Editar(id).ItensProjetos);
 
             Assert.Null(Contatos("ListarPostsContato").ListarPostsContato(id, true));
-            Contexto.Sql(string.Format(@"insert into postagem (titulo, usuario_id, privacidade_id, contato_id) values ('{0} 1', 1, 1, {1}), ('{0} 2', 1, 1, {1}), ('{0} 3', 1, 1, null)", nome, id));
-            try
-            {
-                using (var servico = new Client<IServicoContato>())
-                    Assert.Equal(new[] { nome + " 2", nome + " 1" }, servico.Proxy.CarregarPostContato(1, id, null, null, null).Select(p => p.TituloPostagem));
-            }
-            finally
-            {
-                // As linhas do tempo dos outros testes não devem ver estas postagens.
-                Contexto.Sql(string.Format("delete from postagem where titulo like '{0} _'", nome));
-            }
+            foreach (var (texto, contato) in new[] { (nome + " 1", (long?)id), (nome + " 2", (long?)id), (nome + " 3", (long?)null) })
+                Contexto.Criar<PostagemController>("Postar", "POST").Postar(new PostagemModel { ProjetoId = p2, Postagem = texto, PrivacidadeId = 1, DepartamentoId = 1, ContatoId = contato });
+            var posts = Contexto.Modelo<IEnumerable<PostagemModel>>(Contatos("ListarPostsContato").ListarPostsContato(id, true));
+            Assert.Equal(new[] { nome + " 2", nome + " 1" }, posts.Select(p => p.Postagem));
 
             Assert.Equal(nome, Contexto.Modelo<ContatoDto>(Contatos("ObterLocalContato", "POST").ObterLocalContato(id)).Cidade);
             Assert.True(Contexto.Modelo<ContatoAgendaModel>(Contatos("Agenda").Agenda(id, p2)).PodeCriarCompromisso);
