@@ -20,7 +20,7 @@ namespace Lansazo.AlphaBook.Servicos
         {
             var parametros = new DynamicParameters(new { statusId, departamentoId, termo = "%" + (termo ?? "") + "%" });
 
-            var sql = @"select s.id, s.nome, s.departamento_id as DepartamentoId, d.nome as NomeDepartamento
+            var sql = @"select s.id, s.nome, s.final, s.departamento_id as DepartamentoId, d.nome as NomeDepartamento
                           from status_projeto s
                           join departamento d on d.id = s.departamento_id
                          where (@statusId::bigint is null or s.id = @statusId)
@@ -40,12 +40,12 @@ namespace Lansazo.AlphaBook.Servicos
                 status.Departamento == null || status.Departamento.Id == 0 ? string.Format(Comum.DeveSerSelecionado, "Departamento") : null
             });
 
-            var parametros = new { status.Id, status.Nome, DepartamentoId = status.Departamento.Id };
+            var parametros = new { status.Id, status.Nome, status.Final, DepartamentoId = status.Departamento.Id };
 
             if (status.Id == 0)
-                Conexao.Execute("insert into status_projeto (nome, departamento_id) values (@Nome, @DepartamentoId)", parametros);
+                Conexao.Execute("insert into status_projeto (nome, final, departamento_id) values (@Nome, @Final, @DepartamentoId)", parametros);
             else
-                Conexao.Execute("update status_projeto set nome = @Nome, departamento_id = @DepartamentoId where id = @Id", parametros);
+                Conexao.Execute("update status_projeto set nome = @Nome, final = @Final, departamento_id = @DepartamentoId where id = @Id", parametros);
         }
 
         public void ExcluirStatusProjeto(StatusProjeto status)

@@ -10,7 +10,7 @@ namespace Lansazo.AlphaBook.Dominio.DTO
 
         public StatusProjeto CriarDominio()
         {
-            return new StatusProjeto { Id = Id, Nome = Nome, Departamento = new Departamento { Id = DepartamentoId } };
+            return new StatusProjeto { Id = Id, Nome = Nome, Final = Final, Departamento = new Departamento { Id = DepartamentoId } };
         }
     }
 }

@@ -11,6 +11,10 @@ namespace Lansazo.AlphaBook.Dominio.DTO
         public string Funcao { get; set; }
         public bool Administrador { get; set; }
         public bool Inativo { get; set; }
+        /// <summary>
+        /// Na estrutura (J47): os projetos de que ele é responsável, nos status do filtro.
+        /// </summary>
+        public int QuantidadeProjetos { get; set; }
         public int IdCargo { get; set; }
         public string Cargo { get; set; }
         public long DepartamentoId { get; set; }
