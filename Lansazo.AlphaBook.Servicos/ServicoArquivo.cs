@@ -14,9 +14,9 @@ namespace Lansazo.AlphaBook.Servicos
     /// de treinamento fica na biblioteca MaterialTreinamento, com o nome original e a referência
     /// do arquivo na biblioteca gravados no banco.
     /// </summary>
-    public class ServicoArquivo : ServicoBase, IServicoArquivo
+    public partial class ServicoArquivo : ServicoBase, IServicoArquivo
     {
-        private const string BibliotecaMaterial = "MaterialTreinamento";
+        internal const string BibliotecaMaterial = "MaterialTreinamento";
 
         /// <summary>
         /// Materiais ordenados por título (0), nome do arquivo (1) ou data (2).
