@@ -72,7 +72,8 @@ namespace Lansazo.AlphaBook.Tests
             return planilha.Row(linha).CellsUsed().Select(c => c.GetString());
         }
 
-        // J47: a estrutura conta de início os projetos fora dos status finais; cada pessoa conta os da sua equipe, os do último nível só os seus.
+        // J47: a estrutura conta de início os projetos fora dos status finais; cada pessoa conta os da sua equipe, os do último nível só os seus;
+        // o detalhe de quem não tem contato vem sem telefones.
         [Fact]
         public void EstruturaContaProjetosPorStatusEEquipe()
         {
@@ -95,6 +96,9 @@ namespace Lansazo.AlphaBook.Tests
 
             var projetos = Contexto.Modelo<List<ProjetoDto>>(Relatorios("CarregarProjetosUsuario").CarregarProjetosUsuario(analista, null, true));
             Assert.Equal(new[] { nome + " A1", nome + " A2" }, projetos.Select(p => p.Nome));
+
+            var detalhe = Contexto.Modelo<DadosGeraisUsuarioDto>(Relatorios("CarregarDetalheUsuario").CarregarDetalheUsuario(analista));
+            Assert.Equal(new object[] { "Analista", null, 27 }, new object[] { detalhe.Cargo, detalhe.TelefoneComercial, detalhe.UFs.Count() });
         }
 
         // J48: pipeline filtrado e paginado, com as somas dos dados financeiros, e a planilha; a Incorporação não vê o VGV, salvo o administrador.
