@@ -4,11 +4,13 @@ using System.Globalization;
 namespace Lansazo.AlphaBook.Dominio
 {
     /// <summary>
-    /// Datas como as telas as mostram e recebem: dd/MM/yyyy.
+    /// Datas como as telas as mostram e recebem: dd/MM/yyyy, ou com a hora (a agenda).
     /// </summary>
     public static class DataHelperExtensions
     {
         public const string FormatoData = "dd/MM/yyyy";
+
+        private static readonly string[] FormatosLeitura = { FormatoData, FormatoData + " H:mm", FormatoData + " H:mm:ss" };
 
         public static string ToStringFormat(this DateTime data)
         {
@@ -29,13 +31,18 @@ namespace Lansazo.AlphaBook.Dominio
         public static DateTime? ToDateTimeNullable(this string texto)
         {
             DateTime data;
-            return DateTime.TryParseExact((texto ?? "").Trim(), FormatoData, CultureInfo.InvariantCulture, DateTimeStyles.None, out data)
+            return DateTime.TryParseExact((texto ?? "").Trim(), FormatosLeitura, CultureInfo.InvariantCulture, DateTimeStyles.None, out data)
                 ? data : (DateTime?)null;
         }
 
         public static DateTime ToDateTime(this string texto)
         {
-            return DateTime.ParseExact((texto ?? "").Trim(), FormatoData, CultureInfo.InvariantCulture);
+            return DateTime.ParseExact((texto ?? "").Trim(), FormatosLeitura, CultureInfo.InvariantCulture, DateTimeStyles.None);
+        }
+
+        public static bool IsValidDateTime(this string texto)
+        {
+            return texto.ToDateTimeNullable().HasValue;
         }
     }
 }

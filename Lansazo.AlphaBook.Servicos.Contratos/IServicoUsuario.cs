@@ -6,7 +6,7 @@ using Lansazo.AlphaBook.Dominio.DTO;
 namespace Lansazo.AlphaBook.Servicos.Contratos
 {
     [ServiceContract]
-    public interface IServicoUsuario
+    public partial interface IServicoUsuario
     {
         [OperationContract]
         AcessoSistema ValidarAcessoAoSistema(string login);

@@ -168,6 +168,9 @@ namespace Lansazo.AlphaBook.Servicos
                     Conexao.Execute("insert into postagem_usuario (postagem_id, usuario_id) values (@id, @usuarioId)",
                                     usuarios.Select(u => new { id, usuarioId = u }), transacao);
 
+                if (postagem.Notificacao)
+                    ServicoUsuario.NotificarPostagem(Conexao, transacao, id);
+
                 transacao.Commit();
                 return id;
             }

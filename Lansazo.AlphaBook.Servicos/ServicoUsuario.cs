@@ -8,7 +8,7 @@ using Lansazo.AlphaBook.Servicos.Contratos;
 
 namespace Lansazo.AlphaBook.Servicos
 {
-    public class ServicoUsuario : ServicoBase, IServicoUsuario
+    public partial class ServicoUsuario : ServicoBase, IServicoUsuario
     {
         private const string SelectUsuario =
             @"select u.id, u.login, u.nome, u.sobrenome, u.email, u.administrador,

@@ -1,4 +1,3 @@
-using Lansazo.AlphaBook.Components.Menus;
 using Lansazo.AlphaBook.Componentes;
 using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
@@ -7,7 +6,6 @@ using Lansazo.AlphaBook.Dominio.Localizacao;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Models.Home;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Lansazo.AlphaBook.Servicos.Contratos.DTO;
 using Resource.Services;
 using Resource.Services.FaultContracts;
 using System;

@@ -3,7 +3,7 @@ using Lansazo.AlphaBook.Componentes;
 using Lansazo.AlphaBook.Dominio.Mensagens;
 using Lansazo.AlphaBook.Models.Home;
 using Lansazo.AlphaBook.Servicos.Contratos;
-using Resource.Core;
+using Resource.Services;
 using System.Linq;
 using System.Web.Mvc;
 #endregion

@@ -18,6 +18,12 @@ namespace Lansazo.AlphaBook.Dominio.DTO.Projeto
         public int? ProdutoId { get; set; }
         public string NomeProduto { get; set; }
         public int? UsuarioResponsavelId { get; set; }
+
+        /// <summary>
+        /// O responsável pelo projeto (UsuarioResponsavelId), pelo nome com que a agenda o lê.
+        /// </summary>
+        public int? ResponsavelId { get { return UsuarioResponsavelId; } }
+
         public string NomeResponsavel { get; set; }
         public long DepartamentoId { get; set; }
         public string NomeDepartamento { get; set; }
