@@ -4,13 +4,14 @@ using System.Globalization;
 namespace Lansazo.AlphaBook.Dominio
 {
     /// <summary>
-    /// Datas como as telas as mostram e recebem: dd/MM/yyyy, ou com a hora (a agenda).
+    /// Datas como as telas as mostram e recebem: dd/MM/yyyy; a agenda as manda também com a hora
+    /// (e o dia da semana, como "20/12/2030 09:00 SEX"), lidas como no Brasil.
     /// </summary>
     public static class DataHelperExtensions
     {
         public const string FormatoData = "dd/MM/yyyy";
 
-        private static readonly string[] FormatosLeitura = { FormatoData, FormatoData + " H:mm", FormatoData + " H:mm:ss" };
+        private static readonly CultureInfo Brasil = new CultureInfo("pt-BR");
 
         public static string ToStringFormat(this DateTime data)
         {
@@ -31,13 +32,12 @@ namespace Lansazo.AlphaBook.Dominio
         public static DateTime? ToDateTimeNullable(this string texto)
         {
             DateTime data;
-            return DateTime.TryParseExact((texto ?? "").Trim(), FormatosLeitura, CultureInfo.InvariantCulture, DateTimeStyles.None, out data)
-                ? data : (DateTime?)null;
+            return DateTime.TryParse((texto ?? "").Trim(), Brasil, DateTimeStyles.None, out data) ? data : (DateTime?)null;
         }
 
         public static DateTime ToDateTime(this string texto)
         {
-            return DateTime.ParseExact((texto ?? "").Trim(), FormatosLeitura, CultureInfo.InvariantCulture, DateTimeStyles.None);
+            return DateTime.Parse((texto ?? "").Trim(), Brasil);
         }
 
         public static bool IsValidDateTime(this string texto)

@@ -26,7 +26,7 @@ namespace Lansazo.AlphaBook.Tests
             return Contexto.Criar<ContatosController>(acao, metodo);
         }
 
-        private static int Categoria(string nome)
+        internal static int Categoria(string nome)
         {
             var r = Contexto.Criar<AdminController>("SalvarCategoriaContato", "POST").SalvarCategoriaContato(new CategoriaContatoModel { Id = 0, Nome = nome });
             return (int)Contexto.Valor(r, "Id");
@@ -41,7 +41,7 @@ namespace Lansazo.AlphaBook.Tests
         /// <summary>
         /// Salva o contato pela tela e devolve o id dele.
         /// </summary>
-        private static long Salvar(ContatoModel contato)
+        internal static long Salvar(ContatoModel contato)
         {
             var r = Contatos("SalvarContato", "POST").SalvarContato(contato);
             Assert.Equal(true, Contexto.Valor(r, "Result"));

@@ -35,7 +35,7 @@ namespace Lansazo.AlphaBook.Tests
             return (IEnumerable<string>)Contexto.Valor(r, "Messages");
         }
 
-        private static int NovoUsuario(string login, long departamento)
+        internal static int NovoUsuario(string login, long departamento)
         {
             Contexto.Criar<AdminController>("SalvarUsuario", "POST").SalvarUsuario(new UsuarioDto
             {

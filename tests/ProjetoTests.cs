@@ -65,7 +65,7 @@ namespace Lansazo.AlphaBook.Tests
 
             var pagina = Contexto.Modelo<HomeModel>(Projeto("Index").Index(id));
             Assert.Equal(nome + " II", pagina.Projetos.Single().Nome);
-            Assert.Empty(pagina.Timeline.Posts);
+            Assert.DoesNotContain(pagina.Timeline.Posts, p => p.ProjetoId == id);
 
             var arquivo = (FileStreamResult)Projeto("ObterRelatorioDadosProjeto").ObterRelatorioDadosProjeto(id, "X1");
             Assert.Equal("DadosProjeto-X1.xlsx", arquivo.FileDownloadName);

@@ -1,6 +1,7 @@
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -19,12 +20,16 @@ namespace Lansazo.AlphaBook.Tests.Apoio
         public static readonly RouteCollection Rotas;
 
         /// <summary>
-        /// Lê a string de conexão (a dos testes e a dos serviços) antes de tocar o runtime do
-        /// ASP.NET: depois disso, fora do site, o Mono às vezes deixa de achar a configuração.
+        /// Ao iniciar, o runtime do ASP.NET troca a configuração do processo pela do site, que fora
+        /// dele não acha a dos testes: ele é iniciado aqui, uma vez, e a configuração de antes volta.
         /// </summary>
         static Contexto()
         {
+            var sistema = typeof(System.Configuration.ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static);
             ConnectionString = System.Configuration.ConfigurationManager.ConnectionStrings["AlphaBook"].ConnectionString;
+            var daConfiguracao = sistema.GetValue(null);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(HttpRuntime).TypeHandle);
+            sistema.SetValue(null, daConfiguracao);
             System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(Servicos.ServicoBase).TypeHandle);
             Rotas = CriarRotas();
         }
