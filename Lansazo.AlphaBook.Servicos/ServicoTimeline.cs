@@ -188,6 +188,9 @@ namespace Lansazo.AlphaBook.Servicos
                 if (principal != null && etapaId != null)
                     ServicoProjeto.GravarStatusEtapa(Conexao, principal.Id, etapaId.Value, postagem.EtapaConcluida ? (long)StatusEtapaEnum.AguardandoAprovacao : parametros.statusPara, transacao);
 
+                if (postagem.Notificacao)
+                    ServicoUsuario.NotificarPostagem(Conexao, transacao, id);
+
                 transacao.Commit();
                 return id;
             }
