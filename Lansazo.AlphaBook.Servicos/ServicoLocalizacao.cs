@@ -91,11 +91,15 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
-        /// Verdadeiro quando algum contato está na cidade.
+        /// Verdadeiro quando algum contato, projeto, compromisso ou usuário (cidade base) está na cidade.
         /// </summary>
         public bool ExistemItensAssociadosCidade(Cidade cidade)
         {
-            return Conexao.ExecuteScalar<bool>("select exists (select 1 from contato where cidade_id = @Id)", new { cidade.Id });
+            return Conexao.ExecuteScalar<bool>(
+                @"select exists (select 1 from contato where cidade_id = @Id)
+                      or exists (select 1 from projeto where @Id in (cidade_id, cidade_secundaria_id))
+                      or exists (select 1 from compromisso where cidade_id = @Id)
+                      or exists (select 1 from usuario where cidade_base_id = @Id)", new { cidade.Id });
         }
 
         /// <summary>
