@@ -20,17 +20,12 @@ namespace Lansazo.AlphaBook.Tests
     /// </summary>
     public class LinhaTempoTests : Teste
     {
-        private static readonly long Prospeccao = Contexto.Escalar("select id from etapa where nome = 'Prospecção'");
-        private static readonly long Negociacao = Contexto.Escalar("select id from etapa where nome = 'Negociação'");
+        private static readonly long Prospeccao = Etapa("Prospecção");
+        private static readonly long Negociacao = Etapa("Negociação");
 
         private static AprovacaoEtapaController Aprovacao(string acao, string metodo = "GET")
         {
             return Contexto.Criar<AprovacaoEtapaController>(acao, metodo);
-        }
-
-        private static IEnumerable<string> Mensagens(ActionResult r)
-        {
-            return (IEnumerable<string>)Contexto.Valor(r, "Messages");
         }
 
         /// <summary>

@@ -43,20 +43,9 @@ namespace Lansazo.AlphaBook.Tests
             return (long)Contexto.Valor(r, "idPostagem");
         }
 
-        private static long NovoProjeto(string nome)
-        {
-            return CriarProjeto(nome, Status(Contexto.Unico("Status")));
-        }
-
         private static List<PostagemModel> Posts(ActionResult r)
         {
             return Contexto.Modelo<IEnumerable<PostagemModel>>(r).ToList();
-        }
-
-        private static long Etapa(string nome)
-        {
-            Contexto.Sql(string.Format("insert into etapa (nome, departamento_id) values ('{0}', 1)", nome));
-            return Contexto.Escalar(string.Format("select id from etapa where nome = '{0}'", nome));
         }
 
         // J32: os formulários (simples e completo) e postagens pública, do departamento e para
@@ -122,8 +111,8 @@ namespace Lansazo.AlphaBook.Tests
         public void PostagemDeEtapaGuardaStatusEMudaDeEtapa()
         {
             var projeto = NovoProjeto(Contexto.Unico("Post"));
-            var etapa = Etapa(Contexto.Unico("Etapa"));
-            var outra = Etapa(Contexto.Unico("Etapa"));
+            var etapa = Etapa("Prospecção");
+            var outra = Etapa("Negociação");
             var modal = Contexto.Modelo<PostagemModel>(P("PostEtapaLinhaTempo").PostEtapaLinhaTempo(projeto, etapa, 1));
             Assert.Equal(etapa, modal.Etapas.Single().Etapa.Id);
 

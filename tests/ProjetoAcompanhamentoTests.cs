@@ -18,11 +18,6 @@ namespace Lansazo.AlphaBook.Tests
     /// </summary>
     public class ProjetoAcompanhamentoTests : Teste
     {
-        private static long NovoProjeto(string nome)
-        {
-            return CriarProjeto(nome, Status(Contexto.Unico("Status")));
-        }
-
         private static int Quantidade(long projetoId, TipoContador contador)
         {
             return ((ContadorDto)((System.Web.Mvc.JsonResult)Projeto("ObterContador", "POST").ObterContador(projetoId, contador)).Data).Quantidade;

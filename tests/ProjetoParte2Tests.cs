@@ -25,16 +25,6 @@ namespace Lansazo.AlphaBook.Tests
     /// </summary>
     public class ProjetoParte2Tests : Teste
     {
-        private static long NovoProjeto(string nome, int? cidadeId = 1)
-        {
-            return CriarProjeto(nome, Status(Contexto.Unico("Status")), cidadeId);
-        }
-
-        private static IEnumerable<string> Mensagens(ActionResult r)
-        {
-            return (IEnumerable<string>)Contexto.Valor(r, "Messages");
-        }
-
         internal static int NovoUsuario(string login, long departamento)
         {
             Contexto.Criar<AdminController>("SalvarUsuario", "POST").SalvarUsuario(new UsuarioDto

@@ -41,6 +41,30 @@ namespace Lansazo.AlphaBook.Tests
             return Contexto.Escalar(string.Format("select id from projeto where nome = '{0}'", nome));
         }
 
+        /// <summary>
+        /// Um projeto novo, com um status novo do departamento 1.
+        /// </summary>
+        public static long NovoProjeto(string nome, int? cidadeId = 1)
+        {
+            return CriarProjeto(nome, Status(Contexto.Unico("Status")), cidadeId);
+        }
+
+        /// <summary>
+        /// O id de uma etapa da linha do tempo (as do seed), pelo nome.
+        /// </summary>
+        public static long Etapa(string nome)
+        {
+            return Contexto.Escalar(string.Format("select id from etapa where nome = '{0}'", nome));
+        }
+
+        /// <summary>
+        /// As mensagens de uma resposta JSON de erro (Messages).
+        /// </summary>
+        public static IEnumerable<string> Mensagens(ActionResult r)
+        {
+            return (IEnumerable<string>)Contexto.Valor(r, "Messages");
+        }
+
         // J11: inclui, mostra, edita, cabeçalho, página do projeto e a planilha dos dados.
         [Fact]
         public void ProjetoIncluiMostraEditaEExporta()

@@ -55,11 +55,6 @@ namespace Lansazo.AlphaBook.Tests
             return new LinhaTempoModel { EtapasLinhaTempo = etapas };
         }
 
-        private static long Etapa(string nome)
-        {
-            return Contexto.Escalar(string.Format("select id from etapa where nome = '{0}'", nome));
-        }
-
         private static IXLWorksheet Planilha(ActionResult resultado, string nome)
         {
             var arquivo = (FileStreamResult)resultado;
