@@ -127,7 +127,7 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(new[] { "O campo Assunto deve ser preenchido.", Agenda.DataTerminoAnteriorInicio }, (IEnumerable<string>)Contexto.Valor(r, "Mensagens"));
         }
 
-        // J30: situação e filtros; o compromisso com contato leva o endereço dele e a agenda do contato o lista.
+        // J30: situação e filtros; o compromisso com contato leva o endereço dele, a agenda do contato o lista e a edição o mantém.
         [Fact]
         public void SituacaoFiltrosEContato()
         {
@@ -149,6 +149,8 @@ namespace Lansazo.AlphaBook.Tests
             var feito = ((IEnumerable<AgendaModel>)doContato.Model).Single();
             Assert.Equal(new object[] { "~/Views/Contatos/ContatoCompromissosItens.cshtml", nome + " feito", "Jundiaí", "SP", "Rua A" },
                          new object[] { doContato.ViewName, feito.Assunto, feito.Cidade, feito.Uf, feito.Logradouro });
+            // O formulário de edição só leva o contato quando Contato vem marcado.
+            Assert.True(Abrir(feito.Id).Contato);
             Assert.Equal(nome, Contexto.Modelo<ContatoDto>(A("ObterContatoCompromisso").ObterContatoCompromisso((int)contato)).NomeContato);
         }
 

@@ -184,6 +184,7 @@ namespace Lansazo.AlphaBook.Models.Home
                 UsuarioResponsavelNome = compromisso.NomeResponsavel,
                 StatusProjetoId = compromisso.StatusProjetoId,
                 ContatoId = compromisso.ContatoId,
+                Contato = compromisso.ContatoId.HasValue,
                 Bairro = compromisso.Bairro,
                 Cep = compromisso.Cep,
                 Complemento = compromisso.Complemento,
