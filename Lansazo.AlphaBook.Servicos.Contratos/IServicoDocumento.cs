@@ -98,6 +98,6 @@ namespace Lansazo.AlphaBook.Servicos.Contratos
         void InserirlistaZTloans(ZTloansDTO item);
 
         [OperationContract]
-        IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId);
+        IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId, int usuarioId, long departamentoId);
     }
 }

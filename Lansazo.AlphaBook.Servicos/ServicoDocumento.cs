@@ -35,13 +35,14 @@ namespace Lansazo.AlphaBook.Servicos
         }
 
         /// <summary>
-        /// Anexos da postagem, paginados. Ordenação: 0 nome, 1 data.
+        /// Anexos da postagem, se o usuário a vê (ServicoTimeline.PostagemVisivel), paginados. Ordenação: 0 nome, 1 data.
         /// </summary>
-        public IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId)
+        public IEnumerable<ArquivoDto> ListarAnexosPostagem(int ordenacao, int tipo, int pagina, long postagemId, int usuarioId, long departamentoId)
         {
-            var parametros = new DynamicParameters(new { postagemId });
+            var parametros = new DynamicParameters(new { postagemId, usuarioId, departamentoId });
 
             var sql = ServicoArquivo.SelectArquivoDto + "where " + ServicoArquivo.AnexosDaPostagem("@postagemId") +
+                      " and exists (select 1 from postagem p where p.id = @postagemId and " + ServicoTimeline.PostagemVisivel + ")" +
                       Ordenar(ordenacao, tipo, "a.nome_original", "a.data_criacao") +
                       Paginar(parametros, pagina, null);
 

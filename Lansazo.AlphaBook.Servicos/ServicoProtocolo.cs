@@ -200,9 +200,14 @@ namespace Lansazo.AlphaBook.Servicos
             var usuarioId = protocolo.Usuario.Id.Value;
 
             Validar(new[] { dados == null ? string.Format(Comum.NaoEncontrado, "Protocolo") : null });
+
+            bool excluiQualquer;
+            using (var usuarios = new ServicoUsuario())
+                excluiQualquer = usuarios.UsuarioPossuiPermissao(usuarioId, Secao.Protocolo, Funcionalidade.Protocolo, Acao.ExcluirQualquerPostagemNoProtocolo);
+
             Validar(new[]
             {
-                usuarioId == dados.UsuarioDonoProjetoId || usuarioId == dados.UsuarioDonoPostagemId || SuperiorDe(dados.UsuarioDonoPostagemId, usuarioId)
+                excluiQualquer || usuarioId == dados.UsuarioDonoProjetoId || usuarioId == dados.UsuarioDonoPostagemId || SuperiorDe(dados.UsuarioDonoPostagemId, usuarioId)
                 || Conexao.ExecuteScalar<bool>("select exists (select 1 from usuario where id = @usuarioId and administrador)", new { usuarioId })
                     ? null : Post.SemPermissaoExcluir
             });

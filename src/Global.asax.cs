@@ -251,6 +251,14 @@ namespace Lansazo.AlphaBook
         }
 
         /// <summary>
+        /// VaryByCustom "usuario": a saída em cache é guardada para cada login da requisição.
+        /// </summary>
+        public override string GetVaryByCustomString(HttpContext context, string custom)
+        {
+            return custom == "usuario" ? context.Request.ServerVariables["LOGON_USER"] : base.GetVaryByCustomString(context, custom);
+        }
+
+        /// <summary>
         /// Only an HttpException with code 403 gets the custom page. Every other error returns at
         /// once and is left to the default ASP.NET handling.
         /// </summary>

@@ -119,6 +119,25 @@ namespace Lansazo.AlphaBook.Tests
             Assert.True((bool)Contexto.Valor(Excluir("ExcluirCidade", cidade), "Salvou"));
         }
 
+        // J53/J61: a inclusão pede a permissão de incluir do próprio cadastro: a categoria com o id
+        // vazio, sem a de alterar; a cidade, sem a de gestão de conteúdo.
+        [Fact]
+        public void InclusaoPedeAPermissaoDeIncluirDoCadastro()
+        {
+            const string permissoes = "(1, true, 0, 4, 3), (1, true, 0, 6, 2)";
+            Contexto.Sql("delete from autorizacao where (departamento_id, administrador, secao, funcionalidade, acao) in (" + permissoes + ")");
+            try
+            {
+                SalvarCategoria(Contexto.Unico("Cat nova"), null, null);
+                var r = Contexto.Criar<AdminController>("SalvarCidade", "POST").SalvarCidade(new CidadeModel { Nome = Contexto.Unico("Cidade nova"), SiglaEstado = "PR" });
+                Assert.True((bool)Contexto.Valor(r, "Salvou"));
+            }
+            finally
+            {
+                Contexto.Sql("insert into autorizacao values " + permissoes);
+            }
+        }
+
         // J53/J61: nome (e estado da cidade) em branco não salvam.
         [Fact]
         public void SalvarSemNomeDevolveMensagens()

@@ -125,6 +125,10 @@ namespace Lansazo.AlphaBook.Tests
 
             var r = Salvar(new AgendaModel { ProjetoId = projeto, DataInicio = "20/12/2030", DataTermino = "19/12/2030" });
             Assert.Equal(new[] { "O campo Assunto deve ser preenchido.", Agenda.DataTerminoAnteriorInicio }, (IEnumerable<string>)Contexto.Valor(r, "Mensagens"));
+
+            // Um erro sem exceção interna (o contato que não existe mais) volta com a sua mensagem.
+            r = Salvar(new AgendaModel { ProjetoId = projeto, Assunto = "Sem contato", Contato = true, ContatoId = 0 });
+            Assert.NotNull(((IEnumerable<string>)Contexto.Valor(r, "Mensagens")).Single());
         }
 
         // J30: situação e filtros; o compromisso com contato leva o endereço dele, a agenda do contato o lista e a edição o mantém.

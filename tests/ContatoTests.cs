@@ -170,7 +170,20 @@ namespace Lansazo.AlphaBook.Tests
             var r = Contatos("Avaliar", "POST").Avaliar(null, id, 5, "");
             Assert.Equal(new[] { "O campo Nota deve ser selecionado." }, (IEnumerable<string>)Contexto.Valor(r, "Mensagens"));
 
-            Contatos("ExcluirAvaliacao").ExcluirAvaliacao(avaliacao, id);
+            // A avaliação de outro usuário só é excluída por um administrador.
+            var outro = ProjetoAcompanhamentoTests.NovoUsuario(Contexto.Unico("avaliador").Replace(" ", ""), 4, null);
+            Contexto.Sql(string.Format("update contato_avaliacao set usuario_id = {0} where id = {1}; update usuario set administrador = false where id = 1", outro, avaliacao));
+            try
+            {
+                var erro = Assert.Throws<System.Web.HttpException>(() => Contatos("ExcluirAvaliacao", "POST").ExcluirAvaliacao(avaliacao, id));
+                Assert.Equal(403, erro.GetHttpCode());
+            }
+            finally
+            {
+                Contexto.Sql("update usuario set administrador = true where id = 1");
+            }
+
+            Contatos("ExcluirAvaliacao", "POST").ExcluirAvaliacao(avaliacao, id);
             Assert.Empty(Contexto.Modelo<AvaliacaoContatoModel>(Contatos("ContatoAvaliacao").ContatoAvaliacao(id, null)).Avaliacoes);
         }
 
@@ -219,7 +232,7 @@ namespace Lansazo.AlphaBook.Tests
                 NomeContato = nome, NomeEmpresa = "Imob; Ltda", IdTipoContato = Categoria(nome), Email = "c@d.example", Endereco = "Rua X",
                 Numero = 10, CidadeId = Cidade(nome, "PR"), Estado = "PR", Telefones = new[] { new TelefoneDTO { DDD = "41", Numero = "3333-4444", IdTipoTelefone = 1 } }
             });
-            Assert.Equal(":" + nome.Replace("á", "a") + ".vcf", ((FileStreamResult)Contatos("Exportar").Exportar(id)).FileDownloadName);
+            Assert.Equal(nome.Replace("á", "a") + ".vcf", ((FileStreamResult)Contatos("Exportar").Exportar(id)).FileDownloadName);
             Assert.Equal(string.Join("\r\n", "BEGIN:VCARD", "VERSION:3.0", "N:" + nome + ";;;;", "FN:" + nome, "ORG:Imob\\; Ltda", "CATEGORIES:" + nome,
                                      "TEL;TYPE=WORK,VOICE:(41) 33334444", "EMAIL;TYPE=INTERNET:c@d.example", "ADR;TYPE=WORK:;;Rua X\\, 10;" + nome + ";PR;;Brasil", "END:VCARD", ""),
                          Exportar(id));

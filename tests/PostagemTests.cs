@@ -213,6 +213,11 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(4, Posts(T("Home").Home(null, projetoId: projeto)).Count);
             Assert.Equal(new[] { Post.PostagemNaoEncontrada }, (IEnumerable<string>)Contexto.Valor(T("ExcluirPostagem", "POST").ExcluirPostagem(ids[4]), "Messages"));
             Assert.Equal(new[] { Post.PostagemNaoEncontrada }, (IEnumerable<string>)Contexto.Valor(T("AvaliarPostagem", "POST").AvaliarPostagem(ids[4], false), "Erro"));
+
+            // Os anexos de uma postagem que o usuário não vê (de outro autor, para outro departamento) não são listados.
+            var outro = ProjetoAcompanhamentoTests.NovoUsuario(Contexto.Unico("autor").Replace(" ", ""), 4, null);
+            Contexto.Sql(string.Format("insert into arquivo (postagem_id, nome_original) values ({0}, 'c.pdf'); update postagem set usuario_id = {1}, privacidade_id = 3, departamento_privacidade_id = 2 where id = {0}", ids[3], outro));
+            Assert.Empty(Contexto.Modelo<IEnumerable<ArquivoDto>>(T("ListarAnexosPostagem").ListarAnexosPostagem(0, 0, 1, ids[3])));
         }
 
         // J34: sem ser administrador, só o autor, um superior dele e o responsável pelo projeto

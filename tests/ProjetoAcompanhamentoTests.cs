@@ -149,6 +149,10 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(new[] { nome + " A" }, Contexto.Modelo<IEnumerable<ContatoDto>>(Projeto("ListarContatos").ListarContatos(id, 1)).Select(c => c.Nome));
             var erro = Projeto("SalvarContatoMaster", "POST").SalvarContatoMaster(b, id);
             Assert.Equal(new[] { "Contato do projeto não encontrado." }, (IEnumerable<string>)Contexto.Valor(erro, "Messages"));
+
+            // 16 por página: com mais 16 contatos, a segunda página traz o 17º.
+            Contexto.Sql(string.Format("with c as (insert into contato (nome) select '{0} C' || n from generate_series(1, 16) n returning id) insert into projeto_contato (projeto_id, contato_id) select {1}, id from c", nome, id));
+            Assert.Single(Contexto.Modelo<IEnumerable<ContatoDto>>(Projeto("ListarContatos").ListarContatos(id, 2)));
         }
     }
 }

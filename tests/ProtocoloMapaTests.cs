@@ -97,6 +97,11 @@ namespace Lansazo.AlphaBook.Tests
             var completo = Contexto.Modelo<ProtocoloModel>(Pr("CriarProtocolo").CriarProtocolo(projeto.ToString(), pai));
             Assert.Equal(new object[] { pai, pai, "Protocolos", false }, new object[] { completo.Id, completo.Postagem.ProtocoloId, completo.NomeTaxonomiaPadrao, completo.Postagem.ExibirConfidencialidade });
 
+            // A permissão de excluir qualquer postagem de protocolo vale para o de outro autor, em projeto de outro responsável.
+            var outro = ProjetoAcompanhamentoTests.NovoUsuario(Contexto.Unico("autor").Replace(" ", ""), 4, null);
+            Contexto.Sql(string.Format("update postagem set usuario_id = {0} where protocolo_id = {1}; update projeto set usuario_responsavel_id = {0} where id = {2}", outro, pai, projeto));
+            Assert.True(Protocolos(projeto).Single(p => p.Id == pai).PodeExcluir);
+
             Assert.Equal(true, Contexto.Valor(Pr("ExcluirProtocolo", "POST").ExcluirProtocolo(pai), "Success"));
             Assert.Equal(new[] { filho }, Protocolos(projeto).Select(p => p.Id));
         }

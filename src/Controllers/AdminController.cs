@@ -113,7 +113,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpPost]
         public JsonResult SalvarCategoriaContato(CategoriaContatoModel model)
         {
-            var acao = model.Id == 0 ? Acao.Inserir : Acao.Alterar;
+            var acao = model.Id == null || model.Id == 0 ? Acao.Inserir : Acao.Alterar;
 
             using (var client = new Client<IServicoUsuario>())
             {
@@ -918,7 +918,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 var permissao = client.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
                                                                     Secao.Indefinida,
-                                                                    Funcionalidade.GestaoDeConteudo,
+                                                                    Funcionalidade.Cidade,
                                                                     acao);
 
                 if (!permissao)

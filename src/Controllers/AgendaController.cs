@@ -353,10 +353,11 @@ namespace Lansazo.AlphaBook.Controllers
                 using (var client = new Client<IServicoAgenda>())
                 {
                     var compromisso = agenda.CriaDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Email);
-                    var proxy = new Lansazo.AlphaBook.ServicoAgendaTeste.ServicoAgendaClient("BasicHttpBinding_IServicoAgenda");
+                    int idRetorno;
 
                     //ID retornado, pois  na inclusão direta Id == 0.
-                    var idRetorno = proxy.SalvarCompromisso(compromisso, Sessao.Usuario.Departamento, agenda.ProjetoId, agenda.StatusProjetoId);
+                    using (var proxy = new Lansazo.AlphaBook.ServicoAgendaTeste.ServicoAgendaClient("BasicHttpBinding_IServicoAgenda"))
+                        idRetorno = proxy.SalvarCompromisso(compromisso, Sessao.Usuario.Departamento, agenda.ProjetoId, agenda.StatusProjetoId);
 
                     compromisso.Id = idRetorno;
 
@@ -383,7 +384,7 @@ namespace Lansazo.AlphaBook.Controllers
             }
             catch (Exception ex)
             {
-                return Json(new { Status = false, Mensagens = new Exception[] { ex.InnerException } });
+                return Json(new { Status = false, Mensagens = new[] { (ex.InnerException ?? ex).Message } });
             }
 
             return Json(new { Status = true, EhContato = agenda.Contato });

@@ -29,7 +29,7 @@ namespace Lansazo.AlphaBook.Controllers
         protected override void OnAuthorization(AuthorizationContext filterContext)
         {
             // Retorna o usuario do dominio
-            String usuario = filterContext.RequestContext.HttpContext.Request["LOGON_USER"];
+            String usuario = filterContext.RequestContext.HttpContext.Request.ServerVariables["LOGON_USER"];
 
             AcessoSistema acesso = null;
 

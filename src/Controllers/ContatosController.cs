@@ -257,7 +257,7 @@ namespace Lansazo.AlphaBook.Controllers
             }
             catch (Exception)
             {
-                return Json(new { Result = false, Mensagens = Comum.ErroInesperadoContateAdministrador });
+                return Json(new { Result = false, Mensagens = new List<string> { Comum.ErroInesperadoContateAdministrador } });
             }
         }
 
@@ -350,11 +350,15 @@ namespace Lansazo.AlphaBook.Controllers
             }
         }
 
-        [HttpGet]
+        [HttpPost]
         public ActionResult ExcluirAvaliacao(long avaliacaoId, long contatoId)
         {
             using (var proxy = new Client<IServicoContato>())
             {
+                var avaliacao = proxy.Proxy.ObterAvaliacao(avaliacaoId);
+                if (avaliacao != null && avaliacao.UsuarioId != _usuarioId && !Sessao.Usuario.Administrador)
+                    throw new System.Web.HttpException((int)System.Net.HttpStatusCode.Forbidden, "Forbidden");
+
                 proxy.Proxy.ExcluirAvaliacao(avaliacaoId, contatoId);
                 return Json(new { Result = true }, JsonRequestBehavior.AllowGet);
             }
@@ -379,7 +383,7 @@ namespace Lansazo.AlphaBook.Controllers
                 var contatoDto = proxy.Proxy.ObterContato(contatoId, Sessao.Usuario.Id.Value);
                 var contatoExportar = contatoDto.CriarDominio();
                 var file = new FileStreamResult(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(contatoExportar.ExportarParaOutlook(Convert.ToBoolean(contatoDto.PodeVerDadosConfidenciais)))), "text/vcard");
-                file.FileDownloadName = $":{contatoExportar.Nome.Truncate(36, "...").FormatarAcentuacao()}.vcf";
+                file.FileDownloadName = $"{contatoExportar.Nome.Truncate(36, "...").FormatarAcentuacao()}.vcf";
 
                 return file;
             }

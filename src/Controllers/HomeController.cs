@@ -76,7 +76,7 @@ namespace Lansazo.AlphaBook.Controllers
         }
 
         [HttpGet]
-        [OutputCache(Duration = 3600)]
+        [OutputCache(Duration = 3600, VaryByCustom = "usuario")]
         public ActionResult ObterClima(long? projetoId)
         {
             string cidade;
@@ -276,14 +276,14 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 if (usario == null || usario.IdStream == Guid.Empty) return null;
                 var file = client.Proxy.ObterArquivosStreamMigracao(usario.IdStream);
-                return File(file.ArquivoBytes, FileEx.GetMIMEType(usario.FotoPerfilOriginal.Substring(usario.FotoPerfilOriginal.LastIndexOf('.'))), usario.FotoPerfilOriginal.Substring(usario.FotoPerfilOriginal.LastIndexOf('/') + 1));
+                return File(file.ArquivoBytes, FileEx.GetMIMEType(Path.GetExtension(usario.FotoPerfilOriginal)), usario.FotoPerfilOriginal.Substring(usario.FotoPerfilOriginal.LastIndexOf('/') + 1));
             }
         }
 
         public HtmlString ObterFotoPerfil(int usuarioId, object htmlAttributes = null, bool? userResponsible = null, UrlHelper urlHelper = null)
         {
             if (htmlAttributes == null)
-                htmlAttributes = new { classe = "img-foto-perfil" };
+                htmlAttributes = new { @class = "img-foto-perfil" };
 
             UsuarioDto usuario;
             using (var proxy = new Client<IServicoUsuario>())
@@ -302,7 +302,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             var tag = new TagBuilder("img");
 
-            tag.MergeAttribute("src", urlHelper.Content(imageUrl));
+            tag.MergeAttribute("src", (urlHelper?.RequestContext != null ? urlHelper : Url).Content(imageUrl));
 
             MergeAttributes(tag, htmlAttributes);
 

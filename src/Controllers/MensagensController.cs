@@ -36,7 +36,7 @@ namespace Lansazo.AlphaBook.Controllers
                     "lansazo",
                     resource,
                     info.Name.ToCamelCaseWord(),
-                    info.GetValue(null, null));
+                    System.Web.HttpUtility.JavaScriptStringEncode((string)info.GetValue(null, null)));
 
             return new JavaScriptResult { Script = mensagem.ToString() };
         }

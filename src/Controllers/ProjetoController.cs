@@ -102,7 +102,7 @@ namespace Lansazo.AlphaBook.Controllers
             }
             catch (FaultException<DomainFaultContract> exception)
             {
-                return Json(new Erro<bool, IEnumerable<string>>(false, exception.Detail.Messages));
+                return Json(new Erro<bool, IEnumerable<string>>(false, exception.Detail.Messages), JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -486,7 +486,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoContato>())
             {
-                var contatos = client.Proxy.ListarContatos(Sessao.Usuario.Id.Value, 1, null, null, null, null, null, null, null,
+                var contatos = client.Proxy.ListarContatos(Sessao.Usuario.Id.Value, pagina, null, null, null, null, null, null, null,
                                                 projetoId, null, true, null, 16, false);
                 return PartialView("~/Views/DadosProjeto/ContatosPrincipaisItens.cshtml", contatos);
             }

@@ -197,7 +197,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             if (temPermissaoExcluirQualquerProtocolo || temPermissaoExcluirPropriaPostagem)
             {
-                return (Sessao.Usuario.Id == donoProjeto) || (donoEhSuperior) || (Sessao.Usuario.Id == donoPost) ? true : false;
+                return temPermissaoExcluirQualquerProtocolo || (Sessao.Usuario.Id == donoProjeto) || (donoEhSuperior) || (Sessao.Usuario.Id == donoPost) ? true : false;
             }
             else
             {

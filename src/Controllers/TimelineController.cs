@@ -122,7 +122,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoDocumento>())
             {
-                var arquivos = client.Proxy.ListarAnexosPostagem(ordenacao, tipo, pagina, idPostagem);
+                var arquivos = client.Proxy.ListarAnexosPostagem(ordenacao, tipo, pagina, idPostagem, Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento);
                 return PartialView("~/Views/Shared/AnexosPostagem/ItemAnexoPost.cshtml", arquivos);
             }
         }
