@@ -115,6 +115,12 @@ namespace Lansazo.AlphaBook.Tests
             var foto = Contexto.Modelo<List<FotoPostDto>>(A("ModalGalleriaPostPhoto").ModalGalleriaPostPhoto(ids[1])).Single();
             var bytes = ((FileContentResult)A("CarregarFotoPost").CarregarFotoPost(foto.Referencia, foto.NomeOriginal, Vazio));
             Assert.Equal(new object[] { "image/png", "png" }, new object[] { bytes.ContentType, Encoding.UTF8.GetString(bytes.FileContents) });
+
+            // A foto guardada só no banco (sem referência) tem o seu link, e um nome sem extensão também se baixa.
+            Contexto.Sql("update arquivo set referencia = null where id = " + foto.IdArquivo);
+            var arquivo = A("RenderizarFotosPost");
+            Assert.Contains("id=" + foto.IdStream, arquivo.RenderizarFotosPost(ids[1], arquivo.Url).ToString());
+            Assert.Equal("application/octet-stream", ((FileContentResult)A("CarregarFotoPost").CarregarFotoPost("", "foto", foto.IdStream)).ContentType);
         }
 
         // J36: um anexo que não se grava desfaz a postagem; no projeto novo (Upload), também o projeto.

@@ -41,11 +41,11 @@ namespace Lansazo.AlphaBook.Tests
         }
 
         /// <summary>
-        /// O status da carga do arquivo dado, na lista do ano por tipo de planilha.
+        /// O status da carga do arquivo dado, na lista do ano do mês da carga (2025) por tipo de planilha.
         /// </summary>
         private static ArquivosManuaisItens Carga(int tipo, string nome)
         {
-            var lista = (List<ArquivosManuaisItens>)((JsonResult)C("listarDadosArquivosManuais").listarDadosArquivosManuais(tipo, DateTime.Now.Year.ToString())).Data;
+            var lista = (List<ArquivosManuaisItens>)((JsonResult)C("listarDadosArquivosManuais").listarDadosArquivosManuais(tipo, "2025")).Data;
             return lista.Single(c => c.NomeArquivo == nome);
         }
 
@@ -72,6 +72,15 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal("05", carga.MesInsercao);
             Assert.Equal(2, Linhas("actionplan", divisao));
 
+            // Um arquivo que não se lê não substitui a carga: a resposta é o erro, e as linhas ficam.
+            Assert.Equal("Formato de arquivo inválido.", Json(C("EditarArquivos").EditarArquivos(Csv("novo.txt", linha), carga.ID, 3), "mensagem"));
+            Assert.Equal(2, Linhas("actionplan", divisao));
+            // Outra carga do mesmo mês, excluída, não esconde a que está ativa.
+            var excluida = Unico("plano") + ".csv";
+            Carregar("3", excluida, 5, Unico("Div") + ";U;C;P;Plano;2025-05");
+            C("ExcluirArquivos").ExcluirArquivos((int)Contexto.Escalar("select id from arquivo_manual_status where nome_arquivo = '" + excluida + "'"), 3);
+            Assert.True(Carga(3, nome).Status);
+
             var editar = C("EditarArquivos").EditarArquivos(Csv("novo.csv", linha, linha, linha), carga.ID, 3);
             Assert.Equal("Item substituido com sucesso!", Json(editar, "mensagem"));
             Assert.Equal(3, Linhas("actionplan", divisao));
@@ -79,7 +88,7 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal("Item excluído com sucesso!", Json(C("ExcluirArquivos").ExcluirArquivos(carga.ID, 3), "mensagem"));
             Assert.Equal(0, Linhas("actionplan", divisao));
             Assert.Equal(1, Linhas("actionplan", outra));
-            Assert.False(Carga(3, nome).Status);
+            Assert.Equal(0, Contexto.Escalar("select count(*) from arquivo_manual_status where status and nome_arquivo = '" + nome + "'"));
         }
 
         // A planilha 1 é lida por Processar1: as linhas vão para a tabela, e uma linha com erro volta

@@ -103,6 +103,29 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(0, Contexto.Escalar("select count(arquivo_stream_id) from arquivo where referencia = '" + ausente + "'"));
         }
 
+        // J43: um nome sem extensão (ou a foto sem nome) não derruba a lista de nenhuma tabela, e
+        // a foto de nome sem extensão migra.
+        [Fact]
+        public void NomeSemExtensaoNaLista()
+        {
+            var nome = Contexto.Unico("leiame").Replace(' ', '-');
+            Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "biblioteca", "PRJ1"));
+            File.WriteAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "biblioteca", "PRJ1", nome), new byte[] { 7 });
+            Contexto.Sql(string.Format(
+                @"insert into arquivo (nome_original, referencia) values ('{0}', '/PRJ1/{0}');
+                  insert into historico_arquivo (arquivo_id, nome_arquivo, referencia) select id, '{0}', '/PRJ1/{0}' from arquivo where nome_original = '{0}';
+                  with e as (insert into email_enviado (destinatario, assunto) values ('a@b.c', '{0}') returning id)
+                  insert into email_arquivo (email_enviado_id, nome, referencia) select id, '{0}', '/PRJ1/{0}' from e;
+                  insert into material_treinamento (titulo, usuario_id, nome_arquivo, referencia) values ('{0}', 1, '{0}', '/PRJ1/{0}');
+                  insert into usuario (login, nome, cargo_id, departamento_id, foto_perfil_referencia, foto_perfil_original)
+                  select '{0}' || x, 'Foto', min(c.id), min(d.id), '/PRJ1/{0}' || x, case x when '' then '{0}' end from cargo c, departamento d, (values (''), ('-sem-nome')) v(x) group by x", nome));
+
+            foreach (var tb in new[] { "arquivos", "historico-arquivos", "link-email", "material-treinamento", "usuarios" })
+                Assert.Equal("", Linha(tb, l => (l.Reference ?? "").EndsWith("/PRJ1/" + nome)).Extensao);
+            Assert.True(Linha("usuarios", l => l.Reference == "/PRJ1/" + nome).Migrado);
+            Assert.Equal("", Linha("usuarios", l => l.Reference == "/PRJ1/" + nome + "-sem-nome").Extensao);
+        }
+
         // Um registro que não existe não fica com arquivo guardado: a gravação é desfeita.
         [Fact]
         public void RegistroInexistenteNaoGuardaArquivo()

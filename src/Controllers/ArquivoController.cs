@@ -46,7 +46,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     return null;
                 }
-                return File(imagemStreamMigracao.ArquivoBytes, FileEx.GetMIMEType(nome.Substring(nome.LastIndexOf('.'))), nome.Substring(nome.LastIndexOf('/') + 1));
+                return File(imagemStreamMigracao.ArquivoBytes, FileEx.GetMIMEType(Path.GetExtension(nome)), nome.Substring(nome.LastIndexOf('/') + 1));
             }
         }
 
@@ -61,7 +61,7 @@ namespace Lansazo.AlphaBook.Controllers
                 using (var client = new Client<IServicoArquivo>())
                 {
                     var projeto = new DadosProjeto { Id = projetoId };
-                    var newArquivo = Arquivo.CriarNovoArquivo(file.FileName, projeto.NomeBiblioteca, streamFile, 1);
+                    var newArquivo = Arquivo.CriarNovoArquivo(file.FileName, projeto.NomeBiblioteca, streamFile, Sessao.Usuario.Id.Value);
                     newArquivo.ClassificacaoTaxonomia = new ClassificacaoTaxonomia { Id = 1 };
                     newArquivo.Post = new Postagem { Id = postagemId };
                     client.Proxy.IncluirAnexo(newArquivo);
@@ -418,9 +418,9 @@ namespace Lansazo.AlphaBook.Controllers
             foreach (var item in listaFotos.Take(3))
             {
                 String urlString = string.Empty;
-                if (item != null && !item.Referencia.IsNullOrWhiteSpace())
+                if (item != null && (!item.Referencia.IsNullOrWhiteSpace() || item.IdStream != Guid.Empty))
                 {
-                    urlString = String.Format("~/Arquivo/CarregarFotoPost?referencia={0}&nome={1}&id={2}", item.Referencia, item.NomeOriginal, item.IdStream);
+                    urlString = String.Format("~/Arquivo/CarregarFotoPost?referencia={0}&nome={1}&id={2}", HttpUtility.UrlEncode(item.Referencia), HttpUtility.UrlEncode(item.NomeOriginal), item.IdStream);
 
                 }
 
@@ -470,7 +470,7 @@ namespace Lansazo.AlphaBook.Controllers
                 Guid idStreamDaImagem = id;
                 idStreamDaImagem = id == Guid.Empty && !referencia.IsNullOrWhiteSpace() ? client.Proxy.ObterIdStremDeArquivosMigracao(referencia) : idStreamDaImagem;
                 var imagemStreamMigracao = client.Proxy.ObterArquivosStreamMigracao(idStreamDaImagem);
-                return File(imagemStreamMigracao.ArquivoBytes, FileEx.GetMIMEType(nome.Substring(nome.LastIndexOf('.'))), nome.Substring(nome.LastIndexOf('/') + 1));
+                return File(imagemStreamMigracao.ArquivoBytes, FileEx.GetMIMEType(Path.GetExtension(nome)), nome.Substring(nome.LastIndexOf('/') + 1));
             }
         }
         public JsonResult ModalEnviarEmail(List<EmailArquivoPesquisaDto> nomes)

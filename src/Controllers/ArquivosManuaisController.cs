@@ -190,17 +190,18 @@ namespace Lansazo.AlphaBook.Controllers
                             return Json(new { sucesso = false, mensagem = ex.Message });
                         }
 
-                        // The old rows are removed before the new file is read.
+                        // The old rows are removed by ProcessarArquivoCsv in edit mode, only after the
+                        // new file is read and stored, so a file that fails leaves them in place.
                         // ProcessarArquivoCsv reports row errors through its returned JSON, not by
                         // throwing, so the catch below sees only service or stream failures.
-                        client.Proxy.DeletarArquivosManuais(nomeTabela, itemEncontrado.DataInsercao);
                         // The arguments are swapped into ProcessarArquivoCsv's meaning. The sheet
                         // type goes in as the string id, and the status record ID goes in as
                         // idStatus, so its non-zero value switches that method into edit mode. The
-                        // original DataInsercao supplies the month.
+                        // original DataInsercao supplies the month and finds the old rows.
                         var resultado = ProcessarArquivoCsv(arquivoCsv, idStatus.ToString(), id, itemEncontrado.DataInsercao) as JsonResult;
-                        // The reply reports replacement whenever no exception escapes, whatever
-                        // the JsonResult from the reprocessing holds.
+                        // A reprocessing that failed is answered with its own JSON.
+                        if (!((dynamic)resultado.Data).sucesso)
+                            return resultado;
                         return Json(new { sucesso = true, mensagem = "Item substituido com sucesso!" });
                     }
                     catch (Exception ex)
@@ -260,9 +261,8 @@ namespace Lansazo.AlphaBook.Controllers
                     // all.
                     if (arquivoCsv != null && arquivoCsv.ContentLength > 0)
                     {
-                        // The extension check is case-sensitive, so "DADOS.CSV" is rejected as an
-                        // invalid format.
-                        if (Path.GetExtension(arquivoCsv.FileName) == ".csv")
+                        // The extension check ignores case, so "DADOS.CSV" is accepted.
+                        if (Path.GetExtension(arquivoCsv.FileName).ToLower() == ".csv")
                         {
 
                             // A planilha 1 é lida e gravada inteira por Processar1, uma vez; uma
@@ -1266,8 +1266,9 @@ namespace Lansazo.AlphaBook.Controllers
 
                                 // The status record is written only after every row insert has
                                 // succeeded. A new load gets Status true and DataInsercao equal to
-                                // now, and that timestamp is what later delete and replace calls
-                                // use to find its rows.
+                                // the day of date at the time of the upload, so it keeps the year of
+                                // the month it refers to; that timestamp is what later delete and
+                                // replace calls use to find its rows.
                                 if (!edicao)
                                 {
                                     listaDados.Add(new ArquivosManuaisItens
@@ -1275,7 +1276,7 @@ namespace Lansazo.AlphaBook.Controllers
                                         IdArquivo = id.ToInt(),
                                         NomeArquivo = arquivoCsv.FileName,
                                         NomeUsuario = nomeUsuario,
-                                        DataInsercao = DateTime.Now,
+                                        DataInsercao = date.Date + DateTime.Now.TimeOfDay,
                                         MesInsercao = mesAtualFormatado,
                                         Status = true
                                     });
@@ -1287,12 +1288,15 @@ namespace Lansazo.AlphaBook.Controllers
                                 }
                                 else
                                 {
-                                    // In edit mode the existing status record is switched back to
+                                    // In edit mode the old rows of the load (DataCarga equal to its
+                                    // DataInsercao, in date) are deleted now that the new rows are
+                                    // stored, and the existing status record is switched back to
                                     // true. Its DataInsercao is kept, so later deletes still find
                                     // the rows by the original timestamp.
                                     var status = true;
                                     using (var client = new Client<IServicoDocumento>())
                                     {
+                                        client.Proxy.DeletarArquivosManuais(TabelaMapper.GetNomeTabelaPorId(id.ToInt()), date);
                                         client.Proxy.AtualizarStatusArquivosManuais(idStatus, status);
                                     }
 
@@ -1359,9 +1363,8 @@ namespace Lansazo.AlphaBook.Controllers
                 // makes the DateTime constructor below throw ArgumentOutOfRangeException.
                 var anoFiltro = Data.ToInt();
 
-                // The year filter uses DataInsercao, the upload time, while the month match below
-                // uses MesInsercao. A load for December uploaded in January shows in the next
-                // year's view.
+                // The year filter uses DataInsercao, which carries the year of the month the load
+                // refers to (ProcessarArquivoCsv), and the month match below uses MesInsercao.
                 var listaFiltrada = Lista
                                     .Where(item => item.DataInsercao.Year == anoFiltro)
                                     .ToList();
@@ -1372,9 +1375,9 @@ namespace Lansazo.AlphaBook.Controllers
                 // Percorre todos os 12 meses
                 for (int mes = 1; mes <= 12; mes++)
                 {
-                    // When several records share a month, including ones deleted with Status
-                    // false, the first one returned by the service wins.
-                    var item = listaFiltrada.FirstOrDefault(a => a.MesInsercao.ToInt() == mes);
+                    // When several records share a month, an active one (Status true) wins over the
+                    // ones deleted with Status false; among them, the first one returned by the service.
+                    var item = listaFiltrada.Where(a => a.MesInsercao.ToInt() == mes).OrderByDescending(a => a.Status).FirstOrDefault();
 
                     if (item != null)
                     {

@@ -76,7 +76,7 @@ namespace Lansazo.AlphaBook.Controllers
                                     Name = arquivo.NomeOriginal,
                                     Reference = arquivo.Referencia,
                                     Tabela = "arquivos",
-                                    Extensao = arquivo.NomeOriginal.Substring(arquivo.NomeOriginal.LastIndexOf('.')).ToLower(),
+                                    Extensao = Path.GetExtension(arquivo.NomeOriginal ?? "").ToLower(),
                                     Migrado = success
                                 });
                             }
@@ -101,7 +101,8 @@ namespace Lansazo.AlphaBook.Controllers
 
                                 if (!usuario.FotoPerfilReferencia.IsNullOrWhiteSpace() && !usuario.FotoPerfilOriginal.IsNullOrWhiteSpace() && usuario.IdStream == Guid.Empty)
                                 {
-                                    string extensao = usuario.FotoPerfilOriginal.Substring(usuario.FotoPerfilOriginal.LastIndexOf('.')).ToLower();
+                                    string extensao = (usuario.FotoPerfilOriginal.IndexOf('.') > -1) ?
+                                                                usuario.FotoPerfilOriginal.Substring(usuario.FotoPerfilOriginal.LastIndexOf('.')).ToLower() : ".jpg";
 
                                     success = sharepointMigration.SaveFile(
                                             usuario.FotoPerfilReferencia,
@@ -123,7 +124,7 @@ namespace Lansazo.AlphaBook.Controllers
                                     Name = usuario.FotoPerfilReferencia.IsNullOrWhiteSpace() ? usuario.Login : usuario.FotoPerfilOriginal,
                                     Reference = usuario.FotoPerfilReferencia.IsNullOrWhiteSpace() ? "-----" : usuario.FotoPerfilReferencia,
                                     Tabela = "usuarios",
-                                    Extensao = usuario.FotoPerfilReferencia.IsNullOrWhiteSpace() ? null : usuario.FotoPerfilOriginal.Substring(usuario.FotoPerfilOriginal.LastIndexOf('.')).ToLower(),
+                                    Extensao = usuario.FotoPerfilReferencia.IsNullOrWhiteSpace() ? null : Path.GetExtension(usuario.FotoPerfilOriginal ?? "").ToLower(),
                                     Migrado = success
                                 });
                             }
@@ -183,7 +184,7 @@ namespace Lansazo.AlphaBook.Controllers
                                     Name = historico.NomeArquivo,
                                     Reference = historico.Referencia,
                                     Tabela = "historico-arquivos",
-                                    Extensao = historico.NomeArquivo.Substring(historico.NomeArquivo.LastIndexOf('.')).ToLower(),
+                                    Extensao = Path.GetExtension(historico.NomeArquivo ?? "").ToLower(),
                                     Migrado = success
                                 });
                             }
@@ -231,7 +232,7 @@ namespace Lansazo.AlphaBook.Controllers
                                     Name = linkEmail.Nome,
                                     Reference = linkEmail.Referencia,
                                     Tabela = "link-email",
-                                    Extensao = linkEmail.Nome.Substring(linkEmail.Nome.LastIndexOf('.')).ToLower(),
+                                    Extensao = Path.GetExtension(linkEmail.Nome ?? "").ToLower(),
                                     Migrado = success
                                 });
                             }
@@ -279,7 +280,7 @@ namespace Lansazo.AlphaBook.Controllers
                                     Name = material.NomeOriginal,
                                     Reference = material.Referencia,
                                     Tabela = "material-treinamento",
-                                    Extensao = material.NomeOriginal.Substring(material.NomeOriginal.LastIndexOf('.')).ToLower(),
+                                    Extensao = Path.GetExtension(material.NomeOriginal ?? "").ToLower(),
                                     Migrado = success
                                 });
                             }
@@ -335,6 +336,8 @@ namespace Lansazo.AlphaBook.Controllers
                         using (Client<IServicoArquivo> cliente = new Client<IServicoArquivo>())
                         {
                             ArquivoDto arq = cliente.Proxy.ListarArquivosPorIndexMigracao(1, 20000).FirstOrDefault(x => x.IdArquivo == id);
+                            if (arq == null)
+                                break;
                             archiveName = arq.NomeOriginal;
 
                             if (arq.IdStream != Guid.Empty)
@@ -353,6 +356,8 @@ namespace Lansazo.AlphaBook.Controllers
                         using (Client<IServicoUsuario> cliente = new Client<IServicoUsuario>())
                         {
                             UsuarioDto arq = cliente.Proxy.ListarUsuariosPorIndexMigracao(1, 20000).FirstOrDefault(x => x.Id == id);
+                            if (arq == null)
+                                break;
 
                             archiveName = arq.FotoPerfilOriginal;
                             archiveReference = arq.FotoPerfilReferencia;
@@ -366,6 +371,8 @@ namespace Lansazo.AlphaBook.Controllers
                         using (Client<IServicoDocumento> cliente = new Client<IServicoDocumento>())
                         {
                             HistoricoArquivoDto arq = cliente.Proxy.ListarArquivosPorIndexMigracao(1, 20000).FirstOrDefault(x => x.HistoricoId == id);
+                            if (arq == null)
+                                break;
                             archiveName = arq.NomeArquivo;
                             archiveReference = arq.Referencia;
                         }
@@ -376,6 +383,8 @@ namespace Lansazo.AlphaBook.Controllers
                         using (Client<IServicoEmail> cliente = new Client<IServicoEmail>())
                         {
                             LinkEmailDto arq = cliente.Proxy.ListarLinkEmailPorIndexMigracao(1, 20000).FirstOrDefault(x => x.Id == id);
+                            if (arq == null)
+                                break;
                             archiveName = arq.Nome;
                             archiveReference = arq.Referencia;
                         }
@@ -386,6 +395,8 @@ namespace Lansazo.AlphaBook.Controllers
                         using (Client<IServicoDocumento> cliente = new Client<IServicoDocumento>())
                         {
                             MaterialTreinamentoDto arq = cliente.Proxy.ListarMaterialTreinamentoPorIndexMigracao(1, 20000).FirstOrDefault(x => x.Id == id);
+                            if (arq == null)
+                                break;
                             archiveName = arq.NomeOriginal;
                             archiveReference = arq.Referencia;
                         }

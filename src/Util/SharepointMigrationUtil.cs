@@ -40,7 +40,8 @@ namespace Lansazo.AlphaBook.Util
             img.ImagemId = Guid.NewGuid();
             img.ImagemOriginalNome = fileName;
             img.ImagemExtensao = extensao;
-            img.ArquivoBytes = stream.ToBytes();
+            using (stream)
+                img.ArquivoBytes = stream.ToBytes();
             // The hash is computed from ArquivoBytes, so it must follow the line that fills them.
             img.Hash = SharepointMigrationCriptoUtil.GetHashMd5(img.ArquivoBytes);
             img.Tabela = GetTable(tabela);

@@ -184,9 +184,9 @@ namespace Lansazo.AlphaBook.Infra.Excel
                 tables = new DataTable();
                 // Removes "$" and "]" so the name cannot close the bracketed identifier before the
                 // "$" suffix is added.
-                OleDbCommand cmd = new OleDbCommand(string.Format("SELECT * FROM [{0}$]", sheetName.Replace("$", "").Replace("]", "")), connection);
-                var dataAdapter = new OleDbDataAdapter(cmd);
-                dataAdapter.Fill(tables);
+                using (OleDbCommand cmd = new OleDbCommand(string.Format("SELECT * FROM [{0}$]", sheetName.Replace("$", "").Replace("]", "")), connection))
+                using (var dataAdapter = new OleDbDataAdapter(cmd))
+                    dataAdapter.Fill(tables);
 
                 columns.AddRange(tables.Columns.Cast<System.Data.DataColumn>());
             }
@@ -253,7 +253,7 @@ namespace Lansazo.AlphaBook.Infra.Excel
         /// <summary>
         /// Produces literal text: "null" for null or DBNull, and 1 or 0 for booleans. Numbers use
         /// the culture's separators, so 1.5 in pt-BR becomes "1,5". Dates and text are wrapped in
-        /// double quotes, and inner quotes are not escaped.
+        /// double quotes, and inner quotes are doubled.
         /// </summary>
         public static string ValueToString(object value, Type type, CultureInfo language)
         {
@@ -276,7 +276,7 @@ namespace Lansazo.AlphaBook.Infra.Excel
                         sValue = "\"" + ((DateTime)value).ToString(language.DateTimeFormat) + "\""; break;
 
                     case OleDbType.WChar:
-                        sValue = "\"" + (value != null ? value.ToString() : null) + "\""; break;
+                        sValue = "\"" + (value != null ? value.ToString().Replace("\"", "\"\"") : null) + "\""; break;
                 }
             }
 

@@ -109,9 +109,9 @@ namespace Lansazo.AlphaBook.Infra.Excel
                 whereClausule = builder.ToString();
             }
 
-            OleDbCommand cmd = new OleDbCommand(String.Format("SELECT * FROM [{0}$] {1}", sheetName.Replace("$", "").Replace("]", ""), whereClausule), this._connection);
-            OleDbDataAdapter dataAdapter = new OleDbDataAdapter(cmd);
-            dataAdapter.Fill(data);
+            using (OleDbCommand cmd = new OleDbCommand(String.Format("SELECT * FROM [{0}$] {1}", sheetName.Replace("$", "").Replace("]", ""), whereClausule), this._connection))
+            using (OleDbDataAdapter dataAdapter = new OleDbDataAdapter(cmd))
+                dataAdapter.Fill(data);
 
             return data;
         }
