@@ -72,12 +72,13 @@ namespace Lansazo.AlphaBook.Tests
                 IdsProjetosAssociados = new[] { outro.ToString() }, ContatoId = contato, Notificacao = true, DataLembrete = new System.DateTime(2030, 1, 2)
             });
             var id = (long)Contexto.Valor(r, "idPostagem");
+            Contexto.Sql("update usuario set sobrenome = '<b>Silva</b>' where id = " + maria);
 
             var posts = Posts(T("Home").Home(null, projetoId: projeto));
             Assert.Equal(new[] { "Usuários", "Departamento", "Pública" }, posts.Select(p => p.Postagem));
             Assert.Equal(new[] { "Usuários específicos", "Departamento", "Pública" }, posts.Select(p => p.NomePrivacidade));
             Assert.Equal("Incorporação", posts[1].DepartamentoPrivacidade);
-            Assert.Contains("<li>" + login + " </li>", posts[0].UsuariosEspecificos);
+            Assert.Contains("<li>" + login + " &lt;b&gt;Silva&lt;/b&gt;</li>", posts[0].UsuariosEspecificos);
             Assert.Equal(new object[] { 2, contato, true, new System.DateTime(2030, 1, 2), nome },
                          new object[] { posts[0].ProjetosAssociados, posts[0].ContatoId, posts[0].Notificacao, posts[0].DataLembrete, posts[0].NomeProjeto });
             Assert.Equal(id, Posts(T("Home").Home(null, projetoId: outro)).Single().Id);

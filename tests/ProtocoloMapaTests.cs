@@ -161,6 +161,12 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(true, Contexto.Valor(Importar(outro, arquivo.FileDownloadName, memoria.ToArray()), "Success"));
             Assert.Equal(Coordenadas(projeto), Coordenadas(outro));
 
+            // O polígono com atributo, ou com o prefixo do namespace, também é lido.
+            Assert.Equal(true, Contexto.Valor(Importar(outro, "id.kml", Encoding.UTF8.GetBytes(Kml.Replace("<Polygon>", "<Polygon id=\"p1\">"))), "Success"));
+            var prefixado = Kml.Replace("xmlns=", "xmlns:kml=").Replace("<", "<kml:").Replace("<kml:/", "</kml:").Replace("<kml:?", "<?");
+            Assert.Equal(true, Contexto.Valor(Importar(outro, "prefixo.kml", Encoding.UTF8.GetBytes(prefixado)), "Success"));
+            Assert.Equal(Coordenadas(projeto), Coordenadas(outro));
+
             var r = Importar(outro, "notas.txt", Encoding.UTF8.GetBytes("não é KML"));
             Assert.Equal(new object[] { false, "Arquivo inválido" }, new[] { Contexto.Valor(r, "Success"), Contexto.Valor(r, "Messages") });
         }

@@ -17,8 +17,8 @@ namespace Lansazo.AlphaBook.Util
 
                 // "AtendeClientePort" names the endpoint configuration the client reads from
                 // config.
-                var cliente = new AtendeClienteClient("AtendeClientePort");
-                endereco = cliente.consultaCEP(noCep + noCepComplemento);
+                using (var cliente = new AtendeClienteClient("AtendeClientePort"))
+                    endereco = cliente.consultaCEP(noCep + noCepComplemento);
 
                 return new EnderecoDto()
                 {

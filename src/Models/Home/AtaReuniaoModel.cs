@@ -124,7 +124,7 @@ namespace Lansazo.AlphaBook.Models.Home
                 if (ataReuniao.Privacidade.Id == (int)EPrivacidade.PrivadoDeToda)
                     ataReuniao.DepartamentoPrivacidade = new Departamento { Id = DepartamentoPrivacidadeId };
                 else if (ataReuniao.Privacidade.Id == (int)EPrivacidade.UsuariosEspecificos)
-                    ataReuniao.UsuariosEspecificos = UsuariosEspecificosIds.Select(u => new Usuario { Id = u });
+                    ataReuniao.UsuariosEspecificos = UsuariosEspecificosIds?.Select(u => new Usuario { Id = u });
             }
 
             return ataReuniao;

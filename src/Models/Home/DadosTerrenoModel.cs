@@ -116,14 +116,14 @@ namespace Lansazo.AlphaBook.Models.Home
                 CoordenadaTerreno = coordenadas
             };
 
-            // The secondary city is kept only when a primary city exists, and it is given the
-            // primary state's EstadoId; EstadoSecundarioId is not used.
+            // The secondary city is kept only when a primary city exists, with its own state,
+            // EstadoSecundarioId.
             if (CidadeId != null)
             {
                 dadosTerreno.Cidade = new Cidade { Id = CidadeId.Value, UF = new UF { Id = EstadoId } };
                 if (CidadeSecundariaId != null)
                 {
-                    dadosTerreno.CidadeSecundaria = new Cidade { Id = CidadeSecundariaId.Value, UF = new UF { Id = EstadoId } }; 
+                    dadosTerreno.CidadeSecundaria = new Cidade { Id = CidadeSecundariaId.Value, UF = new UF { Id = EstadoSecundarioId } }; 
                 }
             }
             return dadosTerreno;

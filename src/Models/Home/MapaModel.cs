@@ -76,19 +76,15 @@ namespace Lansazo.AlphaBook.Models.Home
                     return null;
                 }
 
-                // Only the first Polygon element is cut out and parsed on its own. This avoids
-                // parsing the rest of the document.
-                string tagAbertura = string.Format("{0}{1}{2}", "<", TokenPoligono, ">");
-                string tagFechamento = string.Format("{0}{1}{2}", "</", TokenPoligono, ">");
-
-                int indice = texto.IndexOf(tagAbertura);
-                int indiceFim = texto.IndexOf(tagFechamento) + tagFechamento.Length;
-                if (indice < 0 || indiceFim < 0)
+                // Only the first Polygon element, whatever its attributes or namespace prefix, is
+                // taken from the document and parsed on its own (with the namespaces it uses).
+                var elemento = System.Xml.Linq.XDocument.Parse(texto).Descendants().FirstOrDefault(e => e.Name.LocalName == TokenPoligono);
+                if (elemento == null)
                 {
                     return null;
                 }
 
-                string textoLimpo = texto.Substring(indice, (indiceFim - indice));
+                string textoLimpo = elemento.ToString();
                 var parser = new SharpKml.Base.Parser();
                 // The cut fragment's root is the Polygon itself, so it is cast directly.
                 parser.ParseString(textoLimpo, false); 
@@ -100,9 +96,10 @@ namespace Lansazo.AlphaBook.Models.Home
 
                 // Points are numbered from 1 in ring order. Distinct keeps the first point with
                 // each latitude and longitude. For a closed ring A,B,C,A this gives A=1, B=2, C=3,
-                // and the closing A is dropped.
+                // and the closing A is dropped. The list is built here, once, so the numbers hold
+                // however many times the caller reads it.
                 int ordem = 1;
-                return polygon.OuterBoundary.LinearRing.Coordinates.Select(c => new CoordenadaTerreno { Latitude = (decimal)c.Latitude, Longitude = (decimal)c.Longitude, Ordem = ordem++ }).Distinct(new KeyEqualityComparer<CoordenadaTerreno>(x => new { x.Latitude, x.Longitude }));
+                return polygon.OuterBoundary.LinearRing.Coordinates.Select(c => new CoordenadaTerreno { Latitude = (decimal)c.Latitude, Longitude = (decimal)c.Longitude, Ordem = ordem++ }).Distinct(new KeyEqualityComparer<CoordenadaTerreno>(x => new { x.Latitude, x.Longitude })).ToList();
             }
             catch
             {

@@ -172,12 +172,12 @@ namespace Lansazo.AlphaBook.Models.Home
                 };
 
             // Privacy 5 is specific people; their names are pre-rendered as an HTML list, with
-            // each name inserted as is.
+            // each name HTML-encoded.
             if (model.PrivacidadeId == 5)
             {
                 using (var client = new Client<IServicoTimeline>())
                 {
-                    var usuario = string.Join("", client.Proxy.ListarUsuariosEspecificos(model.Id).Select(u => string.Format("<li>{0}</li>", u)));
+                    var usuario = string.Join("", client.Proxy.ListarUsuariosEspecificos(model.Id).Select(u => string.Format("<li>{0}</li>", HttpUtility.HtmlEncode(u))));
                     model.UsuariosEspecificos = string.Format("<ul style=\"list-style-type:none;\">{0}</ul>", usuario);
                 }
             }
