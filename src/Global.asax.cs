@@ -38,7 +38,7 @@ namespace Lansazo.AlphaBook
         {
             // Maps the URL Scripts/autorizacao.js to action ObterFunciondalidades of controller
             // Rotas. The action name must match the controller method exactly as spelled here, and
-            // the same URL is included in the ~/Scripts/foo bundle.
+            // the same URL is included in the ~/Scripts/site bundle.
             routes.MapRoute(
                 "AutorizacaoAlphabook",
                 "Scripts/autorizacao.js",
@@ -68,8 +68,8 @@ namespace Lansazo.AlphaBook
         public static void RegisterBundles(System.Web.Optimization.BundleCollection bundles) {
            
             // jQuery core comes first because each plugin after it extends the jQuery object at
-            // load time. The same list opens ~/Scripts/foo.
-            bundles.Add(new ScriptBundle("~/Scripts/jquery/foo").Include(
+            // load time. The same list opens ~/Scripts/site.
+            bundles.Add(new ScriptBundle("~/Scripts/jquery/plugins").Include(
                     "~/Scripts/jquery/jquery-1.10.2.min.js",
                     "~/Scripts/jquery/jquery.livequery.js",
                     "~/Scripts/jquery/jquery.animate-colors-min.js",
@@ -96,7 +96,7 @@ namespace Lansazo.AlphaBook
 
             // Files load in the listed order, so each script must follow everything it uses; for
             // example, jQuery UI must stay after jQuery core.
-            bundles.Add(new ScriptBundle("~/Scripts/foo").Include(
+            bundles.Add(new ScriptBundle("~/Scripts/site").Include(
                     "~/Scripts/jquery/jquery-1.10.2.min.js",
                     "~/Scripts/jquery/jquery.livequery.js",
                     "~/Scripts/jquery/jquery.animate-colors-min.js",
@@ -183,7 +183,7 @@ namespace Lansazo.AlphaBook
                     ));
 
             // Each URL here has the shape matched by the Mensagens/{resource}.js route.
-            bundles.Add(new ScriptBundle("~/Mensagens/foo").Include(
+            bundles.Add(new ScriptBundle("~/Mensagens/todas").Include(
                     "~/Mensagens/Comum.js",
                     "~/Mensagens/Agenda.js",
                     "~/Mensagens/ProjetosRecebidos.js",
