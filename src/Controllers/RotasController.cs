@@ -28,12 +28,12 @@ namespace Lansazo.AlphaBook.Controllers
             sb.Append(Constantes.NamespaceJsPortal.ToJsNamespaceDeclaration());
             sb.Append("rotas".ToJsObjectDeclaration(Constantes.NamespaceJsPortal));
 
-            var routes = Assembly.GetAssembly(typeof(RotasController))
-                                 .GetTypes()
-                                 .Where(t => t != controllerType && controllerType.IsAssignableFrom(t))
-                                 .Select(type => new ReflectedControllerDescriptor(type));
+            var controllers = Assembly.GetAssembly(typeof(RotasController))
+                                      .GetTypes()
+                                      .Where(t => t != controllerType && controllerType.IsAssignableFrom(t))
+                                      .Select(type => new ReflectedControllerDescriptor(type));
 
-            foreach (var controller in routes)
+            foreach (var controller in controllers)
             {
                 var controllerName = controller.ControllerName.ToCamelCaseWord();
                 var controllerNamespace = string.Format("rotas.{0}", controllerName);
