@@ -44,7 +44,7 @@ namespace Lansazo.AlphaBook.Controllers
                     // For example, TimelineController.Home becomes
                     // "lansazo.alphabook.rotas.timeline.home = '/Timeline/Home';" when names are
                     // camel-cased and the URL comes from the routing table.
-                    sb.AppendFormat(string.Concat("{0}.rotas.{1}.{2} = '{3}';"),
+                    sb.AppendFormat("{0}.rotas.{1}.{2} = '{3}';",
                                     Constantes.NamespaceJsPortal,
                                     controllerName,
                                     action.ActionName.ToCamelCaseWord(),
@@ -53,14 +53,14 @@ namespace Lansazo.AlphaBook.Controllers
 
                 // This runs once per controller but always writes the same value, so the last
                 // write is the one that stays.
-                sb.AppendFormat(string.Concat("{0}.rotas.content = '{1}';"), Constantes.NamespaceJsPortal, Url.Content("~/Content/"));
+                sb.AppendFormat("{0}.rotas.content = '{1}';", Constantes.NamespaceJsPortal, Url.Content("~/Content/"));
             }
 
-            sb.AppendFormat(string.Concat("{0}.rotas.uploadFlash = '{1}';"),
+            sb.AppendFormat("{0}.rotas.uploadFlash = '{1}';",
                 Constantes.NamespaceJsPortal,
                 Url.Content("~/Content/Upload/plupload.flash.swf"));
 
-            sb.AppendFormat(string.Concat("{0}.rotas.uploadSilverlight = '{1}';"),
+            sb.AppendFormat("{0}.rotas.uploadSilverlight = '{1}';",
                 Constantes.NamespaceJsPortal,
                 Url.Content("~/Content/Upload/plupload.silverlight.xap"));
 
