@@ -241,7 +241,7 @@ namespace Lansazo.AlphaBook.Controllers
                 Administrador = model.Administrador,
                 Inativo = model.Inativo,
                 Cargo = new Cargo() { Id = model.IdCargo },
-                Coordenador = new Usuario() { Id = model.IdUsuarioSuperior == null ? default(int?) : model.IdUsuarioSuperior.Value },
+                Coordenador = new Usuario() { Id = model.IdUsuarioSuperior },
                 Departamento = new Departamento { Id = model.DepartamentoId },
                 DepartamentoAnteriorId = model.DepartamentoAnteriorId,
                 Email = model.Email == null ? model.Email : model.Email.Trim(),
@@ -766,7 +766,7 @@ namespace Lansazo.AlphaBook.Controllers
             }
 
             var model = new FaqModel()
-                            .CriarModelEdicao(id == null ? null : ((long?)id));
+                            .CriarModelEdicao(id);
 
             return View("Faq/Editar", model);
         }
