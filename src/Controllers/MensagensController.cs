@@ -25,15 +25,15 @@ namespace Lansazo.AlphaBook.Controllers
 
             var mensagem = new StringBuilder();
 
-            mensagem.Append(StringHelperExtensions.ToJsNamespaceDeclaration("lansazo"));
+            mensagem.Append(StringHelperExtensions.ToJsNamespaceDeclaration(Constantes.NamespaceJs));
 
-            mensagem.Append(StringHelperExtensions.ToJsObjectDeclaration("mensagens", "lansazo"));
+            mensagem.Append(StringHelperExtensions.ToJsObjectDeclaration("mensagens", Constantes.NamespaceJs));
 
-            mensagem.AppendFormat("{0}.mensagens.{1}={0}.mensagens.{1}||{{}};", "lansazo", resource);
+            mensagem.AppendFormat("{0}.mensagens.{1}={0}.mensagens.{1}||{{}};", Constantes.NamespaceJs, resource);
 
             foreach (var info in t.GetProperties().Where(p => p.PropertyType == typeof(string)))
                 mensagem.AppendFormat("{0}.mensagens.{1}.{2} = '{3}';",
-                    "lansazo",
+                    Constantes.NamespaceJs,
                     resource,
                     info.Name.ToCamelCaseWord(),
                     System.Web.HttpUtility.JavaScriptStringEncode((string)info.GetValue(null, null)));
