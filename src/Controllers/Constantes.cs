@@ -11,8 +11,8 @@ namespace Lansazo.AlphaBook.Controllers
     }
 
     /// <summary>
-    /// Shared names. NamespaceJsPortal works out to "lansazo.alphabook", and the script generators
-    /// write every global under that root.
+    /// Shared names. NamespaceJsPortal works out to "lansazo.alphabook", and RotasController writes
+    /// its globals under that root; MensagensController writes its own under NamespaceJs.
     /// </summary>
     public class Constantes
     {
