@@ -78,10 +78,10 @@ namespace Lansazo.AlphaBook.Controllers
             sb.Append(Constantes.NamespaceJsPortal.ToJsNamespaceDeclaration());
             sb.Append("autorizacao".ToJsObjectDeclaration(Constantes.NamespaceJsPortal));
 
-            var enumsArquivos = new[] { "Secao", "Funcionalidade", "Acao" };
+            var nomesEnums = new[] { "Secao", "Funcionalidade", "Acao" };
             var assembly = Assembly.GetAssembly(typeof(Autorizacao));
 
-            foreach (string t in enumsArquivos)
+            foreach (string t in nomesEnums)
             {
                 var tipo = assembly.GetType("Lansazo.AlphaBook.Dominio." + t);
 
