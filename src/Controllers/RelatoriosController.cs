@@ -170,10 +170,10 @@ namespace Lansazo.AlphaBook.Controllers
                     ordenacao,
                     tipo,
                     pagina,
-                    ((String[])estados).Join(","),
+                    estados.Join(","),
                     cidade,
-                    ((String[])idStatus).Join(","),
-                    ((String[])usuarios).Join(","),
+                    idStatus.Join(","),
+                    usuarios.Join(","),
                     maturacao,
                     tamanhoPagina,
                     produtoId,
@@ -193,10 +193,10 @@ namespace Lansazo.AlphaBook.Controllers
                     ordenacao,
                     tipo,
                     pagina,
-                    ((String[])estados).Join(","),
+                    estados.Join(","),
                     cidade,
-                    ((String[])idStatus).Join(","),
-                    ((String[])usuarios).Join(","),
+                    idStatus.Join(","),
+                    usuarios.Join(","),
                     tamanhoPagina
                 );
                 return PartialView("~/Views/Relatorios/RelatorioPipelineItens.cshtml", relatorioPipeline);
@@ -211,10 +211,10 @@ namespace Lansazo.AlphaBook.Controllers
                     proxy.Proxy.RelatorioPipelineExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
-                        ((String[])estados).Join(","),
+                        estados.Join(","),
                         cidade,
-                        ((String[])idStatus).Join(","),
-                        ((String[])usuarios).Join(",")
+                        idStatus.Join(","),
+                        usuarios.Join(",")
                     ),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                     {
@@ -232,10 +232,10 @@ namespace Lansazo.AlphaBook.Controllers
                     proxy.Proxy.RelatorioLandbankExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
-                        ((String[])estados).Join(","),
+                        estados.Join(","),
                         cidade,
-                        ((String[])idStatus).Join(","),
-                        ((String[])usuarios).Join(","),
+                        idStatus.Join(","),
+                        usuarios.Join(","),
                         maturacao,
                         produtoId,
                         etapaId
