@@ -92,12 +92,11 @@ namespace Lansazo.AlphaBook.Controllers
                         Id = idProjeto
                     };
 
-                    var arquivo = new FileStreamResult(client.Proxy.ObterRelatorioDadosProjeto(projeto, Sessao.Usuario.Departamento, Sessao.Usuario.Id.Value),
+                    return new FileStreamResult(client.Proxy.ObterRelatorioDadosProjeto(projeto, Sessao.Usuario.Departamento, Sessao.Usuario.Id.Value),
                         "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                     {
                         FileDownloadName = string.Format("DadosProjeto-{0}.xlsx", codigoProjeto)
                     };
-                    return arquivo;
                 }
             }
             catch (FaultException<DomainFaultContract> exception)
@@ -959,12 +958,11 @@ namespace Lansazo.AlphaBook.Controllers
                     Id = idProjeto
                 };
 
-                var arquivo = new FileStreamResult(client.Proxy.ObterRelatorioDadosFinanceiros(projeto, Sessao.Usuario.Departamento),
+                return new FileStreamResult(client.Proxy.ObterRelatorioDadosFinanceiros(projeto, Sessao.Usuario.Departamento),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                 {
                     FileDownloadName = string.Format("DadosFinanceiros-{0}.xlsx", codigoProjeto)
                 };
-                return arquivo;
             }
         }
 

@@ -207,7 +207,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var proxy = new Client<IServicoProjeto>())
             {
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.RelatorioPipelineExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
@@ -220,7 +220,6 @@ namespace Lansazo.AlphaBook.Controllers
                     {
                         FileDownloadName = string.Format("RelatorioPipeline-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                     };
-                    return file;
             }
         }
 
@@ -228,7 +227,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var proxy = new Client<IServicoProjeto>())
             {
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.RelatorioLandbankExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
@@ -244,7 +243,6 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     FileDownloadName = string.Format("RelatorioLandbank-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                 };
-                return file;
             }
         }
 
@@ -280,13 +278,12 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 filtro.DepartamentoId = Sessao.Usuario.Departamento;
 
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.ExportarRelatorioAndamentoProjetos(filtro),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                 {
                     FileDownloadName = string.Format("RelatorioAndamentoProjetos-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                 };
-                return file;
             }
         }
     }
