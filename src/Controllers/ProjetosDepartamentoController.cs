@@ -25,8 +25,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpGet]
         public ActionResult ProjetosDepartamento()
         {
-            ProjetosRecebidosModel model;
-            model = new ProjetosRecebidosModel(Sessao.Usuario.Departamento) { UsuarioAdministrador = Sessao.Usuario.Administrador };
+            var model = new ProjetosRecebidosModel(Sessao.Usuario.Departamento) { UsuarioAdministrador = Sessao.Usuario.Administrador };
             return PartialView("~/Views/ProjetosDepartamento/Index.cshtml", model);
         }
 

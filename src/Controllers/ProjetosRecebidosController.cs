@@ -26,8 +26,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpGet]
         public ActionResult ProjetosRecebidos()
         {
-            ProjetosRecebidosModel model;
-            model = new ProjetosRecebidosModel(Sessao.Usuario.Departamento) { UsuarioAdministrador = Sessao.Usuario.Administrador };
+            var model = new ProjetosRecebidosModel(Sessao.Usuario.Departamento) { UsuarioAdministrador = Sessao.Usuario.Administrador };
             return PartialView("~/Views/ProjetosRecebidos/Index.cshtml", model);
         }
 
