@@ -355,8 +355,8 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoProjeto>())
             {
-                var fases = client.Proxy.ListarCentrosCusto(projetoId);
-                return PartialView("~/Views/DadosProjeto/CentroCustoItens.cshtml", fases);
+                var centrosCusto = client.Proxy.ListarCentrosCusto(projetoId);
+                return PartialView("~/Views/DadosProjeto/CentroCustoItens.cshtml", centrosCusto);
             }
         }
 
