@@ -690,9 +690,9 @@ namespace Lansazo.AlphaBook.Controllers
                 if (!usos.Any())
                     return null;
 
-                var supressorColuna = Sessao.Usuario.Departamento == 1;
+                var permiteEdicaoCampos = Sessao.Usuario.Departamento == 1;
 
-                var model = DadosFinanceirosUsoModel.CriarModel(indice, supressorColuna, usos);
+                var model = DadosFinanceirosUsoModel.CriarModel(indice, permiteEdicaoCampos, usos);
 
                 return PartialView("~/Views/DadosProjeto/DadosFinanceirosUso.cshtml", model);
             }
