@@ -616,10 +616,10 @@ namespace Lansazo.AlphaBook.Controllers
         {
             try
             {
-                var atareuniao = model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento);
+                var ataReuniao = model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento);
                 using (var client = new Client<IServicoProjeto>())
                 {
-                    client.Proxy.SalvarAtaReuniao(atareuniao, model.ProjetoId);
+                    client.Proxy.SalvarAtaReuniao(ataReuniao, model.ProjetoId);
                 }
                 return Json(new Sucesso<bool>(true));
             }
