@@ -58,7 +58,6 @@ namespace Lansazo.AlphaBook.Controllers
             return PartialView("~/Views/Relatorios/RelatorioEstrutura.cshtml", modelo);
         }
 
-        [HttpGet]
         private IEnumerable<ProjetoDto> ListarProjetos(int usuarioId, long[] status = null, bool ultimoNivel = false)
         {
             string statusParam = null;
