@@ -1,4 +1,5 @@
 using Lansazo.AlphaBook.Controllers;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.Relatorio.AndamentoProjetos;
 using Lansazo.AlphaBook.Models.Relatorios;
@@ -123,7 +124,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     var telefones = clientService.Proxy.ListarTelefonesPorContato((long)usuario.ContatoId);
                     var telefonesComerciais = telefones.Where(x => x.IdTipoTelefone == 1);
-                    var telefonesCelulares = telefones.Where(x => x.IdTipoTelefone == 3);
+                    var telefonesCelulares = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.Celular);
 
                     if (telefonesComerciais != null && telefonesComerciais.Count() > 0)
                     {
