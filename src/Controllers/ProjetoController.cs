@@ -92,12 +92,11 @@ namespace Lansazo.AlphaBook.Controllers
                         Id = idProjeto
                     };
 
-                    var arquivo = new FileStreamResult(client.Proxy.ObterRelatorioDadosProjeto(projeto, Sessao.Usuario.Departamento, Sessao.Usuario.Id.Value),
+                    return new FileStreamResult(client.Proxy.ObterRelatorioDadosProjeto(projeto, Sessao.Usuario.Departamento, Sessao.Usuario.Id.Value),
                         "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                     {
                         FileDownloadName = string.Format("DadosProjeto-{0}.xlsx", codigoProjeto)
                     };
-                    return arquivo;
                 }
             }
             catch (FaultException<DomainFaultContract> exception)
@@ -356,8 +355,8 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoProjeto>())
             {
-                var fases = client.Proxy.ListarCentrosCusto(projetoId);
-                return PartialView("~/Views/DadosProjeto/CentroCustoItens.cshtml", fases);
+                var centrosCusto = client.Proxy.ListarCentrosCusto(projetoId);
+                return PartialView("~/Views/DadosProjeto/CentroCustoItens.cshtml", centrosCusto);
             }
         }
 
@@ -617,10 +616,10 @@ namespace Lansazo.AlphaBook.Controllers
         {
             try
             {
-                var atareuniao = model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento);
+                var ataReuniao = model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento);
                 using (var client = new Client<IServicoProjeto>())
                 {
-                    client.Proxy.SalvarAtaReuniao(atareuniao, model.ProjetoId);
+                    client.Proxy.SalvarAtaReuniao(ataReuniao, model.ProjetoId);
                 }
                 return Json(new Sucesso<bool>(true));
             }
@@ -691,9 +690,9 @@ namespace Lansazo.AlphaBook.Controllers
                 if (!usos.Any())
                     return null;
 
-                var supressorColuna = Sessao.Usuario.Departamento == 1;
+                var permiteEdicaoCampos = Sessao.Usuario.Departamento == 1;
 
-                var model = DadosFinanceirosUsoModel.CriarModel(indice, supressorColuna, usos);
+                var model = DadosFinanceirosUsoModel.CriarModel(indice, permiteEdicaoCampos, usos);
 
                 return PartialView("~/Views/DadosProjeto/DadosFinanceirosUso.cshtml", model);
             }
@@ -959,12 +958,11 @@ namespace Lansazo.AlphaBook.Controllers
                     Id = idProjeto
                 };
 
-                var arquivo = new FileStreamResult(client.Proxy.ObterRelatorioDadosFinanceiros(projeto, Sessao.Usuario.Departamento),
+                return new FileStreamResult(client.Proxy.ObterRelatorioDadosFinanceiros(projeto, Sessao.Usuario.Departamento),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                 {
                     FileDownloadName = string.Format("DadosFinanceiros-{0}.xlsx", codigoProjeto)
                 };
-                return arquivo;
             }
         }
 

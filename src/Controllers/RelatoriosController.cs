@@ -1,4 +1,5 @@
 using Lansazo.AlphaBook.Controllers;
+using Lansazo.AlphaBook.Dominio;
 using Lansazo.AlphaBook.Dominio.DTO;
 using Lansazo.AlphaBook.Dominio.DTO.Relatorio.AndamentoProjetos;
 using Lansazo.AlphaBook.Models.Relatorios;
@@ -58,7 +59,6 @@ namespace Lansazo.AlphaBook.Controllers
             return PartialView("~/Views/Relatorios/RelatorioEstrutura.cshtml", modelo);
         }
 
-        [HttpGet]
         private IEnumerable<ProjetoDto> ListarProjetos(int usuarioId, long[] status = null, bool ultimoNivel = false)
         {
             string statusParam = null;
@@ -124,7 +124,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     var telefones = clientService.Proxy.ListarTelefonesPorContato((long)usuario.ContatoId);
                     var telefonesComerciais = telefones.Where(x => x.IdTipoTelefone == 1);
-                    var telefonesCelulares = telefones.Where(x => x.IdTipoTelefone == 3);
+                    var telefonesCelulares = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.Celular);
 
                     if (telefonesComerciais != null && telefonesComerciais.Count() > 0)
                     {
@@ -170,10 +170,10 @@ namespace Lansazo.AlphaBook.Controllers
                     ordenacao,
                     tipo,
                     pagina,
-                    ((String[])estados).Join(","),
+                    estados.Join(","),
                     cidade,
-                    ((String[])idStatus).Join(","),
-                    ((String[])usuarios).Join(","),
+                    idStatus.Join(","),
+                    usuarios.Join(","),
                     maturacao,
                     tamanhoPagina,
                     produtoId,
@@ -193,10 +193,10 @@ namespace Lansazo.AlphaBook.Controllers
                     ordenacao,
                     tipo,
                     pagina,
-                    ((String[])estados).Join(","),
+                    estados.Join(","),
                     cidade,
-                    ((String[])idStatus).Join(","),
-                    ((String[])usuarios).Join(","),
+                    idStatus.Join(","),
+                    usuarios.Join(","),
                     tamanhoPagina
                 );
                 return PartialView("~/Views/Relatorios/RelatorioPipelineItens.cshtml", relatorioPipeline);
@@ -207,20 +207,19 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var proxy = new Client<IServicoProjeto>())
             {
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.RelatorioPipelineExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
-                        ((String[])estados).Join(","),
+                        estados.Join(","),
                         cidade,
-                        ((String[])idStatus).Join(","),
-                        ((String[])usuarios).Join(",")
+                        idStatus.Join(","),
+                        usuarios.Join(",")
                     ),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                     {
                         FileDownloadName = string.Format("RelatorioPipeline-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                     };
-                    return file;
             }
         }
 
@@ -228,14 +227,14 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var proxy = new Client<IServicoProjeto>())
             {
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.RelatorioLandbankExportar(
                         Sessao.Usuario.Departamento,
                         Sessao.Usuario.Administrador,
-                        ((String[])estados).Join(","),
+                        estados.Join(","),
                         cidade,
-                        ((String[])idStatus).Join(","),
-                        ((String[])usuarios).Join(","),
+                        idStatus.Join(","),
+                        usuarios.Join(","),
                         maturacao,
                         produtoId,
                         etapaId
@@ -244,7 +243,6 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     FileDownloadName = string.Format("RelatorioLandbank-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                 };
-                return file;
             }
         }
 
@@ -280,13 +278,12 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 filtro.DepartamentoId = Sessao.Usuario.Departamento;
 
-                var file = new FileStreamResult(
+                return new FileStreamResult(
                     proxy.Proxy.ExportarRelatorioAndamentoProjetos(filtro),
                     "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet")
                 {
                     FileDownloadName = string.Format("RelatorioAndamentoProjetos-{0}.xlsx", DateTime.Now.ToString("ddMMyyyy"))
                 };
-                return file;
             }
         }
     }
