@@ -125,20 +125,20 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     var telefones = client.Proxy.ListarTelefonesPorContato(dados.ContatoId.Value);
 
-                    var residencial = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.PessoaFisica);
-                    var comercial = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.Celular);
+                    var comerciais = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.PessoaFisica);
+                    var celulares = telefones.Where(x => x.IdTipoTelefone == (int)TipoTelefone.Celular);
 
-                    if (residencial != null && residencial.Count() > 0)
+                    if (comerciais != null && comerciais.Count() > 0)
                     {
-                        var telefone = residencial.First();
+                        var telefone = comerciais.First();
 
                         dados.TelefoneComercial = telefone.Numero.ToPhoneFormat(telefone.DDD);
                     }
 
 
-                    if (comercial != null && comercial.Count() > 0)
+                    if (celulares != null && celulares.Count() > 0)
                     {
-                        var telefone = comercial.First();
+                        var telefone = celulares.First();
 
                         dados.TelefoneCelular = telefone.Numero.ToPhoneFormat(telefone.DDD);
                     }
@@ -182,7 +182,7 @@ namespace Lansazo.AlphaBook.Controllers
                 if (cidadeId == 0)
                     return Json(new { sucess = true, obrigatorio = false });
 
-                var CidadeBase = new CidadeBase
+                var cidadeBase = new CidadeBase
                 {
                     Cidade = new Dominio.Localizacao.Cidade
                     {
@@ -193,7 +193,7 @@ namespace Lansazo.AlphaBook.Controllers
 
                 using (var cliente = new Client<IServicoUsuario>())
                 {
-                    cliente.Proxy.AtualizarCidadeBase(Sessao.Usuario.Id.Value, CidadeBase);
+                    cliente.Proxy.AtualizarCidadeBase(Sessao.Usuario.Id.Value, cidadeBase);
                 }
 
                 return Json(new
@@ -267,16 +267,16 @@ namespace Lansazo.AlphaBook.Controllers
 
         public ActionResult CarregarFotoPerfil(int usuarioId)
         {
-            UsuarioDto usario;
+            UsuarioDto usuario;
             using (var proxy = new Client<IServicoUsuario>())
             {
-                usario = proxy.Proxy.ObterUsuario(usuarioId, null);
+                usuario = proxy.Proxy.ObterUsuario(usuarioId, null);
             }
             using (var client = new Client<IServicoArquivo>())
             {
-                if (usario == null || usario.IdStream == Guid.Empty) return null;
-                var file = client.Proxy.ObterArquivosStreamMigracao(usario.IdStream);
-                return File(file.ArquivoBytes, FileEx.GetMIMEType(Path.GetExtension(usario.FotoPerfilOriginal)), usario.FotoPerfilOriginal.Substring(usario.FotoPerfilOriginal.LastIndexOf('/') + 1));
+                if (usuario == null || usuario.IdStream == Guid.Empty) return null;
+                var file = client.Proxy.ObterArquivosStreamMigracao(usuario.IdStream);
+                return File(file.ArquivoBytes, FileEx.GetMIMEType(Path.GetExtension(usuario.FotoPerfilOriginal)), usuario.FotoPerfilOriginal.Substring(usuario.FotoPerfilOriginal.LastIndexOf('/') + 1));
             }
         }
 
