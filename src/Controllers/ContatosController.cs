@@ -164,16 +164,16 @@ namespace Lansazo.AlphaBook.Controllers
                     avaliado = AvaliacaoContatoModel.CriarModel(proxy.Proxy.ListarAvaliacoes(contatoId), null);
                 }
 
-                string modelAvaliacao = this.RenderViewToString("~/Views/Contatos/AvaliacaoNotas.cshtml", avaliado);
+                string htmlAvaliacao = this.RenderViewToString("~/Views/Contatos/AvaliacaoNotas.cshtml", avaliado);
 
                 using (var proxy = new Client<IServicoContato>())
                 {
                     contato = ContatoModel.CriarModel(proxy.Proxy.ObterContato(contatoId, Sessao.Usuario.Id.Value), Sessao.Usuario.Id.Value, null);
                 }
 
-                string modelMedia = this.RenderViewToString("~/Views/Contatos/AvaliacaoMedia.cshtml", contato);
+                string htmlMedia = this.RenderViewToString("~/Views/Contatos/AvaliacaoMedia.cshtml", contato);
 
-                return Json(new { Result = true, HtmlAvaliadoModel = modelAvaliacao, HtmlContatoModel = modelMedia }, JsonRequestBehavior.AllowGet);
+                return Json(new { Result = true, HtmlAvaliadoModel = htmlAvaliacao, HtmlContatoModel = htmlMedia }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception)
             {
@@ -366,16 +366,16 @@ namespace Lansazo.AlphaBook.Controllers
 
         public ActionResult Exportar(long contatoId)
         {
-            bool PodeExportar = true;
+            bool podeExportar = true;
             using (var proxy = new Client<IServicoUsuario>())
             {
-                PodeExportar = proxy.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
+                podeExportar = proxy.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
                     Secao.Relacionamento,
                     Funcionalidade.exportarContatoEscritorio,
                     Acao.Compartilhar);
             }
 
-            if (!PodeExportar)
+            if (!podeExportar)
                 return null;
 
             using (var proxy = new Client<IServicoContato>())
