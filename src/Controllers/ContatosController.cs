@@ -158,7 +158,7 @@ namespace Lansazo.AlphaBook.Controllers
             try
             {
                 ContatoModel contato;
-                var avaliado = new AvaliacaoContatoModel();
+                AvaliacaoContatoModel avaliado;
                 using (var proxy = new Client<IServicoContato>())
                 {
                     avaliado = AvaliacaoContatoModel.CriarModel(proxy.Proxy.ListarAvaliacoes(contatoId), null);
@@ -225,8 +225,7 @@ namespace Lansazo.AlphaBook.Controllers
                 }
                 else
                 {
-                    var ufSeparadaPorVirgula = ufs;
-                    localidades = proxy.Proxy.ListarLocalidades(chave).Where(c => ufSeparadaPorVirgula != null && ufSeparadaPorVirgula.Contains(c.Classificador));
+                    localidades = proxy.Proxy.ListarLocalidades(chave).Where(c => ufs != null && ufs.Contains(c.Classificador));
                 }
             }
 
@@ -366,7 +365,7 @@ namespace Lansazo.AlphaBook.Controllers
 
         public ActionResult Exportar(long contatoId)
         {
-            bool podeExportar = true;
+            bool podeExportar;
             using (var proxy = new Client<IServicoUsuario>())
             {
                 podeExportar = proxy.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
