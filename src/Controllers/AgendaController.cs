@@ -322,7 +322,7 @@ namespace Lansazo.AlphaBook.Controllers
 
                         using (var clientAgenda = new Client<IServicoAgenda>())
                         {
-                            compromissoAtual = clientAgenda.Proxy.ObterCompromisso((int)agenda.Id);
+                            compromissoAtual = clientAgenda.Proxy.ObterCompromisso(agenda.Id);
                         }
 
                         idResponsavel = client.Proxy.ObterIdResponsavelProjeto(compromissoAtual.ProjetoId);

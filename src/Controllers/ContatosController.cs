@@ -381,7 +381,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 var contatoDto = proxy.Proxy.ObterContato(contatoId, Sessao.Usuario.Id.Value);
                 var contatoExportar = contatoDto.CriarDominio();
-                var file = new FileStreamResult(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(contatoExportar.ExportarParaOutlook(Convert.ToBoolean(contatoDto.PodeVerDadosConfidenciais)))), "text/vcard");
+                var file = new FileStreamResult(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(contatoExportar.ExportarParaOutlook(contatoDto.PodeVerDadosConfidenciais))), "text/vcard");
                 file.FileDownloadName = $"{contatoExportar.Nome.Truncate(36, "...").FormatarAcentuacao()}.vcf";
 
                 return file;
