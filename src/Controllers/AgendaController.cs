@@ -408,7 +408,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoAgenda>())
             {
-                return Json(client.Proxy.ListarConvidados(tag).Select(x => new { Valor = x.Id, Texto = string.Format("{0} {1}", x.Nome, x.Sobrenome) }), JsonRequestBehavior.AllowGet); ;
+                return Json(client.Proxy.ListarConvidados(tag).Select(x => new { Valor = x.Id, Texto = string.Format("{0} {1}", x.Nome, x.Sobrenome) }), JsonRequestBehavior.AllowGet);
             }
         }
     }

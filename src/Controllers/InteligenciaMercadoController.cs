@@ -49,7 +49,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 var termoBusca = string.IsNullOrEmpty(termoBuscaCidade) ? null : termoBuscaCidade;
                 var parametros = client.Proxy.ListarParametros(ordenacao, tipo, pagina, estados.Join(","), cidades.Join(","), cidadeAlvo, termoBusca, tamanhoPagina);
-                return (PartialView("~/Views/InteligenciaMercado/ParametroItens.cshtml", parametros));
+                return PartialView("~/Views/InteligenciaMercado/ParametroItens.cshtml", parametros);
             }
         }
 
