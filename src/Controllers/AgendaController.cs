@@ -322,7 +322,7 @@ namespace Lansazo.AlphaBook.Controllers
 
                         using (var clientAgenda = new Client<IServicoAgenda>())
                         {
-                            compromissoAtual = clientAgenda.Proxy.ObterCompromisso((int)agenda.Id);
+                            compromissoAtual = clientAgenda.Proxy.ObterCompromisso(agenda.Id);
                         }
 
                         idResponsavel = client.Proxy.ObterIdResponsavelProjeto(compromissoAtual.ProjetoId);
@@ -408,7 +408,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Client<IServicoAgenda>())
             {
-                return Json(client.Proxy.ListarConvidados(tag).Select(x => new { Valor = x.Id, Texto = string.Format("{0} {1}", x.Nome, x.Sobrenome) }), JsonRequestBehavior.AllowGet); ;
+                return Json(client.Proxy.ListarConvidados(tag).Select(x => new { Valor = x.Id, Texto = string.Format("{0} {1}", x.Nome, x.Sobrenome) }), JsonRequestBehavior.AllowGet);
             }
         }
     }

@@ -158,22 +158,22 @@ namespace Lansazo.AlphaBook.Controllers
             try
             {
                 ContatoModel contato;
-                var avaliado = new AvaliacaoContatoModel();
+                AvaliacaoContatoModel avaliado;
                 using (var proxy = new Client<IServicoContato>())
                 {
                     avaliado = AvaliacaoContatoModel.CriarModel(proxy.Proxy.ListarAvaliacoes(contatoId), null);
                 }
 
-                string modelAvaliacao = this.RenderViewToString("~/Views/Contatos/AvaliacaoNotas.cshtml", avaliado);
+                string htmlAvaliacao = this.RenderViewToString("~/Views/Contatos/AvaliacaoNotas.cshtml", avaliado);
 
                 using (var proxy = new Client<IServicoContato>())
                 {
                     contato = ContatoModel.CriarModel(proxy.Proxy.ObterContato(contatoId, Sessao.Usuario.Id.Value), Sessao.Usuario.Id.Value, null);
                 }
 
-                string modelMedia = this.RenderViewToString("~/Views/Contatos/AvaliacaoMedia.cshtml", contato);
+                string htmlMedia = this.RenderViewToString("~/Views/Contatos/AvaliacaoMedia.cshtml", contato);
 
-                return Json(new { Result = true, HtmlAvaliadoModel = modelAvaliacao, HtmlContatoModel = modelMedia }, JsonRequestBehavior.AllowGet);
+                return Json(new { Result = true, HtmlAvaliadoModel = htmlAvaliacao, HtmlContatoModel = htmlMedia }, JsonRequestBehavior.AllowGet);
             }
             catch (Exception)
             {
@@ -225,8 +225,7 @@ namespace Lansazo.AlphaBook.Controllers
                 }
                 else
                 {
-                    var ufSeparadaPorVirgula = ufs;
-                    localidades = proxy.Proxy.ListarLocalidades(chave).Where(c => ufSeparadaPorVirgula != null && ufSeparadaPorVirgula.Contains(c.Classificador));
+                    localidades = proxy.Proxy.ListarLocalidades(chave).Where(c => ufs != null && ufs.Contains(c.Classificador));
                 }
             }
 
@@ -366,23 +365,23 @@ namespace Lansazo.AlphaBook.Controllers
 
         public ActionResult Exportar(long contatoId)
         {
-            bool PodeExportar = true;
+            bool podeExportar;
             using (var proxy = new Client<IServicoUsuario>())
             {
-                PodeExportar = proxy.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
+                podeExportar = proxy.Proxy.UsuarioPossuiPermissao(Sessao.Usuario.Id.Value,
                     Secao.Relacionamento,
                     Funcionalidade.exportarContatoEscritorio,
                     Acao.Compartilhar);
             }
 
-            if (!PodeExportar)
+            if (!podeExportar)
                 return null;
 
             using (var proxy = new Client<IServicoContato>())
             {
                 var contatoDto = proxy.Proxy.ObterContato(contatoId, Sessao.Usuario.Id.Value);
                 var contatoExportar = contatoDto.CriarDominio();
-                var file = new FileStreamResult(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(contatoExportar.ExportarParaOutlook(Convert.ToBoolean(contatoDto.PodeVerDadosConfidenciais)))), "text/vcard");
+                var file = new FileStreamResult(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(contatoExportar.ExportarParaOutlook(contatoDto.PodeVerDadosConfidenciais))), "text/vcard");
                 file.FileDownloadName = $"{contatoExportar.Nome.Truncate(36, "...").FormatarAcentuacao()}.vcf";
 
                 return file;
