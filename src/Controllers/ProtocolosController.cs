@@ -33,7 +33,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             using (var client = new Client<IServicoProtocolo>())
             {
-                model.Protocolos = client.Proxy.ListarProtocolosProjeto(ordenacao, tipo, pagina, (long)Sessao.Usuario.Id, Sessao.Usuario.Departamento, projetoId, status.Join(","), termo, idsProtocolos, 20);
+                model.Protocolos = client.Proxy.ListarProtocolosProjeto(ordenacao, tipo, pagina, Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento, projetoId, status.Join(","), termo, idsProtocolos, 20);
             }
 
             model.Protocolos.ForEach(s => s.PodeExcluir = this.TemPermissaoExclusaoProtocolo(s.UsuarioDonoPostagemId, s.UsuarioDonoProjetoId));
