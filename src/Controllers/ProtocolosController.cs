@@ -117,13 +117,11 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpPost]
         public ActionResult Incluir(ProtocoloModel model)
         {
-            long protocoloId = 0;
-
             try
             {
                 using (var client = new Client<IServicoProtocolo>())
                 {
-                    protocoloId = client.Proxy.Incluir(model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento, Sessao.Usuario.Email));
+                    long protocoloId = client.Proxy.Incluir(model.CriarDominio(Sessao.Usuario.Id.Value, Sessao.Usuario.Departamento, Sessao.Usuario.Email));
 
                     return Json(new AjaxSuccessResult<bool, long>(true, protocoloId)); // 'true' ou 'false' determina se a requisição retornou erro ou não
                 }
@@ -191,8 +189,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             using (var client = new Client<IServicoUsuario>())
             {
-                var usuarioClient = client.Proxy;
-                donoEhSuperior = usuarioClient.UsuarioEhSuperior(donoPost, Sessao.Usuario.Id.Value);
+                donoEhSuperior = client.Proxy.UsuarioEhSuperior(donoPost, Sessao.Usuario.Id.Value);
             }
 
             if (temPermissaoExcluirQualquerProtocolo || temPermissaoExcluirPropriaPostagem)
