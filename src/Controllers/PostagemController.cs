@@ -161,9 +161,9 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 foreach (var projeto in projetosAssociados.ToList())
                 {
-                    var listaIdsResposaveisPost = new List<int>();
-                    listaIdsResposaveisPost.AddRange(client.Proxy.ObterIdsResponsaveisDesassociarProjetoPost(projeto.Id, idPost, Sessao.Usuario.Id.Value));
-                    projeto.PodeDesassociar = listaIdsResposaveisPost.Contains(Sessao.Usuario.Id.Value);
+                    var listaIdsResponsaveisPost = new List<int>();
+                    listaIdsResponsaveisPost.AddRange(client.Proxy.ObterIdsResponsaveisDesassociarProjetoPost(projeto.Id, idPost, Sessao.Usuario.Id.Value));
+                    projeto.PodeDesassociar = listaIdsResponsaveisPost.Contains(Sessao.Usuario.Id.Value);
                 }
             }
 
