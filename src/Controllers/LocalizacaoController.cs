@@ -140,7 +140,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 Cidade cidade = client.Proxy.ObterCidadePorId(cidadeId);
 
-                var _cidade = new
+                var cidadeMapa = new
                 {
                     id = cidade.Id,
                     nome = string.Empty,
@@ -148,7 +148,7 @@ namespace Lansazo.AlphaBook.Controllers
                     coord = new { lat = cidade.Latitude, lng = cidade.Longitude }
                 };
 
-                return Json(_cidade, JsonRequestBehavior.AllowGet);
+                return Json(cidadeMapa, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 IEnumerable<CidadeDto> lstCidades = client.Proxy.ListarCidadesInteligencia(latNordeste, lngNordeste, latSudoeste, lngSudoeste);
 
-                var _cidade = lstCidades.Select(x => new
+                var cidades = lstCidades.Select(x => new
                 {
                     id = x.Id,
                     nome = string.Empty,
@@ -166,7 +166,7 @@ namespace Lansazo.AlphaBook.Controllers
                     coord = new { lat = x.Latitude, lng = x.Longitude }
                 });
 
-                return Json(_cidade, JsonRequestBehavior.AllowGet);
+                return Json(cidades, JsonRequestBehavior.AllowGet);
             }
         }
 
