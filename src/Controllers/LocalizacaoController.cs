@@ -317,7 +317,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     return null;
                 }
-            };
+            }
         }
 
         public ActionResult ObterDadosProjeto(long idProjeto)
