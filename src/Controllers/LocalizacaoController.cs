@@ -350,8 +350,8 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Resource.Services.Client<IServicoLocalizacao>())
             {
-                // ufIds are joined into one comma list; a null array here would fail before the
-                // service call.
+                // ufIds are joined into one comma list; a null array gives null, and the service
+                // then lists the cities of every state.
                 var cidades = client.Proxy.ListarCidades(ufIds.Join(","), cidadeAlvo).Select(x => new SelectListItem { Value = x.Id.ToString(), Text = x.Nome });
 
                 return Json(cidades, JsonRequestBehavior.AllowGet);
