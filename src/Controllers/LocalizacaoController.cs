@@ -140,7 +140,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 Cidade cidade = client.Proxy.ObterCidadePorId(cidadeId);
 
-                var _cidade = new
+                var cidadeMapa = new
                 {
                     id = cidade.Id,
                     nome = string.Empty,
@@ -148,7 +148,7 @@ namespace Lansazo.AlphaBook.Controllers
                     coord = new { lat = cidade.Latitude, lng = cidade.Longitude }
                 };
 
-                return Json(_cidade, JsonRequestBehavior.AllowGet);
+                return Json(cidadeMapa, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -158,7 +158,7 @@ namespace Lansazo.AlphaBook.Controllers
             {
                 IEnumerable<CidadeDto> lstCidades = client.Proxy.ListarCidadesInteligencia(latNordeste, lngNordeste, latSudoeste, lngSudoeste);
 
-                var _cidade = lstCidades.Select(x => new
+                var cidades = lstCidades.Select(x => new
                 {
                     id = x.Id,
                     nome = string.Empty,
@@ -166,7 +166,7 @@ namespace Lansazo.AlphaBook.Controllers
                     coord = new { lat = x.Latitude, lng = x.Longitude }
                 });
 
-                return Json(_cidade, JsonRequestBehavior.AllowGet);
+                return Json(cidades, JsonRequestBehavior.AllowGet);
             }
         }
 
@@ -317,7 +317,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     return null;
                 }
-            };
+            }
         }
 
         public ActionResult ObterDadosProjeto(long idProjeto)
@@ -350,8 +350,8 @@ namespace Lansazo.AlphaBook.Controllers
         {
             using (var client = new Resource.Services.Client<IServicoLocalizacao>())
             {
-                // ufIds are joined into one comma list; a null array here would fail before the
-                // service call.
+                // ufIds are joined into one comma list; a null array gives null, and the service
+                // then lists the cities of every state.
                 var cidades = client.Proxy.ListarCidades(ufIds.Join(","), cidadeAlvo).Select(x => new SelectListItem { Value = x.Id.ToString(), Text = x.Nome });
 
                 return Json(cidades, JsonRequestBehavior.AllowGet);
