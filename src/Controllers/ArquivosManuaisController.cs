@@ -25,9 +25,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             string caminho = Server.MapPath("~/Util/Arquivos");
 
-            var arquivosManuais = new List<ArquivosManuais>();
-
-            arquivosManuais = ObterArquivos(caminho);
+            var arquivosManuais = ObterArquivos(caminho);
 
             using (var client = new Client<IServicoDocumento>())
             {
