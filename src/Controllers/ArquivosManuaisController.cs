@@ -219,7 +219,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpPost]
         public ActionResult ProcessarArquivoCsv(HttpPostedFileBase arquivoCsv, string id, int idStatus, DateTime date)
         {
-            var lista = true;
+            var jaEnviado = true;
             var edicao = false;
 
             // idStatus 0 means a first upload, which creates a new status record. Any other value
@@ -239,14 +239,14 @@ namespace Lansazo.AlphaBook.Controllers
                 IEnumerable<ArquivosManuaisItens> Lista = client.Proxy.ListarStatus(id.ToInt());
                 var mesAtual = DateTime.Now;
 
-                // lista is always false after this block, so the condition below lets every
+                // jaEnviado is always false after this block, so the condition below lets every
                 // request through to parsing.
-                lista = false;
+                jaEnviado = false;
             }
 
             // A non-short-circuit OR is used here. Both operands are plain bools, so the result is
             // the same as with ||.
-            if (!lista | edicao)
+            if (!jaEnviado | edicao)
             {
                 try
                 {
