@@ -237,7 +237,6 @@ namespace Lansazo.AlphaBook.Controllers
             using (var client = new Client<IServicoDocumento>())
             {
                 IEnumerable<ArquivosManuaisItens> Lista = client.Proxy.ListarStatus(id.ToInt());
-                var mesAtual = DateTime.Now;
 
                 // jaEnviado is always false after this block, so the condition below lets every
                 // request through to parsing.
@@ -1429,7 +1428,6 @@ namespace Lansazo.AlphaBook.Controllers
         /// </summary>
         private object Processar1(HttpPostedFileBase arquivoCsv)
         {
-            var nomeUsuario = Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome;
             var idUsuario = Convert.ToInt32(Sessao.Usuario.Id);
             var listaSecuritizacoes = new List<Dominio.DTO.PlanilhasBI.SecuritizacoesDTO>();
 
