@@ -91,8 +91,8 @@ namespace Lansazo.AlphaBook.Tests
             Assert.Equal(0, Contexto.Escalar("select count(*) from arquivo_manual_status where status and nome_arquivo = '" + nome + "'"));
         }
 
-        // A planilha 1 é lida por Processar1: as linhas vão para a tabela, e uma linha com erro volta
-        // no JSON sem gravar nada.
+        // A planilha 1 é lida por ProcessarPlanilha1: as linhas vão para a tabela, e uma linha com erro
+        // volta no JSON sem gravar nada.
         [Fact]
         public void Planilha1GravaLinhasOuApontaALinhaComErro()
         {

@@ -262,9 +262,10 @@ namespace Lansazo.AlphaBook.Controllers
                         if (Path.GetExtension(arquivoCsv.FileName).ToLower() == ".csv")
                         {
 
-                            // A planilha 1 é lida e gravada inteira por Processar1, uma vez; uma
-                            // linha com erro volta no JSON, e o laço abaixo não acha mais linhas.
-                            if (id == "1" && Processar1(arquivoCsv) is JsonResult erroPlanilha1)
+                            // A planilha 1 é lida e gravada inteira por ProcessarPlanilha1, uma
+                            // vez; uma linha com erro volta no JSON, e o laço abaixo não acha mais
+                            // linhas.
+                            if (id == "1" && ProcessarPlanilha1(arquivoCsv) is JsonResult erroPlanilha1)
                                 return erroPlanilha1;
 
                             using (var reader = new StreamReader(arquivoCsv.InputStream))
@@ -317,8 +318,8 @@ namespace Lansazo.AlphaBook.Controllers
                                     // id matches does any work. A failure in any row aborts the
                                     // whole request before anything is inserted, because inserts
                                     // only happen after the loop ends.
-                                    // A planilha 1 já foi lida e gravada por Processar1, antes
-                                    // deste laço.
+                                    // A planilha 1 já foi lida e gravada por ProcessarPlanilha1,
+                                    // antes deste laço.
 
                                     #endregion
 
@@ -1042,7 +1043,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             {
                                                 // listaSecuritizacoes is never filled in this
                                                 // method, because sheet 1 is stored inside
-                                                // Processar1.
+                                                // ProcessarPlanilha1.
                                                 client.Proxy.InserirlistaSecuritizacoes(item);
                                             }
                                         }
@@ -1426,7 +1427,7 @@ namespace Lansazo.AlphaBook.Controllers
         /// Parses and stores sheet 1 (Securitizacoes) from the uploaded stream. The header is
         /// skipped, and each row is inserted only after the whole file has parsed.
         /// </summary>
-        private object Processar1(HttpPostedFileBase arquivoCsv)
+        private object ProcessarPlanilha1(HttpPostedFileBase arquivoCsv)
         {
             var idUsuario = Convert.ToInt32(Sessao.Usuario.Id);
             var listaSecuritizacoes = new List<Dominio.DTO.PlanilhasBI.SecuritizacoesDTO>();
