@@ -8,7 +8,7 @@ namespace Lansazo.AlphaBook.Infra.Excel
     public class ExcelReader : IDisposable
     {
         /// <summary>
-        /// Only set by the five-argument constructor and never read in the code shown.
+        /// Only set by the five-argument constructor and never read.
         /// </summary>
         readonly bool _useConnectionString;
         readonly OleDbConnection _connection;
