@@ -25,9 +25,7 @@ namespace Lansazo.AlphaBook.Controllers
 
             string caminho = Server.MapPath("~/Util/Arquivos");
 
-            var arquivosManuais = new List<ArquivosManuais>();
-
-            arquivosManuais = ObterArquivos(caminho);
+            var arquivosManuais = ObterArquivos(caminho);
 
             using (var client = new Client<IServicoDocumento>())
             {
@@ -221,7 +219,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpPost]
         public ActionResult ProcessarArquivoCsv(HttpPostedFileBase arquivoCsv, string id, int idStatus, DateTime date)
         {
-            var lista = true;
+            var jaEnviado = true;
             var edicao = false;
 
             // idStatus 0 means a first upload, which creates a new status record. Any other value
@@ -239,16 +237,15 @@ namespace Lansazo.AlphaBook.Controllers
             using (var client = new Client<IServicoDocumento>())
             {
                 IEnumerable<ArquivosManuaisItens> Lista = client.Proxy.ListarStatus(id.ToInt());
-                var mesAtual = DateTime.Now;
 
-                // lista is always false after this block, so the condition below lets every
+                // jaEnviado is always false after this block, so the condition below lets every
                 // request through to parsing.
-                lista = false;
+                jaEnviado = false;
             }
 
             // A non-short-circuit OR is used here. Both operands are plain bools, so the result is
             // the same as with ||.
-            if (!lista | edicao)
+            if (!jaEnviado | edicao)
             {
                 try
                 {
@@ -265,9 +262,10 @@ namespace Lansazo.AlphaBook.Controllers
                         if (Path.GetExtension(arquivoCsv.FileName).ToLower() == ".csv")
                         {
 
-                            // A planilha 1 é lida e gravada inteira por Processar1, uma vez; uma
-                            // linha com erro volta no JSON, e o laço abaixo não acha mais linhas.
-                            if (id == "1" && Processar1(arquivoCsv) is JsonResult erroPlanilha1)
+                            // A planilha 1 é lida e gravada inteira por ProcessarPlanilha1, uma
+                            // vez; uma linha com erro volta no JSON, e o laço abaixo não acha mais
+                            // linhas.
+                            if (id == "1" && ProcessarPlanilha1(arquivoCsv) is JsonResult erroPlanilha1)
                                 return erroPlanilha1;
 
                             using (var reader = new StreamReader(arquivoCsv.InputStream))
@@ -320,8 +318,8 @@ namespace Lansazo.AlphaBook.Controllers
                                     // id matches does any work. A failure in any row aborts the
                                     // whole request before anything is inserted, because inserts
                                     // only happen after the loop ends.
-                                    // A planilha 1 já foi lida e gravada por Processar1, antes
-                                    // deste laço.
+                                    // A planilha 1 já foi lida e gravada por ProcessarPlanilha1,
+                                    // antes deste laço.
 
                                     #endregion
 
@@ -1045,7 +1043,7 @@ namespace Lansazo.AlphaBook.Controllers
                                             {
                                                 // listaSecuritizacoes is never filled in this
                                                 // method, because sheet 1 is stored inside
-                                                // Processar1.
+                                                // ProcessarPlanilha1.
                                                 client.Proxy.InserirlistaSecuritizacoes(item);
                                             }
                                         }
@@ -1429,9 +1427,8 @@ namespace Lansazo.AlphaBook.Controllers
         /// Parses and stores sheet 1 (Securitizacoes) from the uploaded stream. The header is
         /// skipped, and each row is inserted only after the whole file has parsed.
         /// </summary>
-        private object Processar1(HttpPostedFileBase arquivoCsv)
+        private object ProcessarPlanilha1(HttpPostedFileBase arquivoCsv)
         {
-            var nomeUsuario = Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome;
             var idUsuario = Convert.ToInt32(Sessao.Usuario.Id);
             var listaSecuritizacoes = new List<Dominio.DTO.PlanilhasBI.SecuritizacoesDTO>();
 
