@@ -165,8 +165,8 @@ namespace Lansazo.AlphaBook.Controllers
 
                     using (var clientTimeLine = new Client<IServicoTimeline>())
                     {
-                        var reuniao = string.Format(Mensagens.Documentos.DocumentoAnexoExcluido, arquivo.NomeOriginal, DateTime.Now.ToShortDateString(), Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome);
-                        clientTimeLine.Proxy.AtualizarConteudoPostagem(arquivo.PostagemId, reuniao);
+                        var conteudo = string.Format(Mensagens.Documentos.DocumentoAnexoExcluido, arquivo.NomeOriginal, DateTime.Now.ToShortDateString(), Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome);
+                        clientTimeLine.Proxy.AtualizarConteudoPostagem(arquivo.PostagemId, conteudo);
                     }
                 }
                 return Json(new { Sucesso = true });
@@ -199,8 +199,8 @@ namespace Lansazo.AlphaBook.Controllers
 
                     using (var clientTimeLine = new Client<IServicoTimeline>())
                     {
-                        var reuniao = string.Format(Mensagens.Documentos.DocumentoAnexoExcluido, arquivo.NomeOriginal, DateTime.Now.ToShortDateString(), Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome);
-                        clientTimeLine.Proxy.AtualizarConteudoPostagem(arquivo.PostagemId, reuniao);
+                        var conteudo = string.Format(Mensagens.Documentos.DocumentoAnexoExcluido, arquivo.NomeOriginal, DateTime.Now.ToShortDateString(), Sessao.Usuario.Nome + " " + Sessao.Usuario.Sobrenome);
+                        clientTimeLine.Proxy.AtualizarConteudoPostagem(arquivo.PostagemId, conteudo);
                     }
 
                     return Json(new { Sucesso = true, Automatico = false });
