@@ -150,9 +150,9 @@ namespace Lansazo.AlphaBook.Controllers
         {
             try
             {
-                using (var proxyArquivoService = new Client<IServicoTaxonomia>())
+                using (var proxyTaxonomia = new Client<IServicoTaxonomia>())
                 {
-                    proxyArquivoService.Proxy.AtualizarDadosTaxonomia(model.ArquivoId, model.ClassificacaoTaxonomiaId);
+                    proxyTaxonomia.Proxy.AtualizarDadosTaxonomia(model.ArquivoId, model.ClassificacaoTaxonomiaId);
                 }
 
                 return base.Json(new SucessoOut<Boolean>(true));
