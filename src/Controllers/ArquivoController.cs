@@ -135,9 +135,9 @@ namespace Lansazo.AlphaBook.Controllers
                 if (!somenteArquivo)
                 {
                     var fileOriginal = new FileInfo(nomeOriginal);
-                    var file2 = new FileInfo(file.FileName);
+                    var fileNovo = new FileInfo(file.FileName);
 
-                    if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                    if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                     {
                         return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                     }
@@ -252,9 +252,9 @@ namespace Lansazo.AlphaBook.Controllers
             try
             {
                 var fileOriginal = new FileInfo(nomeOriginal);
-                var file2 = new FileInfo(file.FileName);
+                var fileNovo = new FileInfo(file.FileName);
 
-                if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                 {
                     return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                 }
@@ -328,9 +328,9 @@ namespace Lansazo.AlphaBook.Controllers
             {
 
                 var fileOriginal = new FileInfo(nomeOriginal);
-                var file2 = new FileInfo(file.FileName);
+                var fileNovo = new FileInfo(file.FileName);
 
-                if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                 {
                     return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                 }
