@@ -35,7 +35,7 @@ namespace Lansazo.AlphaBook.Controllers
                         referencia = match.Value;
                     }
                 }
-                var idStreamDaImagem = idimagem != Guid.Empty ? idimagem : Guid.Empty;
+                var idStreamDaImagem = idimagem;
                 idStreamDaImagem = idStreamDaImagem == Guid.Empty && !referencia.IsNullOrWhiteSpace() ? client.Proxy.ObterIdStremDeArquivosMigracao(referencia) : idStreamDaImagem;
                 ImageStreamFileMigracaoDto imagemStreamMigracao = null;
                 if (idStreamDaImagem != Guid.Empty)
