@@ -62,7 +62,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     var projeto = new DadosProjeto { Id = projetoId };
                     var newArquivo = Arquivo.CriarNovoArquivo(file.FileName, projeto.NomeBiblioteca, streamFile, Sessao.Usuario.Id.Value);
-                    newArquivo.ClassificacaoTaxonomia = new ClassificacaoTaxonomia { Id = 1 };
+                    newArquivo.ClassificacaoTaxonomia = new ClassificacaoTaxonomia { Id = (long)TaxonomiaClassificacao.ListaClassificacao.Arquivos };
                     newArquivo.Post = new Postagem { Id = postagemId };
                     client.Proxy.IncluirAnexo(newArquivo);
                 }
