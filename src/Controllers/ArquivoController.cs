@@ -455,7 +455,7 @@ namespace Lansazo.AlphaBook.Controllers
                 link.AddCssClass("link-galleria");
                 divGroup.InnerHtml += link.ToString();
             }
-            return MvcHtmlString.Create(divGroup.ToString()); ;
+            return MvcHtmlString.Create(divGroup.ToString());
         }
         public ActionResult CarregarFotoPost(String referencia, String nome, Guid id)
         {
@@ -482,7 +482,7 @@ namespace Lansazo.AlphaBook.Controllers
         public ActionResult ObterTamanhoTotal(List<EmailArquivoPesquisaDto> nomes)
         {
             EmailArquivoDto tamanho = ObterTamanhoArquivos(nomes);
-            return Json(new { Sucesso = true, Total = tamanho.Total, Limite = tamanho.Limite }); ;
+            return Json(new { Sucesso = true, Total = tamanho.Total, Limite = tamanho.Limite });
         }
 
         private EmailArquivoDto ObterTamanhoArquivos(List<EmailArquivoPesquisaDto> nomes)
