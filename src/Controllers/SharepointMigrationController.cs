@@ -315,10 +315,6 @@ namespace Lansazo.AlphaBook.Controllers
 
             ViewBag.postsCount = postagens.Count();
 
-            postagens.ForEach(post =>
-            {
-            });
-
             return View(postagens);
         }
 
