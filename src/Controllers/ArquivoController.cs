@@ -368,7 +368,7 @@ namespace Lansazo.AlphaBook.Controllers
         }
         public HtmlString RenderizarFotosPost(long postId, UrlHelper urlHelper = null)
         {
-            List<FotoPostDto> listaFotos = new List<FotoPostDto>();
+            List<FotoPostDto> listaFotos;
             List<string> ListaRenderizar = new List<string>();
             int width = 425;
             int widthItem = 425;
@@ -521,7 +521,7 @@ namespace Lansazo.AlphaBook.Controllers
 
         public JsonResult ModalEnviarPostEmail(long postagemId, int privacidadeId)
         {
-            List<ArquivoDto> listaArquivos = new List<ArquivoDto>();
+            List<ArquivoDto> listaArquivos;
             using (var client = new Client<IServicoArquivo>())
             {
                 listaArquivos = client.Proxy.ListarArquivosPostagem(postagemId);

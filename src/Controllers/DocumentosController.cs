@@ -22,7 +22,7 @@ namespace Lansazo.AlphaBook.Controllers
         [ValidateInput(false)]
         public ActionResult Detalhe(DetalheDocumentoModel model)
         {
-            IEnumerable<Taxonomia> taxonomias = new List<Taxonomia>();
+            IEnumerable<Taxonomia> taxonomias;
 
             using (var client = new Client<IServicoTaxonomia>())
             {

@@ -547,7 +547,7 @@ namespace Lansazo.AlphaBook.Controllers
         #region ArquivoPage
         public ActionResult Arquivo(Guid idArquivo)
         {
-            ImageStreamFileMigracaoDto img = new ImageStreamFileMigracaoDto();
+            ImageStreamFileMigracaoDto img;
 
             using (Client<IServicoArquivo> cliente = new Client<IServicoArquivo>())
             {
@@ -574,7 +574,7 @@ namespace Lansazo.AlphaBook.Controllers
         {
             ViewBag.title = "Listar Arquivos Stream";
 
-            IEnumerable<ImageStreamFileMigracaoDto> lista = new List<ImageStreamFileMigracaoDto>();
+            IEnumerable<ImageStreamFileMigracaoDto> lista;
             int total = 0;
 
             using (Client<IServicoArquivo> cliente = new Client<IServicoArquivo>())

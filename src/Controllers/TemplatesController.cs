@@ -22,7 +22,7 @@ namespace Lansazo.AlphaBook.Controllers
         [ValidateInput(false)]
         public ActionResult Detalhe(DetalheDocumentoModel model)
         {
-            IEnumerable<Taxonomia> taxonomias = new List<Taxonomia>();
+            IEnumerable<Taxonomia> taxonomias;
             using (var proxyTaxonomia = new Client<IServicoTaxonomia>())
             {
                 taxonomias = proxyTaxonomia.Proxy.ListarTaxonomias(Sessao.Usuario.Departamento, true);
@@ -234,7 +234,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpGet]
         public ActionResult CarregarModalTemplate()
         {
-            IEnumerable<Taxonomia> taxonomia = new List<Taxonomia>();
+            IEnumerable<Taxonomia> taxonomia;
             using (var proxy = new Client<IServicoTaxonomia>())
             {
                 taxonomia = proxy.Proxy.ListarTaxonomias(Sessao.Usuario.Departamento, true);
@@ -249,8 +249,8 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpGet]
         public ActionResult CarregarModalTaxonomia()
         {
-            IEnumerable<Taxonomia> taxonomia = new List<Taxonomia>();
-            Departamento departamento = new Departamento();
+            IEnumerable<Taxonomia> taxonomia;
+            Departamento departamento;
 
             using (var proxy = new Client<IServicoTaxonomia>())
             {
@@ -272,7 +272,7 @@ namespace Lansazo.AlphaBook.Controllers
         [HttpGet]
         public ActionResult CarregarModalClassificacao(long taxonomiaId, String taxonomiaNome)
         {
-            IEnumerable<Privacidade> privacidade = new List<Privacidade>();
+            IEnumerable<Privacidade> privacidade;
             using (var proxy = new Client<IServicoTimeline>())
             {
                 privacidade = proxy.Proxy.ListarPrivacidade();
