@@ -35,7 +35,7 @@ namespace Lansazo.AlphaBook.Controllers
                         referencia = match.Value;
                     }
                 }
-                var idStreamDaImagem = idimagem != Guid.Empty ? idimagem : Guid.Empty;
+                var idStreamDaImagem = idimagem;
                 idStreamDaImagem = idStreamDaImagem == Guid.Empty && !referencia.IsNullOrWhiteSpace() ? client.Proxy.ObterIdStremDeArquivosMigracao(referencia) : idStreamDaImagem;
                 ImageStreamFileMigracaoDto imagemStreamMigracao = null;
                 if (idStreamDaImagem != Guid.Empty)
@@ -62,7 +62,7 @@ namespace Lansazo.AlphaBook.Controllers
                 {
                     var projeto = new DadosProjeto { Id = projetoId };
                     var newArquivo = Arquivo.CriarNovoArquivo(file.FileName, projeto.NomeBiblioteca, streamFile, Sessao.Usuario.Id.Value);
-                    newArquivo.ClassificacaoTaxonomia = new ClassificacaoTaxonomia { Id = 1 };
+                    newArquivo.ClassificacaoTaxonomia = new ClassificacaoTaxonomia { Id = (long)TaxonomiaClassificacao.ListaClassificacao.Arquivos };
                     newArquivo.Post = new Postagem { Id = postagemId };
                     client.Proxy.IncluirAnexo(newArquivo);
                 }
@@ -135,9 +135,9 @@ namespace Lansazo.AlphaBook.Controllers
                 if (!somenteArquivo)
                 {
                     var fileOriginal = new FileInfo(nomeOriginal);
-                    var file2 = new FileInfo(file.FileName);
+                    var fileNovo = new FileInfo(file.FileName);
 
-                    if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                    if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                     {
                         return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                     }
@@ -252,9 +252,9 @@ namespace Lansazo.AlphaBook.Controllers
             try
             {
                 var fileOriginal = new FileInfo(nomeOriginal);
-                var file2 = new FileInfo(file.FileName);
+                var fileNovo = new FileInfo(file.FileName);
 
-                if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                 {
                     return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                 }
@@ -328,9 +328,9 @@ namespace Lansazo.AlphaBook.Controllers
             {
 
                 var fileOriginal = new FileInfo(nomeOriginal);
-                var file2 = new FileInfo(file.FileName);
+                var fileNovo = new FileInfo(file.FileName);
 
-                if (fileOriginal.Extension.ToLower() != file2.Extension.ToLower())
+                if (fileOriginal.Extension.ToLower() != fileNovo.Extension.ToLower())
                 {
                     return Json(new { Sucesso = false, Erros = Documentos.ArquivoDeveTerMesmaExtensao });
                 }
@@ -368,7 +368,7 @@ namespace Lansazo.AlphaBook.Controllers
         }
         public HtmlString RenderizarFotosPost(long postId, UrlHelper urlHelper = null)
         {
-            List<FotoPostDto> listaFotos = new List<FotoPostDto>();
+            List<FotoPostDto> listaFotos;
             List<string> ListaRenderizar = new List<string>();
             int width = 425;
             int widthItem = 425;
@@ -455,7 +455,7 @@ namespace Lansazo.AlphaBook.Controllers
                 link.AddCssClass("link-galleria");
                 divGroup.InnerHtml += link.ToString();
             }
-            return MvcHtmlString.Create(divGroup.ToString()); ;
+            return MvcHtmlString.Create(divGroup.ToString());
         }
         public ActionResult CarregarFotoPost(String referencia, String nome, Guid id)
         {
@@ -482,7 +482,7 @@ namespace Lansazo.AlphaBook.Controllers
         public ActionResult ObterTamanhoTotal(List<EmailArquivoPesquisaDto> nomes)
         {
             EmailArquivoDto tamanho = ObterTamanhoArquivos(nomes);
-            return Json(new { Sucesso = true, Total = tamanho.Total, Limite = tamanho.Limite }); ;
+            return Json(new { Sucesso = true, Total = tamanho.Total, Limite = tamanho.Limite });
         }
 
         private EmailArquivoDto ObterTamanhoArquivos(List<EmailArquivoPesquisaDto> nomes)
@@ -521,7 +521,7 @@ namespace Lansazo.AlphaBook.Controllers
 
         public JsonResult ModalEnviarPostEmail(long postagemId, int privacidadeId)
         {
-            List<ArquivoDto> listaArquivos = new List<ArquivoDto>();
+            List<ArquivoDto> listaArquivos;
             using (var client = new Client<IServicoArquivo>())
             {
                 listaArquivos = client.Proxy.ListarArquivosPostagem(postagemId);
