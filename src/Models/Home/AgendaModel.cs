@@ -196,7 +196,7 @@ namespace Lansazo.AlphaBook.Models.Home
                 CidadeId = compromisso.CidadeId,
                 Lembrete = (Lembrete)compromisso.Lembrete,
                 HomeProjeto = homeProjeto,
-                ItensConvidados = ToJsonExtesion.ToJson(compromisso.Convidados),
+                ItensConvidados = ToJsonExtension.ToJson(compromisso.Convidados),
                 ConvidadosNomes = compromisso.Convidados.HasItems() ? compromisso.Convidados.Select(c => c.NomeCompleto).ToArray() : null
             };
 

@@ -6,7 +6,7 @@ namespace Lansazo.AlphaBook.Models.Home
     /// Serializes any object with JavaScriptSerializer; the recursion and length limits are
     /// overridden only when given, otherwise the serializer defaults apply.
     /// </summary>
-    public static class ToJsonExtesion
+    public static class ToJsonExtension
     {
         public static string ToJson(this object objeto, int? limiteRecursao = null, int? tamanhoMaximoJson = null)
         {
