@@ -69,8 +69,6 @@ namespace Lansazo.AlphaBook.Models.Home
         /// </summary>
         public AgendaModel()
         {
-            IEnumerable<SelectListItem> listaStatus;
-
             // The state code serves as both text and value, so the posted Uf is the code itself.
             using (var client = new Client<IServicoLocalizacao>())
                 ListaUf = client.Proxy.ListarUf().Select(t => new SelectListItem
@@ -81,13 +79,11 @@ namespace Lansazo.AlphaBook.Models.Home
 
             // One option per StatusCompromisso value, showing its description and posting the enum
             // name.
-            listaStatus = Enum.GetValues(typeof(StatusCompromisso)).Cast<StatusCompromisso>().Select(value => new SelectListItem()
+            ListaStatus = Enum.GetValues(typeof(StatusCompromisso)).Cast<StatusCompromisso>().Select(value => new SelectListItem()
                 {
                     Text = value.To<Enum>().GetDescription(),
                     Value = value.ToString()
                 });
-
-            ListaStatus = listaStatus;
         }
 
         /// <summary>

@@ -140,7 +140,7 @@ namespace Lansazo.AlphaBook.Models.Home
         /// </summary>
         public static ContatoModel CriarModel(ContatoDto contatoDto, int usuarioId, long? projetoId = null)
         {
-            var resultado = new ContatoModel(usuarioId, projetoId)
+            return new ContatoModel(usuarioId, projetoId)
             {
                 IdContato = contatoDto.Id,
                 NomeContato = contatoDto.NomeContato,
@@ -177,8 +177,6 @@ namespace Lansazo.AlphaBook.Models.Home
                 ItensUsuariosConfidencialidade = contatoDto.UsuariosConfidencialidade.ToJson(),
                 PodeVerDadosConfidenciais = contatoDto.PodeVerDadosConfidenciais
             };
-
-            return resultado;
         }
 
         /// <summary>

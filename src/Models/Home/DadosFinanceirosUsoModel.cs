@@ -27,14 +27,13 @@ namespace Lansazo.AlphaBook.Models.Home
         /// <returns>Instância de DadosFinanceirosUsoModel</returns>
         public static DadosFinanceirosUsoModel CriarModel(DadosFinanceirosUso dados, int indice, bool permiteEdicaoCampos, IEnumerable<Uso> usos)
         {
-            var model = new DadosFinanceirosUsoModel
+            return new DadosFinanceirosUsoModel
             {
                 DadosFinanceirosUso = dados,
                 Indice = indice,
                 PermiteEdicaoCampos = permiteEdicaoCampos,
                 Usos = usos,
             };
-            return model;
         }
 
         /// <summary>

@@ -21,7 +21,7 @@ namespace Lansazo.AlphaBook.Models.Home
         /// </summary>
         internal ArquivoEmail ToDominio(int usuarioId, long departamentoId)
         {
-            var dominio = new ArquivoEmail
+            return new ArquivoEmail
                 {                    
                     ArquivosSelecionados = ArquivosSelecionados,
                     Destinatarios = Destinatarios,
@@ -31,8 +31,6 @@ namespace Lansazo.AlphaBook.Models.Home
                     PostagemId = PostagemId,
                     PrivacidadeId = PrivacidadeId
                 };
-
-            return dominio;
         }
     }
 }

@@ -183,8 +183,7 @@ namespace Lansazo.AlphaBook.Models.Home
             arquivoKml.Save(stream);
 
             // The copy gives a stream positioned at 0, ready to be read by the caller.
-            stream = new MemoryStream(stream.ToArray());
-            return stream;
+            return new MemoryStream(stream.ToArray());
         }
     }
 }
