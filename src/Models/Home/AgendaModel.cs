@@ -81,7 +81,7 @@ namespace Lansazo.AlphaBook.Models.Home
             // name.
             ListaStatus = Enum.GetValues(typeof(StatusCompromisso)).Cast<StatusCompromisso>().Select(value => new SelectListItem()
                 {
-                    Text = value.To<Enum>().GetDescription(),
+                    Text = value.GetDescription(),
                     Value = value.ToString()
                 });
         }
