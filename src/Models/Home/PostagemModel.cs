@@ -173,7 +173,7 @@ namespace Lansazo.AlphaBook.Models.Home
 
             // Privacy 5 is specific people; their names are pre-rendered as an HTML list, with
             // each name HTML-encoded.
-            if (model.PrivacidadeId == 5)
+            if (model.PrivacidadeId == (int)EPrivacidade.UsuariosEspecificos)
             {
                 using (var client = new Client<IServicoTimeline>())
                 {
@@ -278,7 +278,7 @@ namespace Lansazo.AlphaBook.Models.Home
             // is null.
             if (postagem.Marco)
             {
-                postagem.Privacidade.Id = 1;
+                postagem.Privacidade.Id = (int)PostagemPrivacidade.Publica;
                 postagem.Etapa = new Etapa { Id = EtapaId.Value };
                 postagem.EtapaConcluida = EtapaConcluida;
 
@@ -290,10 +290,10 @@ namespace Lansazo.AlphaBook.Models.Home
             {
                 switch (postagem.Privacidade.Id)
                 {
-                    case 3: //Departamentos
+                    case (int)EPrivacidade.PrivadoDeToda: //Departamentos
                         postagem.DepartamentoPrivacidade = new Departamento { Id = DepartamentoId };
                         break;
-                    case 5: //Pessoas Específicas
+                    case (int)EPrivacidade.UsuariosEspecificos: //Pessoas Específicas
                         // UsuariosEspecificosIds must be set for privacy 5, or Select throws.
                         postagem.UsuariosEspecificos = UsuariosEspecificosIds.Select(u => new Usuario { Id = u });
                         break;
