@@ -104,7 +104,7 @@ namespace Lansazo.AlphaBook.Models.Home
                 ? (long?)null : postagemDto.ProjetoId;
 
             bool possuiPermissaoPost;
-            bool comprometente;
+            bool usuarioEhSuperior;
 
             using (var client = new Client<IServicoUsuario>())
             {
@@ -115,12 +115,12 @@ namespace Lansazo.AlphaBook.Models.Home
                     projetoId,
                     null, null, postagemDto.Id, null, null);
 
-                comprometente = client.Proxy.UsuarioEhSuperior(
+                usuarioEhSuperior = client.Proxy.UsuarioEhSuperior(
                     postagemDto.UsuarioDonoPostagemId,
                     usuarioId);
             }
 
-            var excluir = new Postagem().PodeExcluir(comprometente,
+            var excluir = new Postagem().PodeExcluir(usuarioEhSuperior,
                 postagemDto.Administrador,
                 usuarioId,
                 postagemDto.UsuarioDonoId,
@@ -177,8 +177,8 @@ namespace Lansazo.AlphaBook.Models.Home
             {
                 using (var client = new Client<IServicoTimeline>())
                 {
-                    var usuario = string.Join("", client.Proxy.ListarUsuariosEspecificos(model.Id).Select(u => string.Format("<li>{0}</li>", HttpUtility.HtmlEncode(u))));
-                    model.UsuariosEspecificos = string.Format("<ul style=\"list-style-type:none;\">{0}</ul>", usuario);
+                    var itens = string.Join("", client.Proxy.ListarUsuariosEspecificos(model.Id).Select(u => string.Format("<li>{0}</li>", HttpUtility.HtmlEncode(u))));
+                    model.UsuariosEspecificos = string.Format("<ul style=\"list-style-type:none;\">{0}</ul>", itens);
                 }
             }
 
