@@ -13,7 +13,7 @@ namespace Lansazo.AlphaBook.Models.Home
         public IEnumerable<Privacidade> Privacidades { get; set; }
 
         /// <summary>
-        /// Loads the home timeline posts, up to the fourth service argument of 4, and the privacy
+        /// Loads at most four home timeline posts (the service's Top argument) and the privacy
         /// options.
         /// </summary>
         public static TimelineModel CriarModel(int usuarioId, long departamentoId, bool administrador, bool homeInicial)
