@@ -69,8 +69,6 @@ namespace Lansazo.AlphaBook.Models.Home
         /// </summary>
         public AgendaModel()
         {
-            IEnumerable<SelectListItem> listaStatus;
-
             // The state code serves as both text and value, so the posted Uf is the code itself.
             using (var client = new Client<IServicoLocalizacao>())
                 ListaUf = client.Proxy.ListarUf().Select(t => new SelectListItem
@@ -81,13 +79,11 @@ namespace Lansazo.AlphaBook.Models.Home
 
             // One option per StatusCompromisso value, showing its description and posting the enum
             // name.
-            listaStatus = Enum.GetValues(typeof(StatusCompromisso)).Cast<StatusCompromisso>().Select(value => new SelectListItem()
+            ListaStatus = Enum.GetValues(typeof(StatusCompromisso)).Cast<StatusCompromisso>().Select(value => new SelectListItem()
                 {
-                    Text = value.To<Enum>().GetDescription(),
+                    Text = value.GetDescription(),
                     Value = value.ToString()
                 });
-
-            ListaStatus = listaStatus;
         }
 
         /// <summary>
@@ -196,7 +192,7 @@ namespace Lansazo.AlphaBook.Models.Home
                 CidadeId = compromisso.CidadeId,
                 Lembrete = (Lembrete)compromisso.Lembrete,
                 HomeProjeto = homeProjeto,
-                ItensConvidados = ToJsonExtesion.ToJson(compromisso.Convidados),
+                ItensConvidados = ToJsonExtension.ToJson(compromisso.Convidados),
                 ConvidadosNomes = compromisso.Convidados.HasItems() ? compromisso.Convidados.Select(c => c.NomeCompleto).ToArray() : null
             };
 
