@@ -13,7 +13,7 @@ namespace Lansazo.AlphaBook.Util
         {
             try
             {
-                var endereco = new enderecoERP();
+                enderecoERP endereco;
 
                 // "AtendeClientePort" names the endpoint configuration the client reads from
                 // config.

@@ -95,7 +95,7 @@ namespace Lansazo.AlphaBook.Models.LinhaTempo
         {
             ExibirLinhaTempo = true;
 
-            var projeto = default(Lansazo.AlphaBook.Dominio.DTO.ProjetoDto);
+            Lansazo.AlphaBook.Dominio.DTO.ProjetoDto projeto;
             using (var client = new Client<IServicoProjeto>())
             {
                 // usuario.Id must have a value, or Value throws.
