@@ -21,14 +21,13 @@ namespace Lansazo.AlphaBook.Models.InteligenciaMercado
         /// </summary>
         public static ImportacaoMercadoModel CriarModel(int numeroCidadesIncluidas, int numeroCidadesAtualizadas, int numeroCidadesNaoCadastradas, string nomeArquivoTmp = null)
         {
-            var model = new ImportacaoMercadoModel
+            return new ImportacaoMercadoModel
             {
                 NumeroCidadesAtualizadas = numeroCidadesAtualizadas,
                 NumeroCidadesIncluidas = numeroCidadesIncluidas,
                 NumeroCidadesNaoCadastradas = numeroCidadesNaoCadastradas,
                 NomeArquivoTmp = nomeArquivoTmp
             };
-            return model;
         }
 
         /// <summary>
@@ -36,13 +35,12 @@ namespace Lansazo.AlphaBook.Models.InteligenciaMercado
         /// </summary>
         internal static CargaInteligenciaMercado CriarDominio(string nomeArquivo, byte[] conteudoArquivo)
         {
-            var dominio = new CargaInteligenciaMercado
+            return new CargaInteligenciaMercado
             {
                 NomeArquivo = nomeArquivo,
                 ConteudoArquivo = conteudoArquivo,
                 Hash = SharepointMigrationCriptoUtil.GetHashMd5(conteudoArquivo),
             };
-            return dominio;
         }
 
         internal static CargaInteligenciaMercado CriarDominio(string referenciaSharepoint, int? idSessaoUsuario)
@@ -50,13 +48,12 @@ namespace Lansazo.AlphaBook.Models.InteligenciaMercado
             // A blank reference gives Guid.Empty; any other text must be a valid Guid, or Parse
             // throws FormatException.
             var idSharepoint = referenciaSharepoint.IsNullOrWhiteSpace() ? System.Guid.Empty : System.Guid.Parse(referenciaSharepoint);
-            var dominio = new CargaInteligenciaMercado
+            return new CargaInteligenciaMercado
             {
                 ReferenciaSharepoint = referenciaSharepoint,
                 idSessaoUsuario = idSessaoUsuario.Value,
                 IdStream = idSharepoint
             };
-            return dominio;
         }
 
         /// <summary>
@@ -64,7 +61,7 @@ namespace Lansazo.AlphaBook.Models.InteligenciaMercado
         /// </summary>
         public static ImportacaoMercadoModel PreencherModel(SumarioValidacaoPlanilhaDTO sumario)
         {
-            var model = new ImportacaoMercadoModel
+            return new ImportacaoMercadoModel
             {
                 NomeArquivoTmp = sumario.referenciaArquivo,
                 NumeroCidadesAtualizadas = sumario.NumeroCidadesAtualizadas,
@@ -73,7 +70,6 @@ namespace Lansazo.AlphaBook.Models.InteligenciaMercado
                 NumeroErrosProcessamento = sumario.erros == null ? 0 : sumario.erros.Count,
                 Erros = sumario.erros
             };
-            return model;
         }
     }
 }
