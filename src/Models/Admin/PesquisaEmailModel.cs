@@ -21,14 +21,14 @@ namespace Lansazo.AlphaBook.Models.Admin
                 return new List<EmailDto>();
             }
 
-            IEnumerable<EmailDto> StatusEmail;
+            IEnumerable<EmailDto> emails;
 
             using (var client = new Client<IServicoEmail>())
             {
-                StatusEmail = client.Proxy.ListarEmail(model.ordenacao.Value, model.tipo.Value, model.pagina, model.termo);
+                emails = client.Proxy.ListarEmail(model.ordenacao.Value, model.tipo.Value, model.pagina, model.termo);
             }
 
-            return StatusEmail;
+            return emails;
         }
     }
 }

@@ -18,14 +18,14 @@ namespace Lansazo.AlphaBook.Models.Admin
         {
             if (model == null) { return new List<LinkDto>(); }
 
-            IEnumerable<LinkDto> linkds;
+            IEnumerable<LinkDto> links;
 
             using (var client = new Client<IServicoProjeto>())
             {
-                linkds = client.Proxy.ListarLink(model.ordenacao.Value, model.tipo.Value, model.pagina, model.termo);
+                links = client.Proxy.ListarLink(model.ordenacao.Value, model.tipo.Value, model.pagina, model.termo);
             }
 
-            return linkds;
+            return links;
         }
     }
 }

@@ -26,27 +26,27 @@ namespace Lansazo.AlphaBook.Models.Admin
                 return new List<TaxonomiaDto>();
             }
 
-            IEnumerable<TaxonomiaDto> documentos;
+            IEnumerable<TaxonomiaDto> taxonomias;
 
             using (var client = new Client<IServicoDocumento>())
             {
-                documentos = client.Proxy.ListarTaxonomiaDocumentos(model.taxonomiaId, model.departamentoId, model.termo, model.ordenacao, model.tipo, model.pagina, model.tamanhoPagina, model.template);
+                taxonomias = client.Proxy.ListarTaxonomiaDocumentos(model.taxonomiaId, model.departamentoId, model.termo, model.ordenacao, model.tipo, model.pagina, model.tamanhoPagina, model.template);
                 //Remove as duplicatas
-                documentos = documentos.GroupBy(x => x.Id).Select(x => x.First());
+                taxonomias = taxonomias.GroupBy(x => x.Id).Select(x => x.First());
             }
 
             // One departments call per taxonomy, and the enumeration is lazy, so the service query
             // and grouping run again on each enumeration and the departments set on one pass may
             // not be on the objects a later pass yields.
-            foreach (var doc in documentos)
+            foreach (var taxonomia in taxonomias)
             {
                 using (var client = new Client<IServicoDepartamento>())
                 {
-                    doc.Departamentos = client.Proxy.ListarDepartamentosTaxonomia(doc.Id);
+                    taxonomia.Departamentos = client.Proxy.ListarDepartamentosTaxonomia(taxonomia.Id);
                 }
             }
 
-            return documentos;
+            return taxonomias;
         }
     }
 }
