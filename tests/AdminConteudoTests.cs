@@ -90,11 +90,11 @@ namespace Lansazo.AlphaBook.Tests
             var lista = Contexto.Modelo<IEnumerable<EmailDto>>(C("ListarEmail").ListarEmail(new PesquisaEmailModel { ordenacao = 0, tipo = 0, pagina = 1, termo = "compromisso" }));
             Assert.Equal(new long[] { 5, 9 }, lista.Select(e => e.Id));
 
-            var email = Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao;
+            var email = Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).EmailEdicao;
             var assunto = email.Assunto;
             email.Assunto = Contexto.Unico("Assunto");
             Assert.True(Salvou(C("SalvarEmail", "POST").SalvarEmail(email)));
-            Assert.Equal(email.Assunto, Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).StatusEdicao.Assunto);
+            Assert.Equal(email.Assunto, Contexto.Modelo<EmailModel>(C("EditarEmail").EditarEmail(9)).EmailEdicao.Assunto);
             email.Assunto = assunto;
             Assert.True(Salvou(C("SalvarEmail", "POST").SalvarEmail(email)));
         }

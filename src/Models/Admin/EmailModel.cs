@@ -7,26 +7,26 @@ namespace Lansazo.AlphaBook.Models.Admin
 {
     public class EmailModel
     {
-        public EmailDto StatusEdicao { get; set; }
+        public EmailDto EmailEdicao { get; set; }
 
         /// <summary>
         /// Without an id the form starts from an empty EmailDto; with one the template is fetched
         /// by id.
         /// </summary>
-        public EmailModel CriarModelEdicao(long? statusId)
+        public EmailModel CriarModelEdicao(long? emailId)
         {
             var model = new EmailModel();
 
-            if (statusId.HasValue)
+            if (emailId.HasValue)
             {
                 using (var client = new Client<IServicoEmail>())
                 {
-                    model.StatusEdicao = client.Proxy.ObterEmail(statusId.Value);
+                    model.EmailEdicao = client.Proxy.ObterEmail(emailId.Value);
                 }
             }
             else
             {
-                model.StatusEdicao = new EmailDto();
+                model.EmailEdicao = new EmailDto();
             }
 
             return model;
