@@ -35,9 +35,9 @@ namespace Lansazo.AlphaBook.Models.Admin
                 taxonomias = taxonomias.GroupBy(x => x.Id).Select(x => x.First());
             }
 
-            // One departments call per taxonomy, and the enumeration is lazy, so the service query
-            // and grouping run again on each enumeration and the departments set on one pass may
-            // not be on the objects a later pass yields.
+            // One departments call per taxonomy. The grouping is lazy and runs again on each
+            // enumeration, but over the same service result, so every pass yields the same objects
+            // with their departments set.
             foreach (var taxonomia in taxonomias)
             {
                 using (var client = new Client<IServicoDepartamento>())

@@ -28,8 +28,8 @@ namespace Lansazo.AlphaBook.Models.Admin.Cidade
         {
             using (var proxy = new Client<IServicoLocalizacao>())
             {
-                // Select is lazy and the proxy is disposed when the using block ends, so
-                // enumerating Ufs later calls ListarUf on a disposed client.
+                // Select is lazy, but ListarUf itself runs before the client is disposed; only
+                // the projection to SelectListItem runs when Ufs is enumerated.
                 Ufs = proxy.Proxy.ListarUf().Select(t => new SelectListItem  { Text = t.Nome, Value = t.Id });
             }
         }
@@ -76,8 +76,8 @@ namespace Lansazo.AlphaBook.Models.Admin.Cidade
         public IEnumerable<SelectListItem> Ufs { get; set; }
 
         /// <summary>
-        /// The same lazy Select runs over a proxy disposed at the end of the block, so Ufs is only
-        /// enumerated after the client is gone.
+        /// Fills the state list as CidadeModel does: ListarUf runs inside the block and only the
+        /// lazy projection is left for when Ufs is enumerated.
         /// </summary>
         public PesquisaCidadeModel()
         {
