@@ -88,7 +88,7 @@ namespace Lansazo.AlphaBook.Models.Admin
         return model;
     }
     }
-    public static class ToJsonExtesion
+    public static class ToJsonExtension
     {
         /// <summary>
         /// Serializes with JavaScriptSerializer; the limits are only changed when given, otherwise
